@@ -1,0 +1,38 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// End-of-race list of frags per ship, one label per ship, player highlighted in colour.
+/// </summary>
+public class DestructionRaceSumUp : MonoBehaviour 
+{
+	public GameObject LabelPrefab;
+	public UIGrid Grid;
+	public string PlayerLabelColor = "23DF13";
+	/// <summary>
+	/// Each ship can be added only once; a second Add for the same ship throws.
+	/// </summary>
+	Dictionary<Ship, DestructionRaceSumUpLabel> _labels = new Dictionary<Ship, DestructionRaceSumUpLabel>();
+
+	public void Add( Ship ship ) {
+
+		GameObject label = NGUITools.AddChild( Grid.gameObject, LabelPrefab );
+		var _script = label.GetComponent<DestructionRaceSumUpLabel>();
+		
+		_labels.Add( ship, _script);
+		// Colour code wraps the player's name in NGUI markup, e.g. [23DF13]name[-].
+		_script.NameLabel.text = ship == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, GameManager.Instance.player.name ) : ship.name;
+	}
+
+	public void Refresh( ) {
+		
+        var index =0;
+		foreach( var obj in _labels ) {
+
+			// Renaming labels by place lets the grid's name-sorted reposition order them by place.
+			obj.Value.gameObject.name = obj.Key.Stats.PhysicalPlace.ToString();
+			obj.Value.FragsLabel.text = obj.Key == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, obj.Key.Stats.Frag.ToString() ) : obj.Key.Stats.Frag.ToString() ;
+		}
+        Grid.repositionNow = true;
+	}
+}

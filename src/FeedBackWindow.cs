@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class FeedBackWindow : MonoBehaviour
+{
+
+    public HUDButton SendBtn;
+    public HUDButton BackBtn;
+    public UIInput InputText;
+    public string FromMail;
+    public string ToMail;
+    public string MailPassword;
+
+    // Use this for initialization
+    void Start()
+    {
+        // The input is cleared right after sending, and on Back as well, so old text does not
+        // appear on the next open.
+        SendBtn.OnButtonUp += () => {
+            SendFeedback(InputText.text);
+            ClearInput();
+        };
+        
+        BackBtn.OnButtonUp += () => {
+            ClearInput();
+        };
+    }
+
+    void SendFeedback(string text)
+    {
+    }
+
+    void ClearInput()
+    {
+        InputText.text = string.Empty;
+    }
+}

@@ -1,0 +1,5 @@
+public enum GameType
+{
+	ChinaF2P = 0,
+	WorldPaid = 1
+}

@@ -1,0 +1,4 @@
+public interface IDataComposite
+{
+    void setDataSaver(IDataSaver saver);
+}

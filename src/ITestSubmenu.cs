@@ -1,0 +1,7 @@
+using System;
+
+public interface ITestSubmenu
+{
+    void SetBackAction(Action backAction);
+    void OnGUI();
+}

@@ -1,0 +1,27 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NitroItem : QuickShopItem
+{
+	public int nitrosPerPurchase = 2;
+
+    public override void buyEvent(string id, bool success)
+    {
+        base.buyEvent(id, success);
+        if (this.id == id && success)
+        {
+            PlayerProfile player = GameManager.Instance.player;
+            if (player.BigPoints >= this.HardPrice && player.SmallPoints >= this.SoftPrice)
+            {
+                player.BigPoints -= this.HardPrice;
+                player.SmallPoints -= this.SoftPrice;
+                ((QuickShopModel)shopManager).PlayerShip.ShipMovement.mode.Nitros += nitrosPerPurchase;
+            }
+            else
+            {
+                player.OnInsufficientFounds(new InsuficientFoundsEventArgs(SoftPrice - player.SmallPoints, HardPrice - player.BigPoints));
+            }
+        }
+    }
+}

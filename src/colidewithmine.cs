@@ -1,0 +1,45 @@
+using System;
+using UnityEngine;
+using System.Linq;
+
+[Serializable]
+public class ColideWithMine : TutorialCondition
+{
+    [NonSerialized]
+    private ABonus[] _bonuses;
+
+    [NonSerialized]
+    private bool _bonusTaken;
+
+    public override void InitializeCondition()
+    {
+        _bonusTaken = false;
+        _bonuses = ((ABonus[])FindObjectsOfType(typeof(ABonus))).Where(bonus => bonus is TrackMine).ToArray();
+
+        foreach (var abonus in _bonuses)
+        {
+            abonus.BonusTakenEvent += HandleBonusTakenEvent;
+        }
+    }
+
+    private void HandleBonusTakenEvent(object sender, BonusTakenEventArgs e)
+    {
+        if (e.Ship is PlayerShip)
+        {
+            _bonusTaken = true;
+        }
+    }
+
+    public override void FinalizeCondition()
+    {
+        foreach (var abonus in _bonuses)
+        {
+            abonus.BonusTakenEvent -= HandleBonusTakenEvent;
+        }
+    }
+
+    public override bool IsConditionFulfill()
+    {
+        return _bonusTaken;
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using UnityEngine;
+using System.Collections.Generic;
+
+[Serializable]
+public class KillEnemy : TutorialCondition
+{
+    [NonSerialized]
+    private PlayerShip _ship;
+    [NonSerialized]
+    private bool _killed;
+    [NonSerialized]
+    private List<IDestroyer> _destroyers;
+
+    public override void InitializeCondition()
+    {
+        _killed = false;
+        _ship = (PlayerShip)FindObjectOfType(typeof(PlayerShip));
+        _ship.ShipFight.gun.DealtDamadgeEvent += HandleDealtDamadgeEvent;
+        _ship.ShipFight.rockets.UsedEvent += RocketUsedHandler;
+        _ship.ShipFight.mines.UsedEvent += MineUsedHandler;
+
+        // Rebuilt or cleared on every run, so destroyers from an earlier run are not kept.
+        if (_destroyers == null)
+        {
+            _destroyers = new List<IDestroyer>();
+        }
+        else
+        {
+            _destroyers.Clear();
+        }
+    }
+
+    public override bool IsConditionFulfill()
+    {
+        return _killed;
+    }
+
+    private void HandleDealtDamadgeEvent(object sender, DamadgeDealtEventArgs e)
+    {
+        //set flag only if somebody destory nonMine ShipPart
+        if (e.Target is TrackMine)
+        {
+            return;
+        }
+        if (e.Target.HP <= 0)
+        {
+            _killed = true;
+        }
+    }
+
+    /// <summary>
+    /// Subscribes to each fired rocket's damage event and keeps it to be removed in
+    /// FinalizeCondition.
+    /// </summary>
+    private void RocketUsedHandler(IDestroyer destroyer)
+    {
+        destroyer.DealtDamadgeEvent += HandleDealtDamadgeEvent;
+        _destroyers.Add(destroyer);
+    }
+
+    public override void FinalizeCondition()
+    {
+        _ship.ShipFight.gun.DealtDamadgeEvent -= HandleDealtDamadgeEvent;
+        _ship.ShipFight.mines.UsedEvent -= MineUsedHandler;
+        _ship.ShipFight.rockets.UsedEvent -= RocketUsedHandler;
+
+        // Unsubscribes every projectile fired during the task so that none can set the flag later.
+        foreach (var idestroyer in _destroyers)
+        {
+            idestroyer.DealtDamadgeEvent -= HandleDealtDamadgeEvent;
+        }
+        _destroyers.Clear();
+    }
+
+    private void MineUsedHandler(IDestroyer destroyer)
+    {
+        destroyer.DealtDamadgeEvent += HandleDealtDamadgeEvent;
+        _destroyers.Add(destroyer);
+    }
+}

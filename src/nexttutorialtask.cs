@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class NextTutorialTask : TutorialAction
+{
+    public override void Execute()
+    {
+        GameManager.Instance.TutorialManager.NextTask();
+    }
+}

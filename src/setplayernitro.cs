@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SetPlayerNitro : TutorialAction
+{
+    public int Nitros;
+
+    public override void Execute()
+    {
+        var ship = (PlayerShip)UnityEngine.Object.FindObjectOfType(typeof(PlayerShip));
+
+        if (ship != null)
+        {
+            ship.ShipMovement.mode.Nitros = Nitros;
+        }
+    }
+}

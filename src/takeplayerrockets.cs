@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class TakePlayerRockets : TutorialAction
+{
+    public int Ammo;
+
+    public override void Execute()
+    {
+        var ship = (PlayerShip)UnityEngine.Object.FindObjectOfType(typeof(PlayerShip));
+
+        if (ship != null)
+        {
+            ship.ShipFight.rockets.Ammo -= Ammo;
+        }
+    }
+}

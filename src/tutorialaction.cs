@@ -1,0 +1,9 @@
+using System;
+
+[Serializable]
+public class TutorialAction
+{
+    public virtual void Execute()
+    {
+    }
+}
