@@ -149,7 +149,7 @@ public abstract class AMultiplayerObject : MonoBehaviour
     /// </summary>
     /// <param name="functionName">Function name</param>
     /// <param name="parameters">Function parameters</param>
-    public void CallRemoteFunction(string functionName, object[] parameters)
+    public void CallRemoteFunction(string functionName, params object[] parameters)
     {
         // The call is sent to the remote peers and also applied locally, so every client runs it.
         GameManager.Instance.server.MultiplayerGame.RPC(OwnerId, ObjectId, functionName, parameters);

@@ -66,6 +66,13 @@ public abstract class ARace
 
 	public abstract string[] getQuickShopFilters();
 
+	// Subclasses look scene objects up as a MonoBehaviour would.
+	protected static UnityEngine.Object FindObjectOfType(Type type) { return UnityEngine.Object.FindObjectOfType(type); }
+
+	protected static UnityEngine.Object[] FindObjectsOfType(Type type) { return UnityEngine.Object.FindObjectsOfType(type); }
+
+	protected static T[] FindObjectsOfType<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
+
 	public virtual void MakeMaster()
 	{
 	}

@@ -1,8 +1,5 @@
-using Analytics;
-using GameUtils;
 using System;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// Keeps separate bought, enabled and key state for single and multiplayer. Which set is used

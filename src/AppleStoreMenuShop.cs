@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [Serializable]
-public class AppleStoreMenuShop : GameUtils.MenuShop 
+public class AppleStoreMenuShop : MenuShop 
 {
 	private bool	transactionPending = false;
 
@@ -27,9 +27,9 @@ public class AppleStoreMenuShop : GameUtils.MenuShop
 		base.init ();
 		Debug.Log ("AppleStoreMenuShop.init");
 		AllowedMoneys.Clear ();
-		// The iOS build gets its own product IDs, and every other deploy type gets the "world"
+		// The ChinaF2P build gets its own product IDs, and every other deploy type gets the "world"
 		// set.
-		if (GameManager.Instance.GameDeployType == GameType.IOS) 
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P) 
 		{
 					AllowedMoneys.Add ("ios1");
 					AllowedMoneys.Add ("ios2");

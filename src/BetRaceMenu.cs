@@ -139,8 +139,8 @@ public class BetRaceMenu : RefreshAfterActivate
             MultiplayerTrackSlot slot = go.GetComponent<MultiplayerTrackSlot>();
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
             slot.TrackIndex = i;
             // go and slot are loop locals, so each closure points at its own track slot.
             var selectTrack = new System.Action(() =>

@@ -72,10 +72,10 @@ public class CareerMenu : RefreshAfterActivate
 			}
 
 			LeagueSlots.Add(slot);
-			// Free-to-play prices use the default number format; other builds use "N0", so 12500
+			// ChinaF2P prices use the default number format; other builds use "N0", so 12500
 			// shows as "12,500".
-			LeagueSlots[i].SoftMoneyCostLabel.text = GameManager.Instance.singlePlayer.career.cups[i].softPrice.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0");
-			LeagueSlots[i].HardMoneyCostLabel.text = GameManager.Instance.singlePlayer.career.cups[i].hardPrice.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0");
+			LeagueSlots[i].SoftMoneyCostLabel.text = GameManager.Instance.singlePlayer.career.cups[i].softPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+			LeagueSlots[i].HardMoneyCostLabel.text = GameManager.Instance.singlePlayer.career.cups[i].hardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 			foreach (UILabel slotLabel in LeagueSlots[i].LeagueNameLabels)
 			{
 				slotLabel.SetLocalizedText(GameManager.Instance.singlePlayer.career.cups[i].cupName);
@@ -178,13 +178,13 @@ public class CareerMenu : RefreshAfterActivate
 	}
 
 	/// <summary>
-	/// Free-to-play: a locked cup can only be bought when the previous one is unlocked, so
+	/// ChinaF2P: a locked cup can only be bought when the previous one is unlocked, so
 	/// leagueIndex 0 must already be unlocked or cups[-1] throws. Other builds show the "finish
 	/// previous league" notice for locked cups.
 	/// </summary>
 	public void StartLeague(int leagueIndex)
 	{
-		if (GameManager.Instance.GameDeployType == GameType.FreeToPlay)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			if (!GameManager.Instance.singlePlayer.career.cups[leagueIndex].IsUnlocked && GameManager.Instance.singlePlayer.career.cups[leagueIndex - 1].IsUnlocked)
 			{
@@ -198,9 +198,9 @@ public class CareerMenu : RefreshAfterActivate
 						}
 					},
 					() => { }, BuyLeagueMessage,
-					GameManager.Instance.singlePlayer.career.cups[leagueIndex].hardPrice.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0"),
-					GameManager.Instance.singlePlayer.career.cups[leagueIndex].softPrice.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0"),
-					"h", GameManager.Instance.GameDeployType == GameType.FreeToPlay && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
+					GameManager.Instance.singlePlayer.career.cups[leagueIndex].hardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0"),
+					GameManager.Instance.singlePlayer.career.cups[leagueIndex].softPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0"),
+					"h", GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
 			}
 			else if (GameManager.Instance.singlePlayer.career.cups[leagueIndex].IsUnlocked)
 			{

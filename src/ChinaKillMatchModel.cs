@@ -106,9 +106,9 @@ public class ChinaKillMatchModel : AModeModel
 	private void HandleGameCreated(object sender, EventArgs e)
 	{
 		this.bonusGiven = false;
-		if (GameManager.Instance.GameDeployType == GameDeployType.Awards)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
-			// The entry fee is charged only in the Awards deploy type, and the balance is clamped
+			// The entry fee is charged only in the ChinaF2P deploy type, and the balance is clamped
 			// at zero rather than going negative.
 			GameManager.Instance.player.BigPoints -= this.GetDifficultyCost();
 			if (GameManager.Instance.player.BigPoints < 0)
@@ -148,7 +148,7 @@ public class ChinaKillMatchModel : AModeModel
 
 	public override int getRaceHardPrize(int place)
 	{
-		if (GameManager.Instance.GameDeployType == GameDeployType.Awards && place == 1)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P && place == 1)
 		{
 			return this.GetDifficultyPrize();
 		}
@@ -156,11 +156,11 @@ public class ChinaKillMatchModel : AModeModel
 	}
 
 	/// <summary>
-	/// In Awards builds this returns -1 for every place, otherwise 0.
+	/// In ChinaF2P builds this returns -1 for every place, otherwise 0.
 	/// </summary>
 	public override int getRaceSoftPrize(int place)
 	{
-		if (GameManager.Instance.GameDeployType == GameDeployType.Awards)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			return -1;
 		}
@@ -168,13 +168,13 @@ public class ChinaKillMatchModel : AModeModel
 	}
 
 	/// <summary>
-	/// In Awards builds only the first-place prize is paid, guarded by bonusGiven; otherwise base
+	/// In ChinaF2P builds only the first-place prize is paid, guarded by bonusGiven; otherwise base
 	/// scoring and best place apply.
 	/// </summary>
 	public override void checkScore()
 	{
 		int num = 0;
-		if (GameManager.Instance.GameDeployType == GameDeployType.Awards)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			if (!this.bonusGiven && this.RaceRules.Player.Stats.Place == 1)
 			{

@@ -16,7 +16,7 @@ public class ChooseLanguageMenu : MonoBehaviour
 
         // The CHINA deploy skips language choice: the choice is recorded as made and the game
         // starts from Awake.
-        if (GameManager.Instance.GameDeployType == GameDeployTypes.CHINA) {
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P) {
             PreferencesWrapper.savePropery("WasLanguageSelected", true);
             GameManager.Instance.StartGame();
         }

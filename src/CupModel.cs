@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 
 using System.Xml.Serialization;
-using AssemblyCSharp;
 
 
 /// <summary>

@@ -28,8 +28,8 @@ public class CupRacesWindow : RefreshAfterActivate
         // Needs a current cup; with none, currentCup is null and the first access throws.
         CupModel currentCup = GameManager.Instance.singlePlayer.career.CurrentCup;
         
-        HardPrizeLabel.text = currentCup.hardPrize.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0");
-        SoftPrizeLabel.text = currentCup.softPrize.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0");
+        HardPrizeLabel.text = currentCup.hardPrize.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+        SoftPrizeLabel.text = currentCup.softPrize.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 
         // Destroys the old rows at once so the grid repositions only the new ones.
         for (int i = 0; i < _races.Count(); i++ )

@@ -61,7 +61,7 @@ public class CupRanking : RefreshAfterActivate
             {
                 NameLabels[i].text = scoreboard[i].getProfileName();
                 PlaceLabels[i].SetActive(true);
-                PointsLabels[i].text = scoreboard[i].LeaguePoints.ToString(GameManager.Instance.GameDeployType == GameType.FreeToPlay ? string.Empty : "N0");
+                PointsLabels[i].text = scoreboard[i].LeaguePoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
             }
         }
 

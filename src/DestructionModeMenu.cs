@@ -60,8 +60,8 @@ public class DestructionModeMenu : RefreshAfterActivate
             slot.SetTrackName(track.TrackDisplayedName);
             // The CHINA deploy shows the plain number; others use N0, a thousands separator with
             // no decimals, such as 12,500.
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString(GameManager.Instance.GameDeployType == GameDeployTypes.CHINA ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString(GameManager.Instance.GameDeployType == GameDeployTypes.CHINA ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
             slot.SetStarLevel(GameManager.Instance.singlePlayer.destructionRaceModel.TrackComponents[i].RaceStars);
             // When the whole game is demo locked every slot is drawn unlocked; access is then
             // controlled by the button lock below.
@@ -137,9 +137,9 @@ public class DestructionModeMenu : RefreshAfterActivate
     {
         // Outside the CHINA simple version, locked tracks cannot be bought and can only be won, so
         // an info popup is shown.
-        if (!track.IsUnlocked && ((GameManager.Instance.GameDeployType != GameDeployTypes.CHINA) || !GameManager.Instance.IsSimpleVersion)) {
+        if (!track.IsUnlocked && ((GameManager.Instance.GameDeployType != GameType.ChinaF2P) || !GameManager.Instance.IsSimpleVersion)) {
 			InfoWindow.ShowLocalizedPopup(() => { return; }, WinCupToUnlock, "ok");
-		} else if (GameManager.Instance.GameDeployType == GameDeployTypes.CHINA && GameManager.Instance.IsSimpleVersion) {
+		} else if (GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.IsSimpleVersion) {
 			MainMenu.PopupWindow.ShowLocalizedPopup(() => {
 				if (track.buy()) {
 					// After a successful purchase the slot is found by the track's position in the

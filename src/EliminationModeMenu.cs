@@ -58,8 +58,8 @@ public class EliminationModeMenu : RefreshAfterActivate
             slot.SetTrackName(track.TrackDisplayedName);
             // The CHINA deploy uses default number formatting; other deploys use N0, such as
             // 12,500.
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString(GameManager.Instance.GameDeployType == GameDeployTypes.CHINA ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString(GameManager.Instance.GameDeployType == GameDeployTypes.CHINA ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
             slot.SetStarLevel(GameManager.Instance.singlePlayer.eliminationRaceModel.TrackComponents[i].RaceStars);
             // In a demo-locked game every slot looks unlocked; the button lock below blocks the
             // demo-locked ones.
@@ -131,9 +131,9 @@ public class EliminationModeMenu : RefreshAfterActivate
     {
 		// Cup unlock applies except in the CHINA simple version, where tracks are sold for
 		// diamonds after confirmation.
-		if (!track.IsUnlocked && ((GameManager.Instance.GameDeployType != GameDeployTypes.CHINA) || !GameManager.Instance.IsSimpleVersion)) {
+		if (!track.IsUnlocked && ((GameManager.Instance.GameDeployType != GameType.ChinaF2P) || !GameManager.Instance.IsSimpleVersion)) {
 			InfoWindow.ShowLocalizedPopup(() => { return; }, WinCupToUnlock, "ok");
-		} else if (GameManager.Instance.GameDeployType == GameDeployTypes.CHINA && GameManager.Instance.IsSimpleVersion) {
+		} else if (GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.IsSimpleVersion) {
 			MainMenu.PopupWindow.ShowLocalizedPopup(() => {
 				if (track.buy()) {
 					// The slot lookup relies on TrackIndex matching the track's index in

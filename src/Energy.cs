@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using HighlightingSystem;
 
 /// <summary>
 /// Ship health, shields, aim markers, hit effects, destruction and respawn.
@@ -586,10 +585,10 @@ public class Energy : MonoBehaviour, IDestructable
 	{
         yield return new WaitForSeconds(respawnDelayTime);
 
-        // The Kongregate build with no multiplayer uses chinaRespawn for the player ship. All
+        // The ChinaF2P build with no multiplayer uses chinaRespawn for the player ship. All
         // other cases run the respawn coroutine.
         if (!GameManager.Instance.multiplayer.IsActive &&
-            GameManager.Instance.GameDeployType == GameDeployType.Kongregate &&
+            GameManager.Instance.GameDeployType == GameType.ChinaF2P &&
             null != GetComponent<PlayerShip>())
         {
             respawns.chinaRespawn();

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Analytics;
-using GameUtils;
 
 /// <summary>
 /// Money pack that turns hard currency into soft when its purchase is consumed. Calling buy does
@@ -16,8 +14,8 @@ public class ExchangeableMoneyItem : MoneyItem
 
 	protected override void consumeEvent(string id, bool success)
 	{
-		// The exchange is applied only on iOS and only for a successful consume of this item's id.
-		if(GameManager.Instance.GameDeployType == GameType.IOS)
+		// The exchange is applied only in ChinaF2P and only for a successful consume of this item's id.
+		if(GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			if(this.id == id && success)
 			{

@@ -145,10 +145,10 @@ public class GameCenterMatchMenu:RefreshAfterActivate
 			MultiplayerTrackSlot slot = go.GetComponent<MultiplayerTrackSlot>();
 			slot.SetTrackSprite(track.TrackSpriteName);
 			slot.SetTrackName(track.TrackDisplayedName);
-			// WorldFree builds show plain numbers; other builds use "N0" group separators, so
+			// ChinaF2P builds show plain numbers; other builds use "N0" group separators, so
 			// 12000 becomes "12,000" in an en-US culture.
-			slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
-			slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
+			slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+			slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 			slot.TrackIndex = i;
 			// Each closure captures its own slot and go, because they are declared inside the loop
 			// body.
@@ -233,8 +233,8 @@ public class GameCenterMatchMenu:RefreshAfterActivate
 		int hardPrize = 0;
 		int softPrize = 0;
 		GameManager.Instance.multiplayer.GameCenter.GetFirstPrize(out hardPrize, out softPrize);
-		SoftPrize.text = softPrize.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
-		HardPrize.text = hardPrize.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
+		SoftPrize.text = softPrize.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+		HardPrize.text = hardPrize.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 	}
 
 	/// <summary>

@@ -164,7 +164,7 @@ public class GarageMenu : RefreshAfterActivate
 
         ShipNameLabel.SetLocalizedText(player.getShipProfile().shipName);
 	    
-		if(GameManager.Instance.GameDeployType == GameType.WorldFree)
+		if(GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 			AdditionalName.SetLocalizedText(player.getShipProfile().shipAdditionalName);
 		else
 			AdditionalName.gameObject.SetActive(false);
@@ -177,8 +177,8 @@ public class GarageMenu : RefreshAfterActivate
 	    BuyBtn.gameObject.SetActive(!player.IsUnlocked);
 	    PriceRoot.SetActive(!player.IsUnlocked);
 
-        SoftPrice.text = player.SoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
-        HardPrice.text = player.HardPrice.ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0");
+        SoftPrice.text = player.SoftPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+        HardPrice.text = player.HardPrice.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 
         var upgrades = GameManager.Instance.player.Selected.Upgrades;
 
@@ -300,10 +300,10 @@ public class GarageMenu : RefreshAfterActivate
                     PrevShipBtn.enabled = true;
                 }
                 , FormatUpgradeMessage
-                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getHardPrice().ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0")
-                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getSoftPrice().ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0")
+                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getHardPrice().ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0")
+                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getSoftPrice().ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0")
                 , "h"
-                ,  GameManager.Instance.GameDeployType == GameType.WorldFree && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
+                ,  GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
         }
     }
 
@@ -340,10 +340,10 @@ public class GarageMenu : RefreshAfterActivate
                     PrevShipBtn.enabled = true;
                 }
                 , FormatUpgradeMessage
-                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getHardPrice().ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0")
-                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getSoftPrice().ToString(GameManager.Instance.GameDeployType == GameType.WorldFree ? string.Empty : "N0")
+                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getHardPrice().ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0")
+                , GameManager.Instance.player.Selected.Upgrades[upgradeId].getSoftPrice().ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0")
                 , "h"
-                , GameManager.Instance.GameDeployType == GameType.WorldFree && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
+                , GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.multiplayer.IsActive ? "h" : "s");
         }
     }
 }

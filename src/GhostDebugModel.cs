@@ -1,5 +1,4 @@
 using System;
-using MiniJSON;
 
 [Serializable]
 public class GhostDebugModel : AModeModel

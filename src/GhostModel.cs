@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using ExitGames.Client.Photon;
-using MiniJSON;
 
 [Serializable]
 public class GhostModel : AModeModel

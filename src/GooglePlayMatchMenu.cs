@@ -172,10 +172,10 @@ public class GooglePlayMatchMenu : RefreshAfterActivate
             MultiplayerTrackSlot slot = go.GetComponent<MultiplayerTrackSlot>();
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
-            // The Local deploy type uses the default number format; all others use "N0", e.g.
+            // The ChinaF2P deploy type uses the default number format; all others use "N0", e.g.
             // 12500 shows as "12,500".
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
             slot.TrackIndex = i;
 
             // Shared by click and keyboard selection: stores the index, marks only the matching
@@ -258,8 +258,8 @@ public class GooglePlayMatchMenu : RefreshAfterActivate
         int fh;
         int fs;
         GameManager.Instance.multiplayer.GooglePlayModel.GetFirstPrize(out fh, out fs);
-        SoftPrize.text = fs.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
-        HardPrize.text = fh.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+        SoftPrize.text = fs.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+        HardPrize.text = fh.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
     }
 
     /// <summary>

@@ -1,9 +1,6 @@
-using Analytics;
-using GameUtils;
 using System;
 using System.Linq;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// An upgrade bought in levels. price[i] is the cost of going from level i to i+1, and

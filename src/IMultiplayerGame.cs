@@ -42,7 +42,7 @@ public interface IMultiplayerGame
     /// <param name="objectId">Object id.</param>
     /// <param name="functionName">Function name.</param>
     /// <param name="parameters">Parameters.</param>
-    void RPC(int ownerId, int objectId, string functionName, object[] parameters);
+    void RPC(int ownerId, int objectId, string functionName, params object[] parameters);
 
     /// <summary>
     /// Instantiates a new networkedObject with given component on the specified objectId.

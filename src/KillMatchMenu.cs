@@ -104,8 +104,8 @@ public class KillMatchMenu : RefreshAfterActivate
             MultiplayerTrackSlot slot = go.GetComponent<MultiplayerTrackSlot>();
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameType.Local == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameType.ChinaF2P == (int)GameManager.Instance.GameDeployType ? string.Empty : "N0");
             slot.TrackIndex = i;
 
 

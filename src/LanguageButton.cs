@@ -8,7 +8,7 @@ public class LanguageButton : MonoBehaviour
     /// -1 until Start matches a language code in the object's name.
     /// </summary>
     private int languageIndex = -1;
-    private int deployIndex = (int)GameType.TestWorld;
+    private int deployIndex = 4;
 
     private static string[] langs = new string[] { 
             "eng",

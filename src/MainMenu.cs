@@ -117,7 +117,7 @@ public class MainMenu : MonoBehaviour
 	public string welcomePrizeChinaMsg ="welcomeYouHaveBeenRewardedChina";
 	public string WelcomePrizeMsg {
 		get {
-			if(GameManager.Instance.GameDeployType == GameType.WorldDemo){
+			if(GameManager.Instance.GameDeployType == GameType.ChinaF2P){
 				return welcomePrizeChinaMsg;
 			}else{
 				return welcomePrizeMsg;
@@ -191,7 +191,7 @@ public class MainMenu : MonoBehaviour
 
         _nextRun = PreferencesWrapper.loadBoolPropery("FIRST_TIME_IN_SINGLE_MENU");
 
-		if(GameManager.Instance.GameDeployType == GameType.WorldDemo){
+		if(GameManager.Instance.GameDeployType == GameType.ChinaF2P){
 			_nextRun = true;
 		}
 
@@ -218,7 +218,7 @@ public class MainMenu : MonoBehaviour
         GameManager.Instance.player.InsufficientFounds += HandleInsufficientFounds;
 		GameManager.Instance.settings.QualityManager.SetQualityOfHierarchy (GarageSceneHierarchy);
 
-        if (GameManager.Instance.GameDeployType == GameType.WorldDemo)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             FacebookBtn.gameObject.SetActive(false);
             WeldedexGamesBtn.gameObject.SetActive(false);
@@ -923,11 +923,11 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     void HandleInsufficientFounds(object sender, InsuficientFoundsEventArgs e)
     {
-        if (GameManager.Instance.GameDeployType == GameType.WorldDemo)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             if (e.MissingSoftFounds > 0)
             {
-                // WorldDemo with missing coins: after confirmation, diamonds are exchanged first.
+                // ChinaF2P with missing coins: after confirmation, diamonds are exchanged first.
                 // The coins actually gained are measured from the balance, e.g. missing 3000,
                 // gained 2000, requiredSoft 1000.
                 PopupWindow.ShowLocalizedPopup(() =>

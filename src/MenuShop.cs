@@ -33,7 +33,7 @@ public class MenuShop : ShopWrapper
             items.Add(money);
         }
 
-        if ((GameManager.Instance.GameDeployType == GameDeployType.CHINA))
+        if ((GameManager.Instance.GameDeployType == GameType.ChinaF2P))
         {
             foreach (ExchangeableMoneyItem exchangeable in GameManager.Instance.MicropaymentsManager.exchangeablePacks)
             {
@@ -42,7 +42,7 @@ public class MenuShop : ShopWrapper
         }
         
         items.Add(unlockGame);
-        if ((GameManager.Instance.GameDeployType == GameDeployType.CHINA))
+        if ((GameManager.Instance.GameDeployType == GameType.ChinaF2P))
         {
             AllowedMoneys.Add("1");
             AllowedMoneys.Add("2");
@@ -112,7 +112,7 @@ public class MenuShop : ShopWrapper
 
     public string GetOptimalMoneyId(int requiredSoftMoney, int requiredHardMoney)
     {
-        if ((GameManager.Instance.GameDeployType == GameDeployType.CHINA))
+        if ((GameManager.Instance.GameDeployType == GameType.ChinaF2P))
         {
             return GetOptimalChinaMoneyId(requiredHardMoney);
         } else {

@@ -491,22 +491,3 @@ public class Movement : MonoBehaviour {
 		}
 	}
 }
-
-
-
-
-/**
- * Additional args for colision
- */
-public class ColisionEventArgs : EventArgs {
-	Collision collision;
-	
-	public ColisionEventArgs(Collision collision) {
-		this.collision = collision;
-	}
-	
-	public Collision e {
-		get { return collision; }
-		set { collision = value; }
-	}
-}

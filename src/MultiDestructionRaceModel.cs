@@ -1,5 +1,4 @@
 using UnityEngine;
-using DifficultLevel = Glow.Models.Shared.DifficultLevel;
 using System;
 
 /// <summary>

@@ -104,7 +104,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 
 	public string WelcomePrizeMsg {
 		get {
-			if(GameManager.Instance.GameDeployType == GameType.China)
+			if(GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 			{
 				return welcomePrizeChinaMsg;
 			}
@@ -225,7 +225,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 		GameManager.Instance.DemoLockManager.GameUnlocked += HandleGameUnlocked;
 
 		// Feedback button
-		if(GameManager.Instance.GameDeployType == GameType.China)
+		if(GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			FacebookBtn.gameObject.SetActive(false);
 			WeldedexGamesBtn.gameObject.SetActive(false);
@@ -484,7 +484,7 @@ public class MultiplayerMainMenu : MonoBehaviour
         };
 
 
-		if (GameManager.Instance.GameDeployType != GameType.China) {
+		if (GameManager.Instance.GameDeployType != GameType.ChinaF2P) {
 			TutorialBtn.OnButtonUp += () => {
 				_prevMenu = MultiplayerMenuSurvival.SubMenuType.Tutorial;
 				ChangeInputOnHierarchy(MainMenuRoot, false);
@@ -599,8 +599,8 @@ public class MultiplayerMainMenu : MonoBehaviour
 		};
 		
 		// Update UI values.
-		HardCashAmmountLabel.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0");
-		CashAmmountLabel.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0");
+		HardCashAmmountLabel.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+		CashAmmountLabel.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 		string username = RuntimeUtils.Normalize(GameManager.Instance.server.User.Username);
 		UsernameLabel.text = string.IsNullOrEmpty(username) ? "Player" : username;
 		
@@ -719,7 +719,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 	
 	void HandleInsufficientFounds (object sender, InsuficientFoundsEventArgs e)
 	{
-        if (GameManager.Instance.GameDeployType == GameType.China) {
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P) {
 
 			if(e.MissingSoftFounds > 0)
 			{
@@ -939,11 +939,11 @@ public class MultiplayerMainMenu : MonoBehaviour
     }
 
     private void HandleSmallPointsChanged(object sender, EventArgs e) {
-        CashAmmountLabel.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0");
+        CashAmmountLabel.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
     }
 
     private void HandleBigPointsChanged(object sender, EventArgs e) {
-        HardCashAmmountLabel.text = "" + GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0");
+        HardCashAmmountLabel.text = "" + GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 	}
 	
 	/// <summary>
@@ -1062,7 +1062,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 	
 	public void TryToUnlockGame()
 	{
-		if (GameManager.Instance.GameDeployType == GameType.China) {
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P) {
 			GameManager.Instance.shop.buyItem(GameManager.Instance.shop.unlockGame.getID());
 		} else {
 			PopupWindow.ShowLocalizedPopup(
@@ -1108,9 +1108,9 @@ public class MultiplayerMainMenu : MonoBehaviour
 			DailyPrizeMsg,
 			OkText, 
 			0,
-            500.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0"),
+            500.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0"),
             "h",
-            GameManager.Instance.GameDeployType == GameType.China ? "s" : "s"
+            GameManager.Instance.GameDeployType == GameType.ChinaF2P ? "s" : "s"
 		);
 	}
 	
@@ -1136,9 +1136,9 @@ public class MultiplayerMainMenu : MonoBehaviour
 				WelcomePrizeMsg,
 				OkText, 
 				0,
-                5000.ToString(GameManager.Instance.GameDeployType == GameType.China ? string.Empty : "N0"),
+                5000.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0"),
                 "h",
-                GameManager.Instance.GameDeployType == GameType.China ? "s" : "s"
+                GameManager.Instance.GameDeployType == GameType.ChinaF2P ? "s" : "s"
 			);
 			_nextRun = true;
 		} else {
@@ -1214,7 +1214,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 
 	
 	private void SugestTutorial() {
-		if (GameManager.Instance.GameDeployType != GameType.China) {
+		if (GameManager.Instance.GameDeployType != GameType.ChinaF2P) {
 			this.PopupWindow.ShowLocalizedPopup(
 				() => {
 					SwitchPrevMenu(_prevMenu, false);

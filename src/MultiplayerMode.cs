@@ -61,7 +61,7 @@ public class MultiplayerMode : AMode
 
 		// Kill and speed match models are initialised only for the CHINA deploy type; elsewhere
 		// they stay uninitialised.
-		if( GameManager.Instance.GameDeployType == GameDeployType.CHINA )
+		if( GameManager.Instance.GameDeployType == GameType.ChinaF2P )
 		{
 			killMatch.init();
 			speedMatch.init();

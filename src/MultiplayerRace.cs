@@ -205,7 +205,7 @@ public class MultiplayerRace : ARace
 				Debug.Log(string.Format("Create AI:{0}", i));
 				// Enemy profiles are reused in turn when more drivers are needed than profiles
 				// exist; slot numbers continue after the human players.
-				var ai = new MultiplayerAIProfile(GameManager.Instance.singlePlayer.Enemies[i % GameManager.Instance.singlePlayer.Enemies.Count()], GameManager.Instance.singlePlayer.diffLevels[GameManager.Instance.GameDeployType == GameDeployType.Eval ? 2 : 0], GameManager.Instance.server.MultiplayerGame.NumberOfPlayers + i);
+				var ai = new MultiplayerAIProfile(GameManager.Instance.singlePlayer.Enemies[i % GameManager.Instance.singlePlayer.Enemies.Count()], GameManager.Instance.singlePlayer.diffLevels[GameManager.Instance.GameDeployType == GameType.ChinaF2P ? 2 : 0], GameManager.Instance.server.MultiplayerGame.NumberOfPlayers + i);
 				ai.initCurrentShip();
 			}
 		}

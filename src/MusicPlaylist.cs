@@ -21,7 +21,7 @@ public class MusicPlaylist
 	{
 		get {
 			MusicTrack[] retVal = null;
-			if (GameManager.Instance.GameDeployType == GameDeployType.CHINA)
+			if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 			{
 				retVal = tracksForChina;
 			}

@@ -66,7 +66,7 @@ public class PlayerProfile : ARacerProfile, IDataComposite
 		
 		// Currency goes through the mode's saver only for the CHINA deploy type and through
 		// PreferencesWrapper elsewhere. The ship indices always use the mode saver.
-		if (GameManager.Instance.GameDeployType == GameDeployType.CHINA)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			smallPoints = dataSaver.loadIntPropery( "smallPoints" );
 			bigPoints = dataSaver.loadIntPropery( "bigPoints" );
@@ -102,7 +102,7 @@ public class PlayerProfile : ARacerProfile, IDataComposite
 				Debug.LogWarning( "Probowalo ustawic ujemna wartosc diamentow - resetujemy do 0" );
 			}
 			
-			if( GameManager.Instance.GameDeployType == GameDeployType.CHINA )
+			if( GameManager.Instance.GameDeployType == GameType.ChinaF2P )
 				dataSaver.savePropery( "bigPoints", bigPoints );
 			else
 				PreferencesWrapper.savePropery( "bigPoints", bigPoints );
@@ -132,7 +132,7 @@ public class PlayerProfile : ARacerProfile, IDataComposite
 				Debug.LogWarning( "Probowalo ustawic ujemna wartosc hajsu - resetujemy do 0" );
 			}
 			
-			if( GameManager.Instance.GameDeployType == GameDeployType.CHINA )
+			if( GameManager.Instance.GameDeployType == GameType.ChinaF2P )
 				dataSaver.savePropery( "smallPoints", smallPoints );
 			else
 				PreferencesWrapper.savePropery( "smallPoints", smallPoints );

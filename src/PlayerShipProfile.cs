@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Utils;
-using Analytics;
 
 /// <summary>
 /// Holds one ship's unlock flags, chosen skin and upgrades, with separate unlock state for single

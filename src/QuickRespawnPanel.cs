@@ -19,7 +19,7 @@ public class QuickRespawnPanel : MonoBehaviour
     {
         get
         {
-            if (GameManager.Instance.GameDeployType == GameType.China)
+            if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
             {
                 return formatMessageChina;
             }
@@ -101,7 +101,7 @@ public class QuickRespawnPanel : MonoBehaviour
                 GameManager.Instance.CurrentModel.quit(); 
             };
         }
-        if (GameManager.Instance.GameDeployType == GameType.China)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             // The hard price is used whenever it is above zero; otherwise the soft price and
             // currency type "s" are used.
@@ -118,7 +118,7 @@ public class QuickRespawnPanel : MonoBehaviour
 
         // The inner multiplayer check repeats the outer condition, so pausing and showing the
         // panel both happen only in single-player China builds.
-        if (GameManager.Instance.GameDeployType == GameType.China&&!GameManager.Instance.multiplayer.IsActive)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P&&!GameManager.Instance.multiplayer.IsActive)
         {
             if (!GameManager.Instance.multiplayer.IsActive)
             {
@@ -133,7 +133,7 @@ public class QuickRespawnPanel : MonoBehaviour
     }
     void HideRespawnPanel()
     {
-        if (GameManager.Instance.GameDeployType == GameType.China)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             GameManager.Instance.CurrentModel.RaceRules.Player.Hud.HideRespawnPanel();
         }
@@ -160,7 +160,7 @@ public class QuickRespawnPanel : MonoBehaviour
 
         // In China builds a soft-currency shortfall first offers an exchange from diamonds; itemId
         // then stays empty for the buyItem call below.
-        if (e.MissingSoftFounds > 0&&GameManager.Instance.GameDeployType==GameType.China)
+        if (e.MissingSoftFounds > 0&&GameManager.Instance.GameDeployType==GameType.ChinaF2P)
         {
             GameManager.Instance.CurrentModel.RaceRules.Player.Hud.WindowPopup.
                 ShowLocalizedPopup(ExchangeOptions, () =>{},

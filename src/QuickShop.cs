@@ -123,8 +123,8 @@ public class QuickShop : MonoBehaviour
 
 		GameManager.Instance.LevelLoadingEvent += HandleLevelLoadingEvent;
 
-		HardMoney.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.Normal ? string.Empty : "N0");
-		SoftMoney.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.Normal ? string.Empty : "N0");
+		HardMoney.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+		SoftMoney.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.Shields += StartShields;
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.Nitros += StartNitros;
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.Ammo += StartGun;
@@ -133,39 +133,39 @@ public class QuickShop : MonoBehaviour
 
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.ShieldAmountEvent += delegate(int amount) {
 			Shields = amount;
-			ShieldsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxShields.ToString ());
+			ShieldsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxShields.ToString ());
 			DeactivateBuyButtonIfNecessary();
 		};
 
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.NitroAmountEvent += delegate(int amount) {
 			Nitros = amount;
-			NitrosAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxNitros.ToString ());
+			NitrosAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxNitros.ToString ());
 			DeactivateBuyButtonIfNecessary();
 		};
 
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.rockets.AmmoChangeEvent += delegate(int amount) {
 			Rockets = amount;
-			RocketsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxRockets.ToString ());
+			RocketsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxRockets.ToString ());
 			DeactivateBuyButtonIfNecessary();
 		};
 
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.AmmoChangeEvent += delegate(int amount) {
 			Gun = amount;
-			GunAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxGun.ToString ());
+			GunAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxGun.ToString ());
 			DeactivateBuyButtonIfNecessary();
 		};
 
 		GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.mines.AmmoChangeEvent += delegate(int amount) {
 			Mines = amount;
-			MinesAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxMines.ToString ());
+			MinesAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", amount.ToString ()) : string.Format ("({0})/{1}", amount.ToString (), MaxMines.ToString ());
 			DeactivateBuyButtonIfNecessary();
 		};
 
-		ShieldsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.Shields.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.Shields.ToString (), MaxShields.ToString ());
-		NitrosAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.Nitros.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.Nitros.ToString (), MaxNitros.ToString ());
-		RocketsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.rockets.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.rockets.Ammo.ToString (), MaxRockets.ToString ());
-		GunAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.Ammo.ToString (), MaxGun.ToString ());
-		MinesAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.Normal ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.mines.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.mines.Ammo.ToString (), MaxMines.ToString ());
+		ShieldsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.Shields.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipEnergy.Shields.ToString (), MaxShields.ToString ());
+		NitrosAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.Nitros.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.mode.Nitros.ToString (), MaxNitros.ToString ());
+		RocketsAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.rockets.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.rockets.Ammo.ToString (), MaxRockets.ToString ());
+		GunAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.gun.Ammo.ToString (), MaxGun.ToString ());
+		MinesAmmountLabel.text = GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Format ("({0})", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.mines.Ammo.ToString ()) : string.Format ("({0})/{1}", GameManager.Instance.CurrentModel.RaceRules.Player.ShipFight.mines.Ammo.ToString (), MaxMines.ToString ());
 	}
 
 	void DeactivateBuyButtonIfNecessary()
@@ -204,7 +204,7 @@ public class QuickShop : MonoBehaviour
 			}
 		}
 
-		if( GameManager.Instance.GameDeployType == GameType.Normal && quickshop.moneys.Contains(item) )
+		if( GameManager.Instance.GameDeployType == GameType.ChinaF2P && quickshop.moneys.Contains(item) )
 		{
 			BuyButton.gameObject.SetActive(false);
 		}
@@ -218,12 +218,12 @@ public class QuickShop : MonoBehaviour
 
 	private void UpdateBigPoints (object sender, EventArgs e)
 	{
-		HardMoney.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.Normal ? string.Empty : "N0");
+		HardMoney.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 	}
 
 	void HandleInsufficientFounds (object sender, InsuficientFoundsEventArgs e)
 	{
-		if(e.MissingSoftFounds > 0 && GameManager.Instance.GameDeployType == GameType.Normal)
+		if(e.MissingSoftFounds > 0 && GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			GameManager.Instance.CurrentModel.RaceRules.Player.Hud.WindowPopup.ShowLocalizedPopup( () => {
 				
@@ -245,7 +245,7 @@ public class QuickShop : MonoBehaviour
 
 	private void UpdateSmallPoints (object sender, EventArgs e)
 	{
-		SoftMoney.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.Normal ? string.Empty : "N0");
+		SoftMoney.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 	}
 
 	private void HandleLevelLoadingEvent (object sender, EventArgs e)

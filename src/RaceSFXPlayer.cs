@@ -205,11 +205,11 @@ public class RaceSfxPlayer : MonoBehaviour
 	}//END ############################################### playSound
 	
 	
-	public void playInterruptedSound(AudioClip clip, float vol, bool importent) {
+	public void playInterruptedSound(AudioClip clip, float vol, bool importent = false) {
 		playSound(clip, vol, importent);
 	}//END ##################################### playInterruptedSound
 	
-	public void playIContinuedSound(AudioClip clip, float vol, bool importent) {
+	public void playIContinuedSound(AudioClip clip, float vol, bool importent = false) {
 		playSound(clip, vol, importent);
 	}//END ##################################### playInterruptedSound
 

@@ -82,9 +82,9 @@ public class RespawnHolder {
     private void updateRespawning()
     {
         int intCounter = 0;
-        if (GameManager.Instance.GameDeployType == ApplicationController.GameDeploy.multiplayer)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
-            // In multiplayer the counter is pinned at int.MaxValue and this handler never ends the
+            // In ChinaF2P the counter is pinned at int.MaxValue and this handler never ends the
             // countdown itself.
             intCounter = int.MaxValue;
         }
@@ -100,7 +100,7 @@ public class RespawnHolder {
 
         updateIntCounter = intCounter;
 
-        if (GameManager.Instance.GameDeployType == ApplicationController.GameDeploy.multiplayer) return;
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P) return;
 
         if (Time.realtimeSinceStartup - updateRespawnStart < respawnTime) return;
         updateHandler.OnUpdate -= updateRespawning;
@@ -124,7 +124,7 @@ public class RespawnHolder {
         if (respawnCounting) yield break;
         respawnCounting = true;
 
-        if (GameManager.Instance.GameDeployType == ApplicationController.GameDeploy.multiplayer
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P
             && !GameManager.Instance.multiplayer.IsActive)
         {
             int intCounter = Mathf.CeilToInt(respawnTime);

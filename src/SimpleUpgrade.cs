@@ -1,9 +1,6 @@
-using Analytics;
-using GameUtils;
 using System;
 using System.Linq;
 using UnityEngine;
-using Utils;
 
 /// <summary>
 /// An upgrade bought in one step. Unlike GradualUpgrade.buy, this buy does not stop early when the

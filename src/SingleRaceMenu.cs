@@ -137,8 +137,8 @@ public class SingleRaceMenu : RefreshAfterActivate {
             slot.TrackIndex = i;
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.Free ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.Free ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].HardPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.ChinaF2P ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].SoftPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.ChinaF2P ? string.Empty : "N0");
             slot.SetStarLevel(GameManager.Instance.singlePlayer.singleRaceModel.TrackComponents[i].RaceStars);
             // While the demo lock is on, every slot is drawn unlocked; the demo lock is enforced
             // by Button.Lock and the select handler instead.
@@ -311,9 +311,9 @@ public class SingleRaceMenu : RefreshAfterActivate {
 
         // Outside the simple Free build, locked tracks cannot be bought and only show the win-cup
         // message.
-        if (!track.IsUnlocked && (GameManager.Instance.GameDeployType != GameType.Free || !GameManager.Instance.IsSimpleVersion)) {
+        if (!track.IsUnlocked && (GameManager.Instance.GameDeployType != GameType.ChinaF2P || !GameManager.Instance.IsSimpleVersion)) {
             InfoWindow.ShowLocalizedPopup(StartButtonUnblock, WinCupToUnlock, "ok");
-        } else if (GameManager.Instance.GameDeployType == GameType.Free && GameManager.Instance.IsSimpleVersion) {
+        } else if (GameManager.Instance.GameDeployType == GameType.ChinaF2P && GameManager.Instance.IsSimpleVersion) {
             MainMenu.PopupWindow.ShowLocalizedPopup(() => {
                 bool buy = track.buy();
                 if (buy) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DifficultLevel = Glow.Models.Shared.DifficultLevel;
 using System;
 using System.Linq;
 
@@ -64,12 +63,12 @@ public class SingleRaceModel : AModeModel {
     }
 
     /// <summary>
-    /// Only World builds give 50 hard currency, and only for first place; checkScore adds the same
+    /// Only ChinaF2P builds give 50 hard currency, and only for first place; checkScore adds the same
     /// amount.
     /// </summary>
     public override int getRaceHardPrize(int place)
     {
-        if (GameManager.Instance.GameDeployType == GameType.World)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             if (place == 1)
             {
@@ -191,10 +190,10 @@ public class SingleRaceModel : AModeModel {
 
 	
 	/// <summary>
-	/// Extra 50 hard currency for a win in World builds, before the base scoring.
+	/// Extra 50 hard currency for a win in ChinaF2P builds, before the base scoring.
 	/// </summary>
 	public override void checkScore(){
-        if (GameManager.Instance.GameDeployType == GameType.World)
+        if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             if (RaceRules.Player.Stats.Place == 1)
             {

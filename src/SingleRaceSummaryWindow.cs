@@ -108,10 +108,10 @@ public class SingleRaceSummaryWindow : MonoBehaviour
 
         AddedSoft.text = string.Format("+{0}", addedSoft);
         AddedHard.text = string.Format("+{0}", addedHard);
-        // Configuration deploys print raw totals, while every other build uses N0 grouping, for
+        // ChinaF2P deploys print raw totals, while every other build uses N0 grouping, for
         // example 12345 becomes "12,345".
-        TotalSoft.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == DevelopmentManager.DevelopmentDeployType.Configuration ? string.Empty : "N0");
-        TotalHard.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == DevelopmentManager.DevelopmentDeployType.Configuration ? string.Empty : "N0");
+        TotalSoft.text = GameManager.Instance.player.SmallPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
+        TotalHard.text = GameManager.Instance.player.BigPoints.ToString(GameManager.Instance.GameDeployType == GameType.ChinaF2P ? string.Empty : "N0");
 
         if (race is SingleRace)
         {
@@ -193,8 +193,8 @@ public class SingleRaceSummaryWindow : MonoBehaviour
         }
         NamesGrid.Reposition();
 
-        // The hard-currency row is shown only to a first-place player in a Configuration deploy.
-        if (race.Player.Stats.Place == 1 && GameManager.Instance.GameDeployType == DevelopmentManager.DevelopmentDeployType.Configuration)
+        // The hard-currency row is shown only to a first-place player in a ChinaF2P deploy.
+        if (race.Player.Stats.Place == 1 && GameManager.Instance.GameDeployType == GameType.ChinaF2P)
         {
             AddedHard.transform.parent.gameObject.SetActive(true);
         }

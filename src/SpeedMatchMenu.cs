@@ -107,8 +107,8 @@ public class SpeedMatchMenu : RefreshAfterActivate {
 
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
-            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.Free ? string.Empty : "N0");
-            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.Free ? string.Empty : "N0");
+            slot.HardCostLabel.text = GameManager.Instance.tracks[i].multiplayerHardPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.ChinaF2P ? string.Empty : "N0");
+            slot.SoftCostLabel.text = GameManager.Instance.tracks[i].multiplayerSoftPrice.ToString((int)GameManager.Instance.GameDeployType == (int)GameType.ChinaF2P ? string.Empty : "N0");
             slot.TrackIndex = i;
             // Unlocked state is set again below from track.isUnlocked, which overrides this call.
             slot.SetUnlocked(true);

@@ -18,9 +18,9 @@ public class StatsPanel : MonoBehaviour
 
 	private void Start()
 	{
-		// The table is only filled for the GLOW deploy type; otherwise the labels keep whatever
+		// The table is only filled for the ChinaF2P deploy type; otherwise the labels keep whatever
 		// text they had.
-		if (GameManager.Instance.GameDeployType == GameDeployType.GLOW)
+		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 			this.Refresh();
 	}
 

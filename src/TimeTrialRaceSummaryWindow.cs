@@ -39,10 +39,10 @@ public class TimeTrialRaceSummaryWindow : MonoBehaviour
         AddedSoft.text = string.Format("+{0}", race.Player.SmallPoints);
         AddedHard.text = "+0";
         // The running total adds the race's coins to the stored balance, so it is shown before
-        // those coins are credited; the World build prints the raw number, others use "N0"
+        // those coins are credited; the ChinaF2P build prints the raw number, others use "N0"
         // thousands separators.
-        TotalSoft.text = (race.Player.SmallPoints + GameManager.Instance.player.SmallPoints).ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
-        TotalHard.text = GameManager.Instance.player.BigPoints.ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
+        TotalSoft.text = (race.Player.SmallPoints + GameManager.Instance.player.SmallPoints).ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
+        TotalHard.text = GameManager.Instance.player.BigPoints.ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
         Star.SetStarLevel(GameManager.Instance.CurrentModel.CurrentTrackComponent.RaceStars);
         BestLapTimeLabel.text = this.FormatTime(((TimeRace)GameManager.Instance.CurrentModel.RaceRules).BestLapTime);
         TotalTimeLabel.text = this.FormatTime(GameManager.Instance.CurrentModel.RaceRules.Player.Stats.TotalTime);

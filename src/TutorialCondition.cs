@@ -22,6 +22,15 @@ public class TutorialCondition {
 		return true;
 	}
 
+	// Conditions look scene objects up as a MonoBehaviour would.
+	protected static UnityEngine.Object FindObjectOfType(Type type) {
+		return UnityEngine.Object.FindObjectOfType(type);
+	}
+
+	protected static UnityEngine.Object[] FindObjectsOfType(Type type) {
+		return UnityEngine.Object.FindObjectsOfType(type);
+	}
+
 	public virtual void InitializeCondition() {
 	}
 

@@ -41,8 +41,8 @@ public class VersusRaceSummaryWindow : MonoBehaviour
         };
         AddedSoft.text = string.Format("+ {0}", race.Player.SmallPoints);
         AddedHard.text = "+ 0";
-        TotalSoft.text = (race.Player.SmallPoints + GameManager.Instance.player.SmallPoints).ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
-        TotalHard.text = GameManager.Instance.player.BigPoints.ToString((GameManager.Instance.GameDeployType == GameType.World) ? string.Empty : "N0");
+        TotalSoft.text = (race.Player.SmallPoints + GameManager.Instance.player.SmallPoints).ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
+        TotalHard.text = GameManager.Instance.player.BigPoints.ToString((GameManager.Instance.GameDeployType == GameType.ChinaF2P) ? string.Empty : "N0");
         this.ShowForVersus((VersusRace)race);
     }
 
@@ -52,8 +52,8 @@ public class VersusRaceSummaryWindow : MonoBehaviour
         // race.Ships holds.
         Ship[] array = Enumerable.ToArray<Ship>(Enumerable.OrderBy<Ship, int>(race.Ships, (Ship s) => s.Stats.Place));
         ResultLabel.SetLocalizedText((race.Player.Stats.Place != 1) ? this.PlayerLostText : this.PlayerWonText);
-        // The extra win label appears only in the World build and only for first place.
-        VersusWinLabel.gameObject.SetActive(GameManager.Instance.GameDeployType == GameType.World && race.Player.Stats.Place == 1);
+        // The extra win label appears only in the ChinaF2P build and only for first place.
+        VersusWinLabel.gameObject.SetActive(GameManager.Instance.GameDeployType == GameType.ChinaF2P && race.Player.Stats.Place == 1);
         for (int i = 0; i < array.Length; i++)
         {
             Ship ship = array[i];

@@ -1,0 +1,51 @@
+// Stand-in for NGUI's UIButtonKeyBinding (a key that presses and clicks its button), written for this project's callers.
+using UnityEngine;
+
+public class UIButtonKeyBinding : MonoBehaviour
+{
+    public KeyCode keyCode = KeyCode.None;
+    // This game's addition: a second key, for pad controllers.
+    public KeyCode PcController = KeyCode.None;
+
+    bool blocked;
+    bool pressed;
+
+    // This game's addition: while blocked, the keys are ignored.
+    public void Block()
+    {
+        blocked = true;
+        pressed = false;
+    }
+
+    public void Unblock()
+    {
+        blocked = false;
+    }
+
+    // Key down presses the button; key up releases it and, after a press it saw, clicks it.
+    void Update()
+    {
+        if (blocked) return;
+        if (Down(keyCode) || Down(PcController))
+        {
+            pressed = true;
+            UICamera.Notify(gameObject, "OnPress", true);
+        }
+        if (Up(keyCode) || Up(PcController))
+        {
+            UICamera.Notify(gameObject, "OnPress", false);
+            if (pressed) UICamera.Notify(gameObject, "OnClick", null);
+            pressed = false;
+        }
+    }
+
+    static bool Down(KeyCode k)
+    {
+        return k != KeyCode.None && Input.GetKeyDown(k);
+    }
+
+    static bool Up(KeyCode k)
+    {
+        return k != KeyCode.None && Input.GetKeyUp(k);
+    }
+}

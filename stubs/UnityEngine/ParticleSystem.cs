@@ -1,0 +1,44 @@
+// Stand-in for the Unity engine's ParticleSystem and ParticleEmitter (UnityEngine), written for this project's callers.
+namespace UnityEngine
+{
+    // No particles are made. A played system counts as playing until Stop, or, when it does not
+    // loop, until its duration has passed in Time.time. Defaults suit a one-shot effect.
+    public class ParticleSystem : Component
+    {
+        bool playing;
+        float startTime;
+
+        public bool loop { get; set; }
+        public float duration { get; set; } = 1f;
+
+        public bool isPlaying { get { return playing && (loop || Time.time - startTime < duration); } }
+
+        public void Play() { Play(true); }
+
+        public void Play(bool withChildren)
+        {
+            foreach (ParticleSystem ps in Affected(withChildren))
+            {
+                ps.playing = true;
+                ps.startTime = Time.time;
+            }
+        }
+
+        public void Stop() { Stop(true); }
+
+        public void Stop(bool withChildren)
+        {
+            foreach (ParticleSystem ps in Affected(withChildren)) ps.playing = false;
+        }
+
+        ParticleSystem[] Affected(bool withChildren)
+        {
+            return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+        }
+    }
+
+    public class ParticleEmitter : Component
+    {
+        public bool emit { get; set; } = true;
+    }
+}
