@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test gets a fresh engine and its own PlayerPrefs file; the game server stand-in runs once for all tests.
+public abstract class GameTest : IDisposable
+{
+    static GameServerApp server;
+    readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+
+    protected GameTest()
+    {
+        EngineHost.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
+    }
+
+    // A start of the game as the player makes it: the last run's objects are gone, its PlayerPrefs stay.
+    protected static GameManager StartGame()
+    {
+        EngineHost.Reset();
+        GameManager game = Boot.Create();
+        var photon = (PhotonServer)game.server;
+        if (server == null) server = GameServerApp.Start(photon.ServerAdress, photon.ApplicationName);
+        game.gameObject.SetActive(true);
+        return game;
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        File.Delete(prefs);
+    }
+}
