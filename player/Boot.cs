@@ -18,6 +18,8 @@ public static class Boot
             {
                 var entry = new LanguageToFiles();
                 SetField(entry, "language", code);
+                var text = Resources.Load<TextAsset>("lang_" + code);
+                if (text != null) ((List<TextAsset>)Field(entry, "files")).Add(text);
                 files.Add(entry);
             }
         });
@@ -40,12 +42,12 @@ public static class Boot
         single.destructionRaceModel.LapsPerTrack = laps;
         single.eliminationRaceModel.LapsPerTrack = laps;
         single.timeTrialModel.trackComponents = PerTrack<TimeTrialTrackComponent>(gm.tracks.Length);
-        single.DemoModel.DemoSceneName = "canyon";
+        single.DemoModel.DemoSceneName = "demo";
         single.enemies = new[] { new RacerProfile { name = "Duke", shipIndex = 1 }, new RacerProfile { name = "Vex", shipIndex = 0 } };
         gm.multiplayer.ghostDebug.trackComponents = PerTrack<GhostDebugTrackComponent>(gm.tracks.Length);
         gm.BenchmarkModel.BenchmarkTrack.trackIndex = 0;
         gm.DemoLockManager.UnlockedTracksIndexes = new[] { 0, 1 };
-        SetField(gm.playlist, "tracks", new[] { new MusicTrack { title = "Theme", path = "full/Theme" }, new MusicTrack { title = "Race", path = "full/Race" } });
+        SetField(gm.playlist, "tracks", new[] { Music("Theme"), Music("Race") });
 
         gm.MicropaymentsManager = EngineHost.CreateAsset<MicropaymentsManager>(m =>
         {
@@ -61,15 +63,28 @@ public static class Boot
             m.shields = Quick<ShieldItem>("shields", 150);
             m.respawns = Quick<QuickRespawnItem>("respawns", 300);
         });
+        Economy.Fill(gm);
 
         var tutorial = new GameObject("TutorialManager");
         tutorial.transform.parent = go.transform;
         gm.TutorialManagers = new[] { tutorial.AddComponent<TutorialManager>() };
-        gm.TutorialManagers[0].Tutorials = EngineHost.CreateAsset<TutorialContainer>(t => t.TutorialName = "Tutorial");
+        ExtraScenes.Fill(gm);
+
+        // The music source wakes after the GameManager, whose playlist and settings it reads.
+        var music = new GameObject("MusicPlayer");
+        music.transform.parent = go.transform;
+        music.AddComponent<AudioSource>();
+        music.AddComponent<MusicPlayer>();
 
         gm.LoadingScreenPrefab = EngineHost.CreatePrefab("LoadingScreen");
         Scenes.Fill(gm.LoadingScreenPrefab.AddComponent<LoadingScreen>());
         return gm;
+    }
+
+    // The playlist holds the clips of Resources/full; MusicPlaylist.init makes their paths.
+    static MusicTrack Music(string name)
+    {
+        return new MusicTrack { title = name, resource = Resources.Load<AudioClip>("full/" + name) };
     }
 
     static Track NewTrack(string name, bool unlocked)
@@ -79,7 +94,7 @@ public static class Boot
 
     static ShipProfile NewShip(string name)
     {
-        return new ShipProfile { shipName = name, ship = EngineHost.CreatePrefab(name), MultiplayerShip = EngineHost.CreatePrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
+        return new ShipProfile { shipName = name, ship = RaceScenes.ShipPrefab(name), MultiplayerShip = EngineHost.CreatePrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
     }
 
     static PlayerShipProfile NewPlayerShip(int index, bool unlocked, int softPrice)

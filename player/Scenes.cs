@@ -25,9 +25,11 @@ public static class Scenes
                 m.MultiplayerLoginMenuscene = GameManager.Instance.MultiplayerLoginMenuSceneName;
                 m.LoadingScreenPrefab = GameManager.Instance.LoadingScreenPrefab.GetComponent<LoadingScreen>();
             }) },
-        { "test_scene_P", () => { Add<MainMenu>(null, "MainMenu"); Add<MenuSurvival>(null, "MenuSurvival"); } },
-        { "test_multiplayer_login", () => Add<LoginMenu>(null, "LoginMenu") },
-        { "test_multiplayer", () => Add<MultiplayerMainMenu>(null, "MultiplayerMainMenu") },
+        { "test_scene_P", () => Economy.MenuParts(Add<MainMenu>(null, "MainMenu", MenuScenes.MainMenu)) },
+        { "test_multiplayer_login", AccountScenes.Login },
+        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); } },
+        { "demo", ExtraScenes.Demo },
+        { ExtraScenes.IntroComicScene, ExtraScenes.IntroComicScenery },
     };
 
     public static void Build(string name)
@@ -35,6 +37,7 @@ public static class Scenes
         Console.WriteLine("scene: " + name);
         Action build;
         if (builders.TryGetValue(name, out build)) build();
+        else if (RaceScenes.IsTrack(name)) RaceScenes.Track();
         else Debug.Log("nothing built for scene " + name);
     }
 
@@ -51,8 +54,9 @@ public static class Scenes
         return c;
     }
 
-    // Gives each null inspector reference to a GameObject or a concrete component a fresh child object of that type.
-    public static void Fill(Component c) { Fill(c, new List<Type> { c.GetType() }); }
+    // Gives each null inspector reference to a GameObject or a concrete component a fresh child object of that type
+    // (none of the types in leave, which the code sets itself).
+    public static void Fill(Component c, params Type[] leave) { Fill(c, new List<Type>(leave) { c.GetType() }); }
 
     static void Fill(Component c, List<Type> path)
     {

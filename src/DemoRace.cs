@@ -14,10 +14,6 @@ public class DemoRace : ARace
     public int PlayerShields = 5;
     public int PlayerQuickRespawns = 5;
     public int PlayerNitros = 5;
-    /// <summary>
-    /// Private field that hides any final-lap event in ARace, so only this class raises it.
-    /// </summary>
-    private FinalLapHandler OnFinalLapEvent;
 
     public DemoRace()
     {
@@ -72,9 +68,6 @@ public class DemoRace : ARace
         LevelLoader.Instance.RaceRules.setRaceRuleReady(true);
         LevelLoader.Instance.RaceRules.PlayerHudReady += HandlePlayerHudReady;
 
-        // The quick shop is forced closed on its first opening only.
-        LevelLoader.Instance.QuickShop.OnShowChangeEvent += ForceQuickshopToClose;
-
 
 
 
@@ -92,6 +85,8 @@ public class DemoRace : ARace
     private void HandlePlayerHudReady(object sender, System.EventArgs e)
     {
         LevelLoader.Instance.RaceRules.PlayerHudReady -= HandlePlayerHudReady;
+        // The quick shop is forced closed on its first opening only.
+        player.Hud.QuickShop.OnShowChangeEvent += ForceQuickshopToClose;
         player.Hud.pauseButton.OnButtonUp += pause;
         player.Hud.QuickShopButton.OnButtonUp += pause;
         player.Hud.shipsAmountLabel.setText(getShipCount());
@@ -140,6 +135,4 @@ public class DemoRace : ARace
     {
         return ARace.ALL_QUICKSHOP_ITEMS;
     }
-
-    private delegate void FinalLapHandler();
 }

@@ -210,16 +210,17 @@ public class GameManager : MonoBehaviour
 
         DemoLockManager.Init();
 
-		// The shop wrappers must be fetched before shop.init and quickShop.init below, and both
-		// are null when no micropayment plugin is selected.
+		// The shop wrappers must be fetched before quickShop.init and shop.init below, and both
+		// are null when no micropayment plugin is selected. shop.init runs last, so the money items
+		// both shops init are consumed through the store's menu shop.
 		shop = MicropaymentsManager.MenuShop;
 		quickShop = MicropaymentsManager.QuickShop;
 
 		settings.init ();
 		singlePlayer.init();
 		BenchmarkModel.init();
-		shop.init();
 		quickShop.init();
+		shop.init();
 		multiplayer.init();
 
 		// Single player mode is set before any scene is chosen, so every first scene starts with

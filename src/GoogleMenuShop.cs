@@ -28,7 +28,7 @@ public class GoogleMenuShop : MenuShop
 
     private string[] _skuses = new string[0];
     private List<GooglePurchase> _googlePurchases;
-    private List<GoogleSkuInfo> _googleSkuses;
+    private List<GoogleSkuInfo> _googleSkuses = new List<GoogleSkuInfo>();
 
     private State _state = State.None;
     public State ShopState
@@ -234,10 +234,11 @@ public class GoogleMenuShop : MenuShop
     void WhenSuccesedToPurchaseConsumable(GooglePurchase purchase)
     {
         Debug.Log("Succesed to purchase consumable");
+        _state &= ~State.WaitingForPurchaseReply;
         IBuyable item = Items.FirstOrDefault((i) => i.getID().Equals(purchase.productId));
         if (item != null)
         {
-            OnBuyEvent(purchase.productId, true);
+            OnConsumeEvent(purchase.productId, true);
         }
     }
 

@@ -15,13 +15,9 @@ public class KeyBindingBlocker : MonoBehaviour
     public float LastEnabled { get { return _lastEnabled; } }
     public float LastDisabled { get { return _lastDisabled; } }
 
-    /// <summary>
-    /// These are plain methods and not Unity's OnEnable or OnDisable callbacks, so Unity never
-    /// invokes them on its own.
-    /// </summary>
-    void OnEnabled() { Block(); }
+    void OnEnable() { Block(); }
 
-    void OnDisabled() { Unblock(); }
+    void OnDisable() { Unblock(); }
 
     private void Block()
     {

@@ -24,6 +24,8 @@ public class LoginMenu : MonoBehaviour {
 	public string GameTypeSelectSceneName;
 
 	private void Start() {
+		// A load from the online menu held the server events; this menu consumes the login answers.
+		GameManager.Instance.server.ResumeEventsDispatch();
 		GameManager.Instance.server.Disconnected += HandleDisconnected;
 
 		LoginButton.OnButtonUp += () => {

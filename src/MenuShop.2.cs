@@ -46,6 +46,7 @@ public class TelecomMenuShop : MenuShop {
 		if(itemId == unlockGame.getID())
 		{
 			unlockGame.buy();
+			StillInTransaction = false;
 		}
 		else
 		{

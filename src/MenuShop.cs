@@ -87,7 +87,7 @@ public class MenuShop : ShopWrapper
 
         if (itemForSoftReplacement.Length > 0)
         {
-            int lackingSoftMoney = requiredSoftMoney % 100 + 1;
+            int lackingSoftMoney = requiredSoftMoney / 100 + 1;
             if (lackingSoftMoney <= player.BigPoints)
             {
                 player.BigPoints -= itemForSoftReplacement[0].hardMoney;
@@ -103,7 +103,7 @@ public class MenuShop : ShopWrapper
         }
         else
         {
-            int totalDiamondsRequired = (requiredSoftMoney % 100 + 1) + player.BigPoints;
+            int totalDiamondsRequired = (requiredSoftMoney / 100 + 1) + player.BigPoints;
             itemForSoftReplacement = allMoneys.Where(moneyPack => moneyPack.hardMoney >= totalDiamondsRequired).OrderBy(moneyPack => moneyPack.hardMoney).ToArray();
         }
 

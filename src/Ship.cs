@@ -289,7 +289,7 @@ public class Ship : MonoBehaviour
 
             shipEnergy.healthBar.renderer.enabled = true;
             // The difficulty multiplier is a percentage, e.g. 25 adds 0.25.
-            shipEnergy.ArmorMultiplier += dl.aiArmorMultiplier / 100;
+            shipEnergy.ArmorMultiplier += dl.aiArmorMultiplier / 100f;
             // AI ships finish when the lap counter passes the last lap, e.g. lap 4 in a 3-lap
             // race.
             Stats.LapChangeEvent += (lap, ship) =>
@@ -307,7 +307,7 @@ public class Ship : MonoBehaviour
         {
             shipMovement.CorrectionMultiplier = GameManager.Instance.playerCorrectionMultiplier;
 
-            shipEnergy.ArmorMultiplier += dl.playerArmorMultiplier / 100;
+            shipEnergy.ArmorMultiplier += dl.playerArmorMultiplier / 100f;
 
             shipFight.AimedByPlayer = true;
             if(null != skinChanger)

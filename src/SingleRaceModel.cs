@@ -156,12 +156,8 @@ public class SingleRaceModel : AModeModel {
         CurrentDiffIndex = ind;
     }
 
-    /// <summary>
-    /// Reads the per-track lap count but writes _laps, so the value read back may differ from the
-    /// one just set.
-    /// </summary>
     public int Laps {
-        get { return LapsPerTrack[currentTrack]; }
+        get { return _laps; }
         protected set { _laps = value; RaceRules.LapPerRace = value; PreferencesWrapper.savePropery("SingleRaceLaps", value); }
     }
     

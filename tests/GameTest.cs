@@ -18,10 +18,13 @@ public abstract class GameTest : IDisposable
     }
 
     // A start of the game as the player makes it: the last run's objects are gone, its PlayerPrefs stay.
-    protected static GameManager StartGame()
+    // build, if given, changes the boot prefab's values first (another build of the game).
+    protected static GameManager StartGame(Action<GameManager> build = null)
     {
         EngineHost.Reset();
+        GoogleIAB.Reset();
         GameManager game = Boot.Create();
+        if (build != null) build(game);
         var photon = (PhotonServer)game.server;
         if (server == null) server = GameServerApp.Start(photon.ServerAdress, photon.ApplicationName);
         game.gameObject.SetActive(true);

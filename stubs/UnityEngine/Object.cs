@@ -62,7 +62,14 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
-        public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindObjects(type)).ToArray(); }
+        // An array of the asked type, as Unity gives, so callers may cast it to that type's array.
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>(Engine.FindObjects(type));
+            var result = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), found.Count);
+            found.CopyTo(result);
+            return result;
+        }
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {

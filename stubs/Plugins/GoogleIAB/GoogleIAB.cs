@@ -15,6 +15,14 @@ public static class GoogleIAB
         nextPaid = true;
     }
 
+    // Host/test API: a fresh start of the process (nothing owned, no listeners).
+    public static void Reset()
+    {
+        owned.Clear();
+        initialised = nextPaid = false;
+        GoogleIABManager.RemoveListeners();
+    }
+
     public static void init(string publicKey)
     {
         initialised = !string.IsNullOrEmpty(publicKey);

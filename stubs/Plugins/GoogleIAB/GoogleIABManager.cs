@@ -14,6 +14,19 @@ public static class GoogleIABManager
     public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
 
+    internal static void RemoveListeners()
+    {
+        billingSupportedEvent = null;
+        billingNotSupportedEvent = null;
+        queryInventorySucceededEvent = null;
+        queryInventoryFailedEvent = null;
+        purchaseSucceededEvent = null;
+        purchaseFailedEvent = null;
+        purchaseCompleteAwaitingVerificationEvent = null;
+        consumePurchaseSucceededEvent = null;
+        consumePurchaseFailedEvent = null;
+    }
+
     internal static void BillingSupported(bool supported, string error)
     {
         PluginCallbacks.Post(() =>

@@ -1,0 +1,81 @@
+using System;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Job 23: accounts on the game server stand-in, from the start menu through the Photon client.
+public class AccountsTests : GameTest
+{
+    // Photon's service thread runs in real time, the engine's clock per frame.
+    static void RunUntil(Func<bool> done)
+    {
+        for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(2)) EngineHost.RunFrame();
+        Assert.True(done());
+    }
+
+    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
+
+    static T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+    static T Loads<T>(string scene) where T : Component
+    {
+        RunUntil(() => Application.loadedLevelName == scene && Find<T>() != null);
+        EngineHost.RunFrame();
+        return Find<T>();
+    }
+
+    // The popup that answers a refusal has an OK button, where the wait popup had a cancel one.
+    static void Refused(InfoWindow info)
+    {
+        RunUntil(() => info.OkButton.label.text == LanguageManager.Instance.getValue("ok"));
+        EngineHost.RunFrames(30);
+        Assert.True(info.Root.activeSelf);
+        Assert.Equal("test_multiplayer_login", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void AccountIsCreatedRefusedAWrongPasswordAndGetsItsPropertyBackAtTheNextLogin()
+    {
+        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
+        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
+        GameManager game = StartGame();
+        Click(Loads<ChoseMenu>("main").MultipplayerButton);
+        Click(Loads<MultiplayerMainMenu>("test_multiplayer").BackToChoiceBtn);
+        Assert.False(game.server.User.IsLoggedIn);
+
+        string name = "pilot" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        LoginMenu login = Loads<LoginMenu>("test_multiplayer_login");
+        Click(login.CreateAccountButton);
+        login.CreateAccountMenu.LoginInput.text = name;
+        login.CreateAccountMenu.PasswordInput.text = "secret";
+        Click(login.CreateAccountMenu.CreateBtn);
+        Loads<MultiplayerMainMenu>("test_multiplayer");
+        game.player.setDataSaver(new RemoteDataSaver());
+        game.player.nextShip();
+        Click(Find<MultiplayerMainMenu>().BackToChoiceBtn);
+
+        login = Loads<LoginMenu>("test_multiplayer_login");
+        Click(login.CreateAccountButton);
+        login.CreateAccountMenu.LoginInput.text = name;
+        login.CreateAccountMenu.PasswordInput.text = "other";
+        Click(login.CreateAccountMenu.CreateBtn);
+        Refused(login.Info);
+        Click(login.Info.OkButton);
+
+        login.LoginInput.text = name;
+        login.PasswordInput.text = "wrong";
+        Click(login.LoginButton);
+        Refused(login.Info);
+        Click(login.Info.OkButton);
+
+        Click(login.LoginAutoCheckbox);
+        login.PasswordInput.text = "secret";
+        Click(login.LoginButton);
+        Loads<MultiplayerMainMenu>("test_multiplayer");
+        Assert.Equal(name, PreferencesWrapper.loadStringPropery("savedLogin"));
+        game.setSinglePlayerMode();
+        Assert.Equal(0, game.player.SelectedIndex);
+        game.player.setDataSaver(new RemoteDataSaver());
+        Assert.Equal(1, game.player.SelectedIndex);
+    }
+}

@@ -1,0 +1,177 @@
+using System;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// Jobs 2-7: language, main menu, settings, music, popups and links, saving; each from the start.
+public class ShellTests : GameTest
+{
+    static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
+
+    // Photon's service thread runs in real time, the engine's clock per frame.
+    static void RunUntil(Func<bool> done)
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(2)) EngineHost.RunFrame();
+        Assert.True(done());
+    }
+
+    // A later start (language chosen, benchmark run) through the splash to the choice of single or multiplayer.
+    static GameManager StartAtChoice()
+    {
+        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
+        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
+        GameManager game = StartGame();
+        EngineHost.RunFrames(120);
+        Assert.Equal(game.MainMenuSceneName, Application.loadedLevelName);
+        return game;
+    }
+
+    static GameManager OpenMainMenu()
+    {
+        GameManager game = StartAtChoice();
+        Click(Find<ChoseMenu>().SinglePlayerButton);
+        EngineHost.RunFrames(10);
+        Assert.Equal(game.SingleplayerMenuSceneName, Application.loadedLevelName);
+        return game;
+    }
+
+    [Fact]
+    public void ChosenLanguageIsSavedWithItsDeployAndLaterStartsSkipTheChoice()
+    {
+        StartGame();
+        EngineHost.RunFrames(2);
+        Click(GameObject.Find("pl").transform);
+        Click(GameObject.Find("LanguageConfirmedButton").transform);
+        Click(Find<PopupWindow>().YesButton);
+        EngineHost.RunFrame();
+        Assert.Equal(6, PlayerPrefs.GetInt(LanguageManager.LANGUAGE_INDEX_KEY));
+        Assert.Equal(4, PlayerPrefs.GetInt(LanguageManager.DEPLOY_INDEX_KEY));
+        Assert.Equal("Anuluj", LanguageManager.Instance.getValue("cancel"));
+        Assert.Equal("canyon", Application.loadedLevelName);
+
+        StartGame();
+        EngineHost.RunFrame();
+        Assert.Equal("pre_splash", Application.loadedLevelName);
+        Assert.Equal("Anuluj", LanguageManager.Instance.getValue("cancel"));
+    }
+
+    [Fact]
+    public void MenuGivesTheWelcomeBonusOnceTheDailyBonusOnceADayAndReopensThePanelAfterARace()
+    {
+        GameManager game = OpenMainMenu();
+        var menu = Find<MainMenu>();
+        Assert.Equal("Welcome! You get " + 5000.ToString("N0") + " coins.", menu.InfoWindow.Text.text);
+        Click(menu.InfoWindow.OkButton);
+        Assert.Equal(5000, game.player.SmallPoints);
+        Click(menu.PopupWindow.NoButton);
+        Click(menu.SingleRaceBtn);
+
+        game.LoadScene(game.tracks[0].name);
+        EngineHost.RunFrames(2);
+        game.loadMenu();
+        EngineHost.RunFrames(10);
+        menu = Find<MainMenu>();
+        Assert.Equal(game.SingleplayerMenuSceneName, Application.loadedLevelName);
+        Assert.Equal(MenuSurvival.SubMenuType.SingleRace, menu.PrevMenu);
+        Assert.Equal(5000, game.player.SmallPoints);
+
+        PreferencesWrapper.savePropery("LAST_PLAYED_SINGLEPLAYER_DATE", DateTime.Today.AddDays(-1).ToShortDateString());
+        for (int i = 0; i < 2; i++)
+        {
+            menu.SendMessage("OnApplicationFocus", true);
+            EngineHost.RunFrames(10);
+        }
+        Assert.Equal(5500, game.player.SmallPoints);
+    }
+
+    [Fact]
+    public void SettingsAreSavedAndReadBackOnTheNextStart()
+    {
+        GameManager game = OpenMainMenu();
+        var settings = Find<SettingsMenu>();
+        Click(settings.MusicSwitch);
+        Click(settings.EqualizerSwitch);
+        settings.SoundVolumeSlider.sliderValue = 0.75f;
+        var controls = Find<ControllMenu>();
+        Click(controls.ControllBtn);
+        controls.SensitivitySlider.sliderValue = 1f;
+        game.settings.QualityManager.DecreaseQuality();
+
+        game = OpenMainMenu();
+        Assert.True(Find<SettingsMenu>().MusicSwitch.isChecked);
+        Assert.True(MusicPlayer.Instance.audio.mute);
+        Assert.False(game.settings.IsEqualizer);
+        Assert.Equal(0.25f, game.settings.SoundVolume, 3);
+        Assert.Equal(1, game.settings.CurrentControl);
+        Assert.Equal(LanguageManager.Instance.getValue(game.settings.CurrentControlScheme.Name), Find<ControllMenu>().ControllLabel.text);
+        Assert.Equal(1f, game.settings.CurrentControlScheme.Sensitivity, 3);
+        Assert.Equal(QualityManager.QualityLevel.Medium, game.settings.QualityManager.CurrentQualityLevel);
+    }
+
+    [Fact]
+    public void MusicPlaysFromThePlaylistAndThePlaylistMenuPicksATrack()
+    {
+        GameManager game = OpenMainMenu();
+        AudioSource music = MusicPlayer.Instance.audio;
+        Assert.True(music.isPlaying);
+        Assert.Equal(game.playlist.getCurrentTrack().title, music.clip.name);
+
+        MusicTrack other = game.playlist.Tracks[1 - game.playlist.Index];
+        Click(Find<PlaylistMenu>().GetComponentsInChildren<PlaylistTrackHighlight>().Single(t => t.TrackNameLabel.text == other.title));
+        Assert.False(game.playlist.IsRandom);
+        Assert.Equal(other.title, music.clip.name);
+        Assert.True(music.isPlaying);
+    }
+
+    [Fact]
+    public void QuitAsksFirstAndLinkButtonsOpenTheirAddress()
+    {
+        OpenMainMenu();
+        var menu = Find<MainMenu>();
+        Click(menu.InfoWindow.OkButton);
+        Click(menu.PopupWindow.NoButton);
+
+        Click(menu.QuitBtn);
+        Assert.Equal("Quit the game?", menu.PopupWindow.Text.text);
+        Click(menu.PopupWindow.NoButton);
+        Assert.False(menu.PopupWindow.Root.activeSelf);
+        Assert.False(EngineHost.QuitRequested);
+
+        Click(GameObject.Find("LinkBtn").transform);
+        Assert.Equal(MenuScenes.LinkUrl, EngineHost.LastOpenedUrl);
+
+        Click(menu.QuitBtn);
+        Click(menu.PopupWindow.YesButton);
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void RemoteSavesGoToTheServerAccountAndLocalOnesStayOnTheDevice()
+    {
+        string device = SystemInfo.deviceUniqueIdentifier;
+        SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
+        try
+        {
+            for (int start = 0; start < 2; start++)
+            {
+                GameManager game = StartAtChoice();
+                Click(Find<ChoseMenu>().MultipplayerButton);
+                RunUntil(() => Application.loadedLevelName == game.MultiplayerMenuSceneName);
+                var saver = new RemoteDataSaver();
+                if (start == 0)
+                {
+                    game.player.setDataSaver(saver);
+                    game.player.nextShip();
+                    DateTime sent = DateTime.Now.AddMilliseconds(200);
+                    RunUntil(() => DateTime.Now > sent);
+                }
+                else Assert.Equal(1, saver.loadIntPropery("selectedIndex"));
+            }
+            Assert.Equal(0, new LocalDataSaver().loadIntPropery("selectedIndex"));
+        }
+        finally { SystemInfo.deviceUniqueIdentifier = device; }
+    }
+}
