@@ -57,11 +57,11 @@ public static class Boot
             m.moneys = new[] { new MoneyItem { id = "world1", isConsumable = true, softMoney = 5000 }, new MoneyItem { id = "world2", isConsumable = true, softMoney = 12000, hardMoney = 10 } };
             m.unlockGame = new UnlockGameItem { id = "unlockgame" };
             m.rockets = Quick<RocketsItem>("rockets", 100);
-            m.gun = Quick<GunAmmoItem>("gun", 50);
+            m.gun = Quick<GunAmmoItem>("ammo", 50);
             m.mines = Quick<MinesItem>("mines", 100);
             m.nitros = Quick<NitroItem>("nitros", 150);
             m.shields = Quick<ShieldItem>("shields", 150);
-            m.respawns = Quick<QuickRespawnItem>("respawns", 300);
+            m.respawns = Quick<QuickRespawnItem>("quick respawns", 300);
         });
         Economy.Fill(gm);
 
@@ -69,6 +69,7 @@ public static class Boot
         tutorial.transform.parent = go.transform;
         gm.TutorialManagers = new[] { tutorial.AddComponent<TutorialManager>() };
         ExtraScenes.Fill(gm);
+        OnlineScenes.Fill(gm);
 
         // The music source wakes after the GameManager, whose playlist and settings it reads.
         var music = new GameObject("MusicPlayer");
@@ -94,7 +95,7 @@ public static class Boot
 
     static ShipProfile NewShip(string name)
     {
-        return new ShipProfile { shipName = name, ship = RaceScenes.ShipPrefab(name), MultiplayerShip = EngineHost.CreatePrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
+        return new ShipProfile { shipName = name, ship = RaceScenes.ShipPrefab(name), MultiplayerShip = OnlineScenes.MultiplayerShipPrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
     }
 
     static PlayerShipProfile NewPlayerShip(int index, bool unlocked, int softPrice)

@@ -1,13 +1,18 @@
 using System;
+using System.Linq;
 using UnityEngine;
 
 // The Unity player's part: starts the game server, builds the boot scene and runs frames until the game quits.
+// Options: a frame count; --demo for the demo build; --time-limited for the build that carries the trial lock.
 public static class Program
 {
     public static int Main(string[] args)
     {
-        int frames = args.Length > 0 ? int.Parse(args[0]) : 600;
+        string count = args.FirstOrDefault(a => !a.StartsWith("--"));
+        int frames = count != null ? int.Parse(count) : 600;
         GameManager boot = Boot.Create();
+        if (args.Contains("--demo")) ExtraScenes.DemoBuild(boot);
+        if (args.Contains("--time-limited")) ExtraScenes.TimeLimitedBuild(boot);
         var server = (PhotonServer)boot.server;
         GameServerApp app = GameServerApp.Start(server.ServerAdress, server.ApplicationName);
         boot.gameObject.SetActive(true);

@@ -80,6 +80,8 @@ public static class RaceScenes
         fly.gameObject.AddComponent<Camera>();
         fly.gameObject.AddComponent<Animation>().clip = new AnimationClip { length = 2f };
         cutscene.beforeQuickShopAnimations.animations = new[] { fly };
+        // The quick shop's backdrop replays the fly; an online race's intro ends with it.
+        cutscene.quickShopAnimations.animations = new[] { fly };
     }
 
     static void RacePrefab(Race race)
@@ -130,8 +132,12 @@ public static class RaceScenes
                 w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject;
                 w.AddedHard = Child<UILabel>(Node(w.transform, "HardRow"), "AddedHard");
             });
+        hud.DestructionRaceSumUp = Child<DestructionRaceSumUp>(hud.transform, "DestructionRaceSumUp",
+            d => d.LabelPrefab = Prefab<DestructionRaceSumUpLabel>("SumUpLabel").gameObject);
         hud.EnemyInfoController = Child<NearEnemyInfoController>(hud.transform, "EnemyInfo",
             c => c.NearEnemyInfoPrefab = Prefab<NearEnemyInfo>("EnemyInfo").gameObject);
+        hud.QuickRespawnPanel = Child<QuickRespawnPanel>(hud.transform, "QuickRespawnPanel",
+            p => { p.gameObject.AddComponent<UIPanel>(); p.gameObject.AddComponent<TweenAlpha>(); }).GetComponent<UIPanel>();
         hud.gunSplashes = Splashes(hud, "GunSplash");
         hud.rocketSplashes = Splashes(hud, "RocketSplash");
         Scenes.Fill(hud);

@@ -27,7 +27,7 @@ public static class Scenes
             }) },
         { "test_scene_P", () => Economy.MenuParts(Add<MainMenu>(null, "MainMenu", MenuScenes.MainMenu)) },
         { "test_multiplayer_login", AccountScenes.Login },
-        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); } },
+        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); OnlineScenes.Menus(); } },
         { "demo", ExtraScenes.Demo },
         { ExtraScenes.IntroComicScene, ExtraScenes.IntroComicScenery },
     };

@@ -31,10 +31,8 @@ public class DestructionRaceModel : AModeModel
 
     public override void init()
     {
-        // Saved laps only seed RaceRules here; loadLevel overwrites them with the per-track
-        // LapsPerTrack value.
-        _laps = PreferencesWrapper.loadIntPropery("SingleRaceLaps", _laps);
-        _currentDiffIndex = PreferencesWrapper.loadIntPropery("SingleRaceDiffIndex", _currentDiffIndex);
+        _laps = PreferencesWrapper.loadIntPropery("DestructionRaceLaps", _laps);
+        _currentDiffIndex = PreferencesWrapper.loadIntPropery("DestructionRaceDiffIndex", _currentDiffIndex);
         TrackComponents = new DestructionRaceTrackComponent[GameManager.Instance.tracks.Length];
         for (int i = 0; i < TrackComponents.Length; i++)
         {
@@ -104,7 +102,7 @@ public class DestructionRaceModel : AModeModel
         {
             _currentDiffIndex = value;
             RaceRules.DifficultLevel = CurrentDiffLevel;
-            PreferencesWrapper.savePropery("SingleRaceDiffIndex", value);
+            PreferencesWrapper.savePropery("DestructionRaceDiffIndex", value);
         }
     }
 
@@ -123,28 +121,20 @@ public class DestructionRaceModel : AModeModel
         CurrentDiffIndex = newValue;
     }
 
-    /// <summary>
-    /// The getter reads LapsPerTrack but the setter writes only _laps, RaceRules and preferences,
-    /// so changes do not show in Laps itself.
-    /// </summary>
     public int Laps
     {
         get
         {
-            return LapsPerTrack[currentTrack];
+            return _laps;
         }
         protected set
         {
             _laps = value;
             RaceRules.LapPerRace = value;
-            PreferencesWrapper.savePropery("SingleRaceLaps", value);
+            PreferencesWrapper.savePropery("DestructionRaceLaps", value);
         }
     }
 
-    /// <summary>
-    /// Because the getter ignores the new value, moreLaps always works from the track's configured
-    /// lap count rather than the last choice.
-    /// </summary>
     public void moreLaps()
     {
         Laps = (Laps + 1) % MaxLaps;

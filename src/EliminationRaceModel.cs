@@ -32,8 +32,6 @@ public class EliminationRaceModel : AModeModel
 
     public override void init()
     {
-        // Saved laps only seed RaceRules; loadLevel replaces them with LapsPerTrack for the
-        // current track.
         _laps = PreferencesWrapper.loadIntPropery("EliminationRaceLaps", _laps);
         _currentDiffIndex = PreferencesWrapper.loadIntPropery("EliminationRaceDiffIndex", _currentDiffIndex);
         TrackComponents = new EliminationRaceTrackComponent[GameManager.Instance.tracks.Length];
@@ -124,15 +122,11 @@ public class EliminationRaceModel : AModeModel
         CurrentDiffIndex = newValue;
     }
 
-    /// <summary>
-    /// Reads the per-track configured value, while the setter stores only the player's choice, so
-    /// the two can differ.
-    /// </summary>
     public int Laps
     {
         get
         {
-            return LapsPerTrack[currentTrack];
+            return _laps;
         }
         protected set
         {
@@ -142,9 +136,6 @@ public class EliminationRaceModel : AModeModel
         }
     }
 
-    /// <summary>
-    /// Since Laps always reads the configured track value, repeated calls do not keep adding laps.
-    /// </summary>
     public void moreLaps()
     {
         Laps = (Laps + 1) % MaxLaps;

@@ -17,6 +17,12 @@ public class GoogleQuickShop : QuickShopModel
         {
             return;
         }
+        // Only money packs are store products; ammo, weapons and respawns are paid with game money.
+        if (!(item is MoneyItem))
+        {
+            base.buyItem(itemId);
+            return;
+        }
 
         if ((googleShop.ShopState & GoogleMenuShop.State.InventoryQueried) != GoogleMenuShop.State.InventoryQueried)
         {

@@ -8,7 +8,7 @@ using Xunit;
 // Each test gets a fresh engine and its own PlayerPrefs file; the game server stand-in runs once for all tests.
 public abstract class GameTest : IDisposable
 {
-    static GameServerApp server;
+    protected static GameServerApp server;
     readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 
     protected GameTest()

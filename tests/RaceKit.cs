@@ -40,6 +40,21 @@ public static class RaceKit
         for (int i = 0; i < laps * RaceScenes.CheckpointCount; i++) Next(ship);
     }
 
+    // The shooter aims at the target and fires rockets (the player through the HUD button, an AI ship by itself),
+    // each rocket hitting, until the target is destroyed.
+    public static void ShootDown(Ship shooter, Ship target)
+    {
+        Touch(shooter.ShipFight.aiming, target);
+        var player = shooter as PlayerShip;
+        for (int i = 0; i < 600 && !target.ShipEnergy.respawns.IsDestroyed; i++)
+        {
+            if (player != null) UICamera.HostPress(player.Hud.rocketsButton.gameObject, i % 2 == 0);
+            EngineHost.RunFrame();
+            foreach (Rocket rocket in UnityEngine.Object.FindObjectsOfType<Rocket>()) Collide(rocket, target);
+        }
+        if (!target.ShipEnergy.respawns.IsDestroyed) throw new TimeoutException(target.name + " not shot down");
+    }
+
     public static RaceCheckpoint[] Checkpoints()
     {
         return UnityEngine.Object.FindObjectsOfType<RaceCheckpoint>().Where(c => !c.isOffroad).OrderBy(c => c.index).ToArray();

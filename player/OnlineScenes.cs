@@ -1,0 +1,109 @@
+using System.Linq;
+using UnityEngine;
+
+// The online menu's mode panels (race, destruction, kill match, speed match) with their track slots, lobbies and
+// ranking tables, and the online ship prefabs of the boot.
+public static class OnlineScenes
+{
+    public const int RankingRows = 3;
+
+    // The online modes' prizes and entry costs as the boot prefab holds them.
+    public static void Fill(GameManager gm)
+    {
+        MultiplayerModel race = gm.multiplayer.multiplayer;
+        race.HardFirstPrize = 10;
+        race.SoftFirstPrize = 1000;
+        race.HardSecondPrize = 5;
+        race.SoftSecondPrize = 500;
+        race.EasyPrizeMultiplayer = 1f;
+        race.NormalPrizeMultiplayer = 1.5f;
+        race.HardPrizeMultiplayer = 2f;
+        MultiDestructionRaceModel destruction = gm.multiplayer.destructionM;
+        destruction.SoftFirstPrize = 800;
+        destruction.SoftSecondPrize = 400;
+        destruction.EasyPrizeMultiplayer = destruction.NormalPrizeMultiplayer = destruction.HardPrizeMultiplayer = 1f;
+        gm.multiplayer.killMatch.difficulty = new[] { 10, 20, 40 }.Select(c => new ChinaKillMatchModel.KillRaceDifficultyLevel { Cost = c, Prize = 3 * c }).ToArray();
+        gm.multiplayer.speedMatch.difficulty = new[] { 10, 20, 40 }.Select(c => new ChinaSpeedMatchModel.SpeedRaceDifficultyLevel { Cost = c, Prize = 3 * c }).ToArray();
+    }
+
+    // A ship model as its online prefab holds it: the race ship's parts, held still until the start (Ship.start), and the nick shown over it.
+    public static GameObject MultiplayerShipPrefab(string name)
+    {
+        GameObject ship = RaceScenes.ShipPrefab(name);
+        ship.GetComponent<Rigidbody>().isKinematic = true;
+        var node = new GameObject("PlayerNick");
+        node.transform.parent = ship.transform;
+        var nick = node.AddComponent<TextEffect>();
+        Scenes.Fill(nick);
+        nick.textMesh.gameObject.AddComponent<MeshRenderer>();
+        return ship;
+    }
+
+    // Each mode panel sits under its hierarchy root, hidden until the mode's button tweens the root in.
+    public static void Menus()
+    {
+        var menu = (MultiplayerMainMenu)Object.FindObjectOfType(typeof(MultiplayerMainMenu));
+        GameObject slot = RaceScenes.Prefab<MultiplayerTrackSlot>("MultiplayerTrackSlot", s => s.Button = s.gameObject.AddComponent<LockableButton>()).gameObject;
+
+        MultiplayerRaceMenu race = menu.MultiplayerRaceMenu;
+        race.MainMenu = menu;
+        race.infoWindow = menu.InfoWindow;
+        race.MultiplayerTrackSlotPrefab = slot;
+        race.ConnectingPlayersMenu = Panel(race, race.ConnectingPlayersMenu, menu.MultiplayerHierarchyRoot, menu.MultiplayerModeBtn);
+        MultiDestructionMenu destruction = menu.MultiDestructModeMenu;
+        destruction.MainMenu = menu;
+        destruction.infoWindow = menu.InfoWindow;
+        destruction.MultiplayerTrackSlotPrefab = slot;
+        destruction.ConnectingPlayersMenu = Panel(destruction, destruction.ConnectingPlayersMenu, menu.MulitDestructionMenuHierarchyRoot, menu.MultDestructModeBtn);
+        KillMatchMenu kill = menu.KillMatchModeMenu;
+        kill.MainMenu = menu;
+        kill.infoWindow = menu.InfoWindow;
+        kill.MultiplayerTrackSlotPrefab = slot;
+        menu.KillMatchMenuBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "KillMatchMenuBtn") };
+        kill.ConnectingPlayersMenu = Panel(kill, kill.ConnectingPlayersMenu, menu.KillMatchMenuHierarchyRoot, menu.KillMatchMenuBtn[0]);
+        SpeedMatchMenu speed = menu.SpeedMatchModeMenu;
+        speed.MainMenu = menu;
+        speed.infoWindow = menu.InfoWindow;
+        speed.MultiplayerTrackSlotPrefab = slot;
+        menu.SpeedMatchMenuBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "SpeedMatchMenuBtn") };
+        speed.ConnectingPlayersMenu = Panel(speed, speed.ConnectingPlayersMenu, menu.SpeedMatchMenuHierarchyRoot, menu.SpeedMatchMenuBtn[0]);
+
+        KillMatchRanking killRank = menu.KillMatchRank;
+        killRank.modeMenu = kill;
+        killRank.lastRaceNamesRoot = Rows(killRank.lastRaceNamesRoot);
+        killRank.lastRaceTimesRoot = Rows(killRank.lastRaceTimesRoot);
+        killRank.weaklyRaceNamesRoot = Rows(killRank.weaklyRaceNamesRoot);
+        killRank.weaklyRaceTimesRoot = Rows(killRank.weaklyRaceTimesRoot);
+        killRank.totalRaceNamesRoot = Rows(killRank.totalRaceNamesRoot);
+        killRank.totalRaceTimesRoot = Rows(killRank.totalRaceTimesRoot);
+        killRank.gameObject.SetActive(false);
+        SpeedMatchRanking speedRank = menu.SpeedMatchRank;
+        speedRank.modeMenu = speed;
+        speedRank.lastRaceNamesRoot = Rows(speedRank.lastRaceNamesRoot);
+        speedRank.lastRaceTimesRoot = Rows(speedRank.lastRaceTimesRoot);
+        speedRank.weaklyRaceNamesRoot = Rows(speedRank.weaklyRaceNamesRoot);
+        speedRank.weaklyRaceTimesRoot = Rows(speedRank.weaklyRaceTimesRoot);
+        speedRank.totalRaceNamesRoot = Rows(speedRank.totalRaceNamesRoot);
+        speedRank.totalRaceTimesRoot = Rows(speedRank.totalRaceTimesRoot);
+        speedRank.gameObject.SetActive(false);
+    }
+
+    // The mode's lobby (in place of the one filled too shallow) is hidden until the mode menu shows it.
+    static ConnectingPlayersMenu Panel(Component mode, ConnectingPlayersMenu filled, GameObject root, HUDButton open)
+    {
+        Object.DestroyImmediate(filled.gameObject);
+        ConnectingPlayersMenu lobby = Scenes.Add<ConnectingPlayersMenu>(mode.transform.parent, "ConnectingPlayersMenu");
+        lobby.gameObject.SetActive(false);
+        mode.transform.parent = root.transform;
+        root.SetActive(false);
+        open.gameObject.AddComponent<UIButtonTween>().tweenTarget = root;
+        return lobby;
+    }
+
+    static GameObject Rows(GameObject root)
+    {
+        foreach (int i in Enumerable.Range(0, RankingRows))
+            Scenes.Add<UILabel>(root.transform, "Row" + i);
+        return root;
+    }
+}
