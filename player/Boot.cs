@@ -64,12 +64,14 @@ public static class Boot
             m.respawns = Quick<QuickRespawnItem>("quick respawns", 300);
         });
         Economy.Fill(gm);
+        CareerScenes.Fill(gm);
 
         var tutorial = new GameObject("TutorialManager");
         tutorial.transform.parent = go.transform;
         gm.TutorialManagers = new[] { tutorial.AddComponent<TutorialManager>() };
         ExtraScenes.Fill(gm);
         OnlineScenes.Fill(gm);
+        GhostBetScenes.Fill(gm);
 
         // The music source wakes after the GameManager, whose playlist and settings it reads.
         var music = new GameObject("MusicPlayer");

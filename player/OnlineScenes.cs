@@ -1,11 +1,12 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 // The online menu's mode panels (race, destruction, kill match, speed match) with their track slots, lobbies and
 // ranking tables, and the online ship prefabs of the boot.
 public static class OnlineScenes
 {
-    public const int RankingRows = 3;
+    const int RankingRows = 3;
 
     // The online modes' prizes and entry costs as the boot prefab holds them.
     public static void Fill(GameManager gm)
@@ -26,11 +27,27 @@ public static class OnlineScenes
         gm.multiplayer.speedMatch.difficulty = new[] { 10, 20, 40 }.Select(c => new ChinaSpeedMatchModel.SpeedRaceDifficultyLevel { Cost = c, Prize = 3 * c }).ToArray();
     }
 
-    // A ship model as its online prefab holds it: the race ship's parts, held still until the start (Ship.start), and the nick shown over it.
+    // The China build: its deploy type, the fixed difficulty per track of the single modes, its own playlist, the
+    // loading screen's tutorial pictures.
+    public static void ChinaBuild(GameManager gm)
+    {
+        gm.GameDeployType = GameType.ChinaF2P;
+        SingleplayerMode single = gm.singlePlayer;
+        single.destructionRaceModel.DifficultyLevelsPerTrack = single.eliminationRaceModel.DifficultyLevelsPerTrack = single.singleRaceModel.DifficultyLevelsPerTrack;
+        typeof(MusicPlaylist).GetField("tracksForChina", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(gm.playlist, gm.playlist.WorldTracks);
+        UIAtlas tips = RaceScenes.Prefab<UIAtlas>("ChinaTutorial");
+        tips.spriteList.Add(new UIAtlas.Sprite { name = "tip1" });
+        gm.LoadingScreenPrefab.GetComponent<LoadingScreen>().atlasPrefabs = new[] { tips };
+    }
+
+    // A ship model as its online prefab holds it: the race ship's parts, held still until the start (Ship.start),
+    // and the nick shown over it.
     public static GameObject MultiplayerShipPrefab(string name)
     {
         GameObject ship = RaceScenes.ShipPrefab(name);
         ship.GetComponent<Rigidbody>().isKinematic = true;
+        // The engine sound a ghost replay (GhostShip) plays.
+        ship.AddComponent<AudioSource>();
         var node = new GameObject("PlayerNick");
         node.transform.parent = ship.transform;
         var nick = node.AddComponent<TextEffect>();
@@ -69,23 +86,15 @@ public static class OnlineScenes
         speed.ConnectingPlayersMenu = Panel(speed, speed.ConnectingPlayersMenu, menu.SpeedMatchMenuHierarchyRoot, menu.SpeedMatchMenuBtn[0]);
 
         KillMatchRanking killRank = menu.KillMatchRank;
+        Object.DestroyImmediate(killRank.modeMenu.gameObject);
         killRank.modeMenu = kill;
-        killRank.lastRaceNamesRoot = Rows(killRank.lastRaceNamesRoot);
-        killRank.lastRaceTimesRoot = Rows(killRank.lastRaceTimesRoot);
-        killRank.weaklyRaceNamesRoot = Rows(killRank.weaklyRaceNamesRoot);
-        killRank.weaklyRaceTimesRoot = Rows(killRank.weaklyRaceTimesRoot);
-        killRank.totalRaceNamesRoot = Rows(killRank.totalRaceNamesRoot);
-        killRank.totalRaceTimesRoot = Rows(killRank.totalRaceTimesRoot);
-        killRank.gameObject.SetActive(false);
+        Rows(killRank.lastRaceNamesRoot, killRank.lastRaceTimesRoot, killRank.weaklyRaceNamesRoot, killRank.weaklyRaceTimesRoot,
+            killRank.totalRaceNamesRoot, killRank.totalRaceTimesRoot);
         SpeedMatchRanking speedRank = menu.SpeedMatchRank;
+        Object.DestroyImmediate(speedRank.modeMenu.gameObject);
         speedRank.modeMenu = speed;
-        speedRank.lastRaceNamesRoot = Rows(speedRank.lastRaceNamesRoot);
-        speedRank.lastRaceTimesRoot = Rows(speedRank.lastRaceTimesRoot);
-        speedRank.weaklyRaceNamesRoot = Rows(speedRank.weaklyRaceNamesRoot);
-        speedRank.weaklyRaceTimesRoot = Rows(speedRank.weaklyRaceTimesRoot);
-        speedRank.totalRaceNamesRoot = Rows(speedRank.totalRaceNamesRoot);
-        speedRank.totalRaceTimesRoot = Rows(speedRank.totalRaceTimesRoot);
-        speedRank.gameObject.SetActive(false);
+        Rows(speedRank.lastRaceNamesRoot, speedRank.lastRaceTimesRoot, speedRank.weaklyRaceNamesRoot, speedRank.weaklyRaceTimesRoot,
+            speedRank.totalRaceNamesRoot, speedRank.totalRaceTimesRoot);
     }
 
     // The mode's lobby (in place of the one filled too shallow) is hidden until the mode menu shows it.
@@ -100,10 +109,10 @@ public static class OnlineScenes
         return lobby;
     }
 
-    static GameObject Rows(GameObject root)
+    static void Rows(params GameObject[] roots)
     {
-        foreach (int i in Enumerable.Range(0, RankingRows))
-            Scenes.Add<UILabel>(root.transform, "Row" + i);
-        return root;
+        foreach (GameObject root in roots)
+            foreach (int i in Enumerable.Range(0, RankingRows))
+                Scenes.Add<UILabel>(root.transform, "Row" + i);
     }
 }

@@ -132,6 +132,8 @@ public static class RaceScenes
                 w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject;
                 w.AddedHard = Child<UILabel>(Node(w.transform, "HardRow"), "AddedHard");
             });
+        hud.VesrusRaceSummary = Child<VersusRaceSummaryWindow>(hud.transform, "VersusRaceSummary",
+            w => w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject);
         hud.DestructionRaceSumUp = Child<DestructionRaceSumUp>(hud.transform, "DestructionRaceSumUp",
             d => d.LabelPrefab = Prefab<DestructionRaceSumUpLabel>("SumUpLabel").gameObject);
         hud.EnemyInfoController = Child<NearEnemyInfoController>(hud.transform, "EnemyInfo",

@@ -25,9 +25,9 @@ public static class Scenes
                 m.MultiplayerLoginMenuscene = GameManager.Instance.MultiplayerLoginMenuSceneName;
                 m.LoadingScreenPrefab = GameManager.Instance.LoadingScreenPrefab.GetComponent<LoadingScreen>();
             }) },
-        { "test_scene_P", () => Economy.MenuParts(Add<MainMenu>(null, "MainMenu", MenuScenes.MainMenu)) },
+        { "test_scene_P", () => { MainMenu menu = Add<MainMenu>(null, "MainMenu", MenuScenes.MainMenu); Economy.MenuParts(menu); CareerScenes.Menu(menu); } },
         { "test_multiplayer_login", AccountScenes.Login },
-        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); OnlineScenes.Menus(); } },
+        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); OnlineScenes.Menus(); GooglePlayScenes.Menus(); GhostBetScenes.Menus(); } },
         { "demo", ExtraScenes.Demo },
         { ExtraScenes.IntroComicScene, ExtraScenes.IntroComicScenery },
     };
@@ -38,6 +38,7 @@ public static class Scenes
         Action build;
         if (builders.TryGetValue(name, out build)) build();
         else if (RaceScenes.IsTrack(name)) RaceScenes.Track();
+        else if (CareerScenes.IsComic(name)) ExtraScenes.IntroComicScenery();
         else Debug.Log("nothing built for scene " + name);
     }
 

@@ -158,7 +158,7 @@ public class BetRaceModel : AModeModel
 
 	public override SingleplayerMode.AiSpeedModifier GetAiSpeedModifier()
 	{
-		return null;
+		return GameManager.Instance.singlePlayer.AiModifier;
 	}
 
 	[Serializable]

@@ -101,10 +101,8 @@ public class ChoseMenu : MonoBehaviour
             var go = new GameObject("_multiplayerMenuSurvival", typeof(MultiplayerMenuSurvival));
             var mms = go.GetComponent<MultiplayerMenuSurvival>();
             mms.LastMenu = MultiplayerMenuSurvival.SubMenuType.GooglePlay;
-            // The GooglePlay invitation still sets the flags on GameCenter, as the GameCenter path
-            // does.
-            GameManager.Instance.multiplayer.GameCenter.AutostartGame = true;
-            GameManager.Instance.multiplayer.GameCenter.WasInvited = true;
+            GameManager.Instance.multiplayer.GooglePlayModel.AutostartGame = true;
+            GameManager.Instance.multiplayer.GooglePlayModel.WasInvited = true;
             GoToMultiplayer();
         }, () => {}, "acceptInvitation");
     }

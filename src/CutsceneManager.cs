@@ -33,9 +33,9 @@ public class CutsceneManager : MonoBehaviour
             beforeQuickShopAnimations.register();
             if (GameManager.Instance.GameDeployType == GameType.WorldPaid)
             {
-                // WorldPaid single player starts the race after the intro; in multiplayer the end
-                // sequence starts at once and the intro only hides the quick shop.
-                if (!GameManager.Instance.multiplayer.IsActive)
+                // WorldPaid single player, ghost and bet races start after the intro; an online race
+                // plays the end sequence at once and waits for the server's start.
+                if (!GameManager.Instance.multiplayer.IsActive || GameManager.Instance.CurrentModel is GhostModel || GameManager.Instance.CurrentModel is BetRaceModel)
 				{
 					beforeQuickShopAnimations.OnEndPlaySequenceEvent += endCutsceneStartRace;
 					playCutsceneBeforeQuickMenu();

@@ -301,7 +301,7 @@ public class GhostModel : AModeModel
 
     public override SingleplayerMode.AiSpeedModifier GetAiSpeedModifier()
     {
-        return null;
+        return GameManager.Instance.singlePlayer.AiModifier;
     }
 
     /// <summary>

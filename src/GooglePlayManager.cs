@@ -69,6 +69,7 @@ public class GooglePlayManager : MonoBehaviour
 		SignInScucceed = (string responce) => {
 			Debug.Log(responce);
 			IsAuthenticated = true;
+			PlayerId = responce;
 			SignInSucceeded -= SignInScucceed;
 			SignInFailed -= SignInFail;
 		};

@@ -851,8 +851,8 @@ public class MainMenu : MonoBehaviour
             var mms = multiMenu.GetComponent<MultiplayerMenuSurvival>();
             mms.LastMenu = MultiplayerMenuSurvival.SubMenuType.GooglePlay;
 
-            GameManager.Instance.multiplayer.GameCenter.AutostartGame = true;
-            GameManager.Instance.multiplayer.GameCenter.WasInvited = true;
+            GameManager.Instance.multiplayer.GooglePlayModel.AutostartGame = true;
+            GameManager.Instance.multiplayer.GooglePlayModel.WasInvited = true;
 
             UnsubscribeEvents();
             ChangeInputOnHierarchy(MainMenuRoot, true);

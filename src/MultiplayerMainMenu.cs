@@ -186,8 +186,7 @@ public class MultiplayerMainMenu : MonoBehaviour
             _prevMenu = MultiplayerMenuSurvival.SubMenuType.GooglePlay;
             SwitchPrevMenu(MultiplayerMenuSurvival.SubMenuType.None, false);
             SwitchPrevMenu(MultiplayerMenuSurvival.SubMenuType.GooglePlay, true);
-            // The invited flag is kept on the GameCenter model even in the Google Play path.
-            GameManager.Instance.multiplayer.GameCenter.WasInvited = true;
+            GameManager.Instance.multiplayer.GooglePlayModel.WasInvited = true;
             GooglePlayMatchMenu.ConnectToGooglePlayGame();
         }, () => { }, "acceptInvitation");
 

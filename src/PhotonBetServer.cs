@@ -32,7 +32,7 @@ public class PhotonBetServer: IBetServer
 
         namesObtained = 0;
         GameManager.Instance.server.GhostServer.GhostDataObtained += HandleGhostDataObtained;
-        GameManager.Instance.server.GhostServer.Download(0, new int[] { 0, 1, 2, 3 });
+        GameManager.Instance.server.GhostServer.Download(GameManager.Instance.multiplayer.betMode.CurentTrackIndex, new int[] { 0, 1, 2, 3 });
         var korout = (UnityEngine.Object.Instantiate(HelperObjectmanager.Instance.externalCoroutinePrefab)) as ExternalCoroutineHandler;
         korout.StartCoroutine(processGatheredPlayerNames());
     }

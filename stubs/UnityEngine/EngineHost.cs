@@ -57,12 +57,7 @@ namespace UnityEngine
             Debug.DeliverOtherThreadLogs();
 
             MonoBehaviour[] scripts = Engine.behaviours.ToArray();
-            foreach (MonoBehaviour mb in scripts)
-                if (!mb.started && Engine.IsLive(mb))
-                {
-                    mb.started = true;
-                    Engine.Call(mb, "Start");
-                }
+            StartPending();
 
             float frameDelta = Time.deltaTime;
             Time.deltaTime = Time.fixedDeltaTime;
@@ -79,7 +74,20 @@ namespace UnityEngine
             GUI.EndPass();
             Coroutines.Resume(true);
             Engine.ProcessDestroys();
-            if (Application.pendingLevel != null) Application.PerformPendingLoad();
+            if (Application.pendingLevel == null) return;
+            // Scripts made during the frame get their Start (Unity's delayed calls) before the old scene goes.
+            StartPending();
+            Application.PerformPendingLoad();
+        }
+
+        static void StartPending()
+        {
+            foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
+                if (!mb.started && Engine.IsLive(mb))
+                {
+                    mb.started = true;
+                    Engine.Call(mb, "Start");
+                }
         }
 
         static void Send(MonoBehaviour[] scripts, string callback)
