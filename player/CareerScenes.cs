@@ -77,9 +77,16 @@ public static class CareerScenes
         league.TrackSlotPrefab = RaceScenes.Prefab<TrackSlot>("TrackSlot", s => s.gameObject.AddComponent<LockableButton>()).gameObject;
 
         CupRanking ranking = career.Ranking;
-        ranking.NameLabels = Rows(ranking.transform, "Name").ToArray();
-        ranking.PointsLabels = Rows(ranking.transform, "Points").ToArray();
-        ranking.PlaceLabels = Rows(ranking.transform, "Place").Select(l => l.gameObject).ToArray();
+        ranking.NameLabels = Rows(ranking.transform, "Name", 5).ToArray();
+        ranking.PointsLabels = Rows(ranking.transform, "Points", 5).ToArray();
+        ranking.PlaceLabels = Rows(ranking.transform, "Place", 5).Select(l => l.gameObject).ToArray();
+        // The globe panel's ten-place ranking, which each finished cup moves the player up.
+        Scenes.Add<GlobalRanking>(menu.RankingWindowOffset.transform, "GlobalRanking", g =>
+        {
+            g.EnemyNames = Enumerable.Range(1, 10).Select(i => "Racer " + i).ToArray();
+            g.NameLabels = Rows(g.transform, "Name", 10).ToArray();
+            g.PlaceLabels = Rows(g.transform, "Place", 10).Select(l => l.gameObject).ToArray();
+        });
 
         league.transform.parent = career.LeagueHierarhyRoot.transform;
         career.LeagueHierarhyRoot.SetActive(false);
@@ -88,9 +95,9 @@ public static class CareerScenes
             w => w.CupRaceHighlightPrefab = RaceScenes.Prefab<CupRaceHighlihtSlot>("CupRace").gameObject);
     }
 
-    static System.Collections.Generic.IEnumerable<UILabel> Rows(Transform parent, string name)
+    static System.Collections.Generic.IEnumerable<UILabel> Rows(Transform parent, string name, int count)
     {
-        return Enumerable.Range(1, 5).Select(i => Label(parent, name + i));
+        return Enumerable.Range(1, count).Select(i => Label(parent, name + i));
     }
 
     static UILabel Label(Transform parent, string name)

@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 
 // The main menu scene's own parts that MainMenu reads without checks: the garage prefab with a model per ship,
-// the league and ranking panels, the playlist entry prefab, the settings panel with its controls panel, and a
-// link button.
+// the league and ranking panels, the playlist entry prefab, the settings panel with its controls panel and an English
+// language button, and a link button.
 public static class MenuScenes
 {
     public const string LinkUrl = "https://example.com/news";
@@ -31,6 +31,7 @@ public static class MenuScenes
 
         menu.SettingMenu = Scenes.Add<SettingsMenu>(menu.transform, "SettingsMenu");
         Scenes.Add<ControllMenu>(menu.SettingMenu.transform, "ControllMenu");
+        Scenes.Add<ChangeLanguageButton>(menu.SettingMenu.transform, "eng", b => b.LanguageIndex = 0);
         Scenes.Add<OpenURLButton>(menu.transform, "LinkBtn", b => { b.gameObject.AddComponent<HUDButton>(); b.url = LinkUrl; });
     }
 

@@ -1,29 +1,10 @@
 using System;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // Job 23: accounts on the game server stand-in, from the start menu through the Photon client.
 public class AccountsTests : GameTest
 {
-    // Photon's service thread runs in real time, the engine's clock per frame.
-    static void RunUntil(Func<bool> done)
-    {
-        for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(2)) EngineHost.RunFrame();
-        Assert.True(done());
-    }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
-
-    static T Find<T>() where T : Component { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-
-    static T Loads<T>(string scene) where T : Component
-    {
-        RunUntil(() => Application.loadedLevelName == scene && Find<T>() != null);
-        EngineHost.RunFrame();
-        return Find<T>();
-    }
-
     // The popup that answers a refusal has an OK button, where the wait popup had a cancel one.
     static void Refused(InfoWindow info)
     {
@@ -36,9 +17,7 @@ public class AccountsTests : GameTest
     [Fact]
     public void AccountIsCreatedRefusedAWrongPasswordAndGetsItsPropertyBackAtTheNextLogin()
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
-        GameManager game = StartGame();
+        GameManager game = StartLaterRun();
         Click(Loads<ChoseMenu>("main").MultipplayerButton);
         Click(Loads<MultiplayerMainMenu>("test_multiplayer").BackToChoiceBtn);
         Assert.False(game.server.User.IsLoggedIn);

@@ -8,10 +8,6 @@ using Object = UnityEngine.Object;
 // the next cup unlocked and the rating prompt; then a track bought with the prize, all read back on the next start.
 public class CareerTest : GameTest
 {
-    static T Find<T>() where T : Object { return (T)Object.FindObjectOfType(typeof(T)); }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrames(3); }
-
     static MainMenu Menu()
     {
         RaceKit.RunUntil(() => Find<MainMenu>() != null, 30);
@@ -33,11 +29,9 @@ public class CareerTest : GameTest
     [Fact]
     public void CupRunsFromItsSlotToItsPrizeAndUnlocksTheNextCup()
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
         PreferencesWrapper.savePropery("DemoVersionContentLock", false);
         PreferencesWrapper.savePropery("IntroPlayed", true);
-        GameManager game = StartGame();
+        GameManager game = StartLaterRun();
         CareerModel career = game.singlePlayer.career;
         EngineHost.RunFrames(120);
         Click(Find<ChoseMenu>().SinglePlayerButton);
@@ -70,6 +64,7 @@ public class CareerTest : GameTest
         Assert.Equal(2500, game.player.SmallPoints);
         Assert.Equal(5, game.player.BigPoints);
         Assert.Equal(3, career.cups[0].CupStars);
+        Assert.Equal("[23DF13]You[-]", Find<GlobalRanking>().NameLabels[9].text);
 
         Click(menu.PopupWindow.YesButton);
         Assert.Same(career.cups[1], career.CurrentCup);

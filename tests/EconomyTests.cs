@@ -6,8 +6,6 @@ using Xunit;
 // Jobs 20-22 in the single player menu scene: the garage, the shop through each store wrapper, achievements.
 public class EconomyTests : GameTest
 {
-    static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-    static void Click(Component c) { UICamera.HostClick(c.gameObject); EngineHost.RunFrames(3); }
     static void Confirm(Component c) { Click(c); Click(Find<GarageMenu>().PopupWindow.YesButton); }
     static ShopItemSlot Slot(string id) { return Find<ShopMenu>().MoneySlots.First(s => s.ItemId == id); }
 
@@ -20,9 +18,7 @@ public class EconomyTests : GameTest
     // A start of the game (not the first) that goes on to the single player menu.
     static GameManager StartMenu(Action<GameManager> build = null)
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
-        GameManager game = StartGame(build);
+        GameManager game = StartLaterRun(build);
         EngineHost.RunFrames(120);
         Click(Find<ChoseMenu>().SinglePlayerButton);
         EngineHost.RunFrames(20);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,36 @@ public abstract class GameTest : IDisposable
         if (server == null) server = GameServerApp.Start(photon.ServerAdress, photon.ApplicationName);
         game.gameObject.SetActive(true);
         return game;
+    }
+
+    // A later start: the language is chosen and the first run (the benchmark) is over.
+    protected static GameManager StartLaterRun(Action<GameManager> build = null)
+    {
+        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
+        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
+        return StartGame(build);
+    }
+
+    // Photon's service threads run in real time, the engine's clock per frame.
+    protected static void RunUntil(Func<bool> done, int seconds = 20)
+    {
+        for (var end = DateTime.Now.AddSeconds(seconds); !done() && DateTime.Now < end; Thread.Sleep(1))
+        {
+            foreach (Rival rival in Rival.All.ToArray()) rival.Service();
+            EngineHost.RunFrame();
+        }
+        Assert.True(done());
+    }
+
+    protected static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
+
+    protected static void Click(Component button, int frames = 3) { UICamera.HostClick(button.gameObject); EngineHost.RunFrames(frames); }
+
+    protected static T Loads<T>(string scene) where T : Component
+    {
+        RunUntil(() => Application.loadedLevelName == scene && Find<T>() != null);
+        EngineHost.RunFrame();
+        return Find<T>();
     }
 
     public void Dispose()

@@ -1,35 +1,16 @@
 using System;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // Jobs 26 and 27: the ghost race and the bet race, from the online menu through the game server stand-in.
 public class GhostBetTests : GameTest
 {
-    // Photon's service thread runs in real time, the engine's clock per frame.
-    static void RunUntil(Func<bool> done)
-    {
-        for (var end = DateTime.Now.AddSeconds(20); !done() && DateTime.Now < end; Thread.Sleep(1)) EngineHost.RunFrame();
-        Assert.True(done());
-    }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
-
-    static T Loads<T>(string scene) where T : Component
-    {
-        RunUntil(() => Application.loadedLevelName == scene && UnityEngine.Object.FindObjectOfType(typeof(T)) != null);
-        EngineHost.RunFrame();
-        return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-    }
-
     // A player who has unlocked the full game goes online from the start menu.
     static GameManager StartOnline()
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
         PreferencesWrapper.savePropery("DemoVersionContentLock", false);
-        GameManager game = StartGame();
+        GameManager game = StartLaterRun();
         Click(Loads<ChoseMenu>("main").MultipplayerButton);
         return game;
     }

@@ -1,8 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
-using ExitGames.Client.Photon;
 using Gp6;
 using UnityEngine;
 using Xunit;
@@ -10,77 +7,11 @@ using Xunit;
 // Jobs 24 and 25: online races between the test's game and a rival client, through the game server stand-in.
 public class OnlineRaceTests : GameTest
 {
-    // The rival: a second player on its own Photon peer, speaking the server's protocol (OperationCode, parameters
-    // keyed 0, 1, 2...) as PhotonMultiplayerGame does. The engine world is the test's game's, so the rival keeps what
-    // it receives rather than building a scene of its own.
-    sealed class Rival : IPhotonPeerListener, IDisposable
-    {
-        readonly PhotonPeer peer;
-        public readonly List<EventData> Events = new List<EventData>();
-
-        public Rival(AServer like, string account = null)
-        {
-            peer = new PhotonPeer(this, ConnectionProtocol.Udp);
-            peer.Connect(((PhotonServer)like).ServerAdress, ((PhotonServer)like).ApplicationName);
-            peers.Add(this);
-            if (account == null) return;
-            Send(OperationCode.Register, account, "pw");
-            Send(OperationCode.Login, account, "pw");
-        }
-
-        public void Send(OperationCode code, params object[] values)
-        {
-            var parameters = new Dictionary<byte, object>();
-            for (int i = 0; i < values.Length; i++) parameters.Add((byte)i, values[i]);
-            peer.OpCustom((byte)code, parameters, true);
-        }
-
-        public void Service() { peer.Service(); }
-
-        public IEnumerable<object[]> Got(OperationCode code)
-        {
-            lock (Events) return Events.Where(e => e.Code == (byte)code).Select(e => e.Parameters.OrderBy(p => p.Key).Select(p => p.Value).ToArray()).ToList();
-        }
-
-        public void OnEvent(EventData e) { lock (Events) Events.Add(e); }
-        public void DebugReturn(DebugLevel level, string message) { }
-        public void OnOperationResponse(OperationResponse response) { }
-        public void OnStatusChanged(StatusCode status) { }
-        public void Dispose()
-        {
-            peers.Remove(this);
-            peer.Disconnect();
-        }
-    }
-
-    static readonly List<Rival> peers = new List<Rival>();
     static Rival rival;
-
-    // Photon's service threads run in real time, the engine's clock per frame.
-    static void RunUntil(Func<bool> done)
-    {
-        for (var end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(2))
-        {
-            foreach (Rival peer in peers.ToArray()) peer.Service();
-            EngineHost.RunFrame();
-        }
-        Assert.True(done());
-    }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
-
-    static T Loads<T>(string scene) where T : Component
-    {
-        RunUntil(() => Application.loadedLevelName == scene && UnityEngine.Object.FindObjectOfType(typeof(T)) != null);
-        EngineHost.RunFrame();
-        return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
-    }
 
     static GameManager ToOnlineMenu(out MultiplayerMainMenu menu, Action<GameManager> build = null)
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
-        GameManager game = StartGame(build);
+        GameManager game = StartLaterRun(build);
         Click(Loads<ChoseMenu>("main").MultipplayerButton);
         menu = Loads<MultiplayerMainMenu>("test_multiplayer");
         return game;

@@ -1,29 +1,15 @@
 using System;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // Jobs 2-7: language, main menu, settings, music, popups and links, saving; each from the start.
 public class ShellTests : GameTest
 {
-    static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrame(); }
-
-    // Photon's service thread runs in real time, the engine's clock per frame.
-    static void RunUntil(Func<bool> done)
-    {
-        for (DateTime end = DateTime.Now.AddSeconds(10); !done() && DateTime.Now < end; Thread.Sleep(2)) EngineHost.RunFrame();
-        Assert.True(done());
-    }
-
     // A later start (language chosen, benchmark run) through the splash to the choice of single or multiplayer.
     static GameManager StartAtChoice()
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
-        GameManager game = StartGame();
+        GameManager game = StartLaterRun();
         EngineHost.RunFrames(120);
         Assert.Equal(game.MainMenuSceneName, Application.loadedLevelName);
         return game;
@@ -56,6 +42,14 @@ public class ShellTests : GameTest
         EngineHost.RunFrame();
         Assert.Equal("pre_splash", Application.loadedLevelName);
         Assert.Equal("Anuluj", LanguageManager.Instance.getValue("cancel"));
+
+        // The settings panel's language button switches the language and reloads the menu in it.
+        OpenMainMenu();
+        Click(Find<ChangeLanguageButton>().Button);
+        EngineHost.RunFrames(3);
+        Assert.Equal("test_scene_P", Application.loadedLevelName);
+        Assert.Equal(0, PlayerPrefs.GetInt(LanguageManager.LANGUAGE_INDEX_KEY));
+        Assert.Equal("Cancel", LanguageManager.Instance.getValue("cancel"));
     }
 
     [Fact]

@@ -1,24 +1,11 @@
 using System;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
 // Jobs 15-19 and 29: tutorial, benchmark, demo, cutscenes and comics, debug tools, trial lock.
 public class ToolsTests : GameTest
 {
-    // Photon's service thread runs in real time, the engine's clock per frame.
-    static void RunUntil(Func<bool> done)
-    {
-        var timeout = DateTime.Now.AddSeconds(10);
-        while (!done() && DateTime.Now < timeout) { EngineHost.RunFrame(); Thread.Sleep(2); }
-        Assert.True(done());
-    }
-
     static void ClickGUI(string text) { EngineHost.ClickGUI(text); EngineHost.RunFrames(3); }
-
-    static T Find<T>() where T : UnityEngine.Object { return (T)UnityEngine.Object.FindObjectOfType(typeof(T)); }
-
-    static void Click(Component button) { UICamera.HostClick(button.gameObject); EngineHost.RunFrames(3); }
 
     static MainMenu OpenSinglePlayerMenu()
     {
@@ -30,9 +17,7 @@ public class ToolsTests : GameTest
 
     static GameManager StartAtMenu(Action<GameManager> build = null)
     {
-        PreferencesWrapper.savePropery(GameManager.LANGUAGE_SELECTED_KEY, true);
-        PreferencesWrapper.savePropery("FIRSTRUNEVER", true);
-        GameManager game = StartGame(build);
+        GameManager game = StartLaterRun(build);
         EngineHost.RunFrames(120);
         Assert.Equal("main", Application.loadedLevelName);
         return game;
