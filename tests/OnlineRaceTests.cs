@@ -55,7 +55,7 @@ public class OnlineRaceTests : GameTest
             Click(lobby.MultiplayerReady);
             RunUntil(() => rival.Got(OperationCode.UserStatesChanged).Any(p => ((bool[])p[1]).SequenceEqual(new[] { false, true })));
             RunUntil(() => lobby.TimeLeftLabel.text == "1");
-            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null);
+            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null && rival.Got(OperationCode.GameCreated).Any());
             Assert.Equal("harbour", Application.loadedLevelName);
             RivalShip((int)rival.Got(OperationCode.GameCreated).Single()[0], "Rival");
             rival.Send(OperationCode.Start);
@@ -108,7 +108,7 @@ public class OnlineRaceTests : GameTest
             rival.Send(OperationCode.ChangeReadyState, true);
             RunUntil(() => lobby.ConnectedPlayersLabel.text == "2/5");
             Click(lobby.MultiplayerReady);
-            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null);
+            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null && rival.Got(OperationCode.GameCreated).Any());
             Assert.IsType<MultiplayerDestructionRace>(RaceKit.Rules);
             RivalShip((int)rival.Got(OperationCode.GameCreated).Single()[0], "Rival");
             rival.Send(OperationCode.Start);
@@ -145,7 +145,7 @@ public class OnlineRaceTests : GameTest
             rival.Send(OperationCode.ChangeReadyState, true);
             RunUntil(() => lobby.ConnectedPlayersLabel.text == "2/5");
             Click(lobby.MultiplayerReady);
-            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null);
+            RunUntil(() => game.CurrentModel != null && RaceKit.Rules.Player != null && rival.Got(OperationCode.GameCreated).Any());
             // The easy kill match costs 10 diamonds to enter; first place pays 30.
             Assert.Equal(15, game.player.BigPoints);
             RivalShip((int)rival.Got(OperationCode.GameCreated).Single()[0], name);
