@@ -35,6 +35,7 @@ public static class AccountScenes
                 return model;
             }).ToArray();
             m.GaragePrefab = garage.gameObject;
+            m.PlaylistMenu = MenuScenes.Playlist(m.transform);
             Scenes.Fill(m);
             // The rows walked with keys or a pad carry UIButtonKeys.
             foreach (HUDButton b in new[] { m.MultiplayerModeBtn, m.TutorialBtn, m.GooglePlayMatchModeBtn, m.FacebookBtn, m.WeldedexGamesBtn,

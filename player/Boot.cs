@@ -97,7 +97,7 @@ public static class Boot
 
     static ShipProfile NewShip(string name)
     {
-        return new ShipProfile { shipName = name, ship = RaceScenes.ShipPrefab(name), MultiplayerShip = OnlineScenes.MultiplayerShipPrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
+        return new ShipProfile { shipName = name, shipAdditionalName = "", ship = RaceScenes.ShipPrefab(name), MultiplayerShip = OnlineScenes.MultiplayerShipPrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
     }
 
     static PlayerShipProfile NewPlayerShip(int index, bool unlocked, int softPrice)

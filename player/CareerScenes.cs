@@ -74,7 +74,7 @@ public static class CareerScenes
             s.LeagueNameLabels = new[] { Label(s.transform, "Name") };
         }).gameObject;
         league.StartBtn.gameObject.AddComponent<UIButtonKeyBinding>();
-        league.TrackSlotPrefab = RaceScenes.Prefab<TrackSlot>("TrackSlot", s => s.gameObject.AddComponent<LockableButton>()).gameObject;
+        league.TrackSlotPrefab = TrackSlotPrefab();
 
         CupRanking ranking = career.Ranking;
         ranking.NameLabels = Rows(ranking.transform, "Name", 5).ToArray();
@@ -93,6 +93,12 @@ public static class CareerScenes
         menu.RaceTypeWindowHierarchyRoot.SetActive(false);
         Scenes.Add<CupRacesWindow>(menu.RaceTypeWindowHierarchyRoot.transform, "CupRacesWindow",
             w => w.CupRaceHighlightPrefab = RaceScenes.Prefab<CupRaceHighlihtSlot>("CupRace").gameObject);
+    }
+
+    // A track slot as its prefab holds it, shared by the league menu and the single race panel.
+    public static GameObject TrackSlotPrefab()
+    {
+        return RaceScenes.Prefab<TrackSlot>("TrackSlot", s => Scenes.Fill(s.Button = s.gameObject.AddComponent<LockableButton>())).gameObject;
     }
 
     static System.Collections.Generic.IEnumerable<UILabel> Rows(Transform parent, string name, int count)

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The main menu scene's own parts that MainMenu reads without checks: the garage prefab with a model per ship,
 // the league and ranking panels, the playlist entry prefab, the settings panel with its controls panel and an English
-// language button, and a link button.
+// language button, a link button, and the single race panel.
 public static class MenuScenes
 {
     public const string LinkUrl = "https://example.com/news";
@@ -18,6 +18,17 @@ public static class MenuScenes
         garage.TransformToRotate = menu.GaragePrefab.transform;
 
         menu.SingleRaceBtn = Scenes.Add<HUDButton>(menu.transform, "SingleRaceBtn", b => b.gameObject.AddComponent<UIButtonColorEx>());
+        // The single race panel, hidden under its root until SingleRaceBtn tweens the root in; it shares the menu's info window.
+        menu.InfoWindow = Scenes.Add<InfoWindow>(menu.transform, "InfoWindow");
+        menu.SingleRaceHierarchyRoot = Child(menu.transform, "SingleRace");
+        menu.SingleRaceMenu = Scenes.Add<SingleRaceMenu>(menu.SingleRaceHierarchyRoot.transform, "SingleRaceMenu", s =>
+        {
+            s.MainMenu = menu;
+            s.InfoWindow = menu.InfoWindow;
+            s.TrackSlotPrefab = CareerScenes.TrackSlotPrefab();
+        });
+        menu.SingleRaceHierarchyRoot.SetActive(false);
+        menu.SingleRaceBtn.gameObject.AddComponent<UIButtonTween>().tweenTarget = menu.SingleRaceHierarchyRoot;
         menu.LeagueHierarhyRoots = new[] { Child(menu.transform, "League") };
         menu.LeagueBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "LeagueBtn") };
         menu.LeagueBackBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "LeagueBackBtn") };
@@ -25,14 +36,20 @@ public static class MenuScenes
         Child(Child(menu.RankingWindowOffset.transform, "tween_globe").transform, "globe_ranking_button");
         Child(menu.RankingWindowOffset.transform, "tween_cup");
 
-        GameObject track = EngineHost.CreatePrefab("PlaylistTrack");
-        Scenes.Fill(track.AddComponent<PlaylistTrackHighlight>());
-        menu.PlaylistMenu = Scenes.Add<PlaylistMenu>(menu.transform, "PlaylistMenu", p => p.PlaylistTrackPrefab = track);
+        menu.PlaylistMenu = Playlist(menu.transform);
 
         menu.SettingMenu = Scenes.Add<SettingsMenu>(menu.transform, "SettingsMenu");
         Scenes.Add<ControllMenu>(menu.SettingMenu.transform, "ControllMenu");
         Scenes.Add<ChangeLanguageButton>(menu.SettingMenu.transform, "eng", b => b.LanguageIndex = 0);
         Scenes.Add<OpenURLButton>(menu.transform, "LinkBtn", b => { b.gameObject.AddComponent<HUDButton>(); b.url = LinkUrl; });
+    }
+
+    // A menu's playlist panel with its entry prefab (the single player and the online menus).
+    public static PlaylistMenu Playlist(Transform parent)
+    {
+        GameObject track = EngineHost.CreatePrefab("PlaylistTrack");
+        Scenes.Fill(track.AddComponent<PlaylistTrackHighlight>());
+        return Scenes.Add<PlaylistMenu>(parent, "PlaylistMenu", p => p.PlaylistTrackPrefab = track);
     }
 
     static GameObject Child(Transform parent, string name)

@@ -63,8 +63,8 @@ public class ShellTests : GameTest
         Click(menu.PopupWindow.NoButton);
         Click(menu.SingleRaceBtn);
 
-        game.LoadScene(game.tracks[0].name);
-        EngineHost.RunFrames(2);
+        Click(menu.SingleRaceMenu.StartGameBtn);
+        Assert.Equal(game.tracks[0].name, Application.loadedLevelName);
         game.loadMenu();
         EngineHost.RunFrames(10);
         menu = Find<MainMenu>();

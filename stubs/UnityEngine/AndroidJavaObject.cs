@@ -60,7 +60,6 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args) { return As<T>(Ask(methodName, args)); }
         public void CallStatic(string methodName, params object[] args) { Ask(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return As<T>(Ask(methodName, args)); }
-        public T Get<T>(string fieldName) { return As<T>(Ask(fieldName, null)); }
         public T GetStatic<T>(string fieldName) { return As<T>(Ask(fieldName, null)); }
 
         public void Dispose() { }

@@ -30,7 +30,6 @@ namespace UnityEngine
         public void Stop() { started = false; }
     }
 
-    // Keeps the name of the state it was last told to play.
     public class Animator : Behaviour
     {
         public string playingState { get; private set; }

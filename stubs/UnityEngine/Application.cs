@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        internal const RuntimePlatform DefaultPlatform = RuntimePlatform.WindowsEditor;
         static readonly List<string> levelNames = new List<string>();
         internal static LogCallback logCallback;
         internal static string pendingLevel;
@@ -15,8 +14,7 @@ namespace UnityEngine
         internal static string lastUrl;
         internal static bool quitRequested;
 
-        // The host may set this to try platform-specific code paths.
-        public static RuntimePlatform platform { get; set; } = DefaultPlatform;
+        public static RuntimePlatform platform { get { return RuntimePlatform.WindowsEditor; } }
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; } = -1;
         public static string loadedLevelName { get; internal set; } = "";
@@ -41,7 +39,6 @@ namespace UnityEngine
 
         public static void RegisterLogCallback(LogCallback handler) { logCallback = handler; }
 
-        // Performs the load requested this frame; called by the frame loop at its very end.
         internal static void PerformPendingLoad()
         {
             string name = pendingLevel;
@@ -60,7 +57,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            platform = DefaultPlatform;
             loadedLevelName = "";
             pendingLevel = lastUrl = null;
             pendingLoad = null;

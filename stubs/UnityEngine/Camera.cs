@@ -5,13 +5,12 @@ using System.Linq;
 namespace UnityEngine
 {
     // Nothing is drawn. Screen/world conversions use the camera's transform (looking along +z) with a plain
-    // perspective (fieldOfView, vertical) or orthographic (orthographicSize) projection onto the camera's
-    // pixel rect (rect, in Screen units); a screen point's z is the distance along the camera's forward axis.
+    // perspective projection (fieldOfView, vertical) onto the camera's pixel rect (rect, in Screen units);
+    // a screen point's z is the distance along the camera's forward axis.
     public class Camera : Behaviour
     {
         public float fieldOfView { get; set; } = 60f;
         public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
-        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
 
@@ -19,13 +18,11 @@ namespace UnityEngine
         public float pixelHeight { get { return rect.height * Screen.height; } }
         public float aspect { get { return pixelHeight > 0f ? pixelWidth / pixelHeight : 1f; } }
 
-        // Enabled cameras on active objects.
         public static Camera[] allCameras
         {
             get { return FindObjectsOfType(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToArray(); }
         }
 
-        // The first enabled camera tagged "MainCamera".
         public static Camera main
         {
             get { return allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera"); }
@@ -33,10 +30,9 @@ namespace UnityEngine
 
         public static Camera mainCamera { get { return main; } }
 
-        // Half extents of the view at distance z from the camera.
         Vector2 HalfExtents(float z)
         {
-            float h = orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float h = z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             return new Vector2(h * aspect, h);
         }
 

@@ -6,10 +6,7 @@ namespace UnityEngine
         public string text { get; set; } = "";
     }
 
-    public class GUITexture : Behaviour
-    {
-        public Texture texture { get; set; }
-    }
+    public class GUITexture : Behaviour { }
 
     public class TextMesh : Component
     {

@@ -31,7 +31,6 @@ namespace UnityEngine
             if (mb != null) behaviours.Add(mb);
         }
 
-        // Awake then OnEnable, once the component's object is active in the scene.
         internal static void Wake(Component c)
         {
             var mb = c as MonoBehaviour;

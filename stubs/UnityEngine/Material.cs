@@ -6,11 +6,7 @@ namespace UnityEngine
     // Keeps the property values set on it by name; nothing is drawn.
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-        readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-        readonly Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-        readonly Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         public Shader shader { get; set; }
 
@@ -24,25 +20,16 @@ namespace UnityEngine
         {
             shader = source.shader;
             name = source.name + " (Instance)";
-            colors = new Dictionary<string, Color>(source.colors);
-            floats = new Dictionary<string, float>(source.floats);
-            textures = new Dictionary<string, Texture>(source.textures);
-            offsets = new Dictionary<string, Vector2>(source.offsets);
-            scales = new Dictionary<string, Vector2>(source.scales);
+            values = new Dictionary<string, object>(source.values);
         }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Color color { set { SetColor("_Color", value); } }
 
-        public void SetColor(string property, Color value) { colors[property] = value; }
-        public Color GetColor(string property) { Color c; return colors.TryGetValue(property, out c) ? c : Color.white; }
-        public void SetFloat(string property, float value) { floats[property] = value; }
-        public float GetFloat(string property) { float f; return floats.TryGetValue(property, out f) ? f : 0f; }
-        public void SetTexture(string property, Texture value) { textures[property] = value; }
-        public Texture GetTexture(string property) { Texture t; return textures.TryGetValue(property, out t) ? t : null; }
-        public void SetTextureOffset(string property, Vector2 value) { offsets[property] = value; }
-        public Vector2 GetTextureOffset(string property) { Vector2 v; return offsets.TryGetValue(property, out v) ? v : Vector2.zero; }
-        public void SetTextureScale(string property, Vector2 value) { scales[property] = value; }
-        public Vector2 GetTextureScale(string property) { Vector2 v; return scales.TryGetValue(property, out v) ? v : new Vector2(1f, 1f); }
+        public void SetColor(string property, Color value) { values[property] = value; }
+        public void SetFloat(string property, float value) { values[property] = value; }
+        public void SetTexture(string property, Texture value) { values[property] = value; }
+        public void SetTextureOffset(string property, Vector2 value) { values[property + ".offset"] = value; }
+        public void SetTextureScale(string property, Vector2 value) { values[property + ".scale"] = value; }
     }
 
     public class Shader : Object
@@ -64,18 +51,10 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-    }
+    public class Texture : Object { }
 
     public class Texture2D : Texture
     {
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
-        }
+        public Texture2D(int width, int height) { }
     }
 }

@@ -47,12 +47,6 @@ namespace UnityEngine
                 if (c.methodName == methodName) Coroutines.Stop(c);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-                if (c.routine == routine) Coroutines.Stop(c);
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) Coroutines.Stop(c);

@@ -2,16 +2,15 @@
 namespace UnityEngine
 {
     // No particles are made. A played system counts as playing until Stop, or, when it does not
-    // loop, until its duration has passed in Time.time. Defaults suit a one-shot effect.
+    // loop, until its one-second duration has passed in Time.time.
     public class ParticleSystem : Component
     {
         bool playing;
         float startTime;
 
         public bool loop { get; set; }
-        public float duration { get; set; } = 1f;
 
-        public bool isPlaying { get { return playing && (loop || Time.time - startTime < duration); } }
+        public bool isPlaying { get { return playing && (loop || Time.time - startTime < 1f); } }
 
         public void Play() { Play(true); }
 

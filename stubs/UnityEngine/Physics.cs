@@ -15,29 +15,24 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
+        public Vector3 point { get; }
+        public Vector3 normal { get; }
+        public float distance { get; }
+        public Transform transform { get { return null; } }
     }
 
     [Serializable]
     public struct LayerMask
     {
-        // Layer names by index; the host names the project's layers (e.g. Names[8] = "Ground").
-        public static readonly string[] Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water",
-            "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "", "" };
+        // The engine's built-in layers, by index.
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water" };
 
         public int value;
 
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
-            return Array.IndexOf(Names, layerName);
+            return Array.IndexOf(names, layerName);
         }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
     }
 }

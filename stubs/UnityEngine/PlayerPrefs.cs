@@ -23,8 +23,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static void DeleteKey(string key) { Set(key, null); }
-
         public static void DeleteAll()
         {
             lock (gate)
@@ -66,7 +64,7 @@ namespace UnityEngine
             lock (gate)
             {
                 Load();
-                if (value == null) values.Remove(key); else values[key] = value;
+                values[key] = value;
                 Save();
             }
         }

@@ -3,15 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static int currentSeed = System.Environment.TickCount;
-        static System.Random rng = new System.Random(currentSeed);
-
-        // Setting the seed makes the following draws repeatable (tests set it).
-        public static int seed
-        {
-            get { return currentSeed; }
-            set { currentSeed = value; rng = new System.Random(value); }
-        }
+        static readonly System.Random rng = new System.Random();
 
         public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
 

@@ -3,25 +3,23 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
         None = 0,
         FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64
     }
 
     // Not simulated: velocities are plain state; a force changes them as one fixed step of the physics
-    // engine would (force / mass * Time.fixedDeltaTime), and nothing moves the transform by itself.
+    // engine would (force / mass * Time.fixedDeltaTime, mass 1), and nothing moves the transform by itself.
     public class Rigidbody : Component
     {
         Vector3 linear;
         Vector3 angular;
 
-        public float mass { get; set; } = 1f;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
 
@@ -47,29 +45,16 @@ namespace UnityEngine
             return v;
         }
 
-        Vector3 Change(Vector3 amount, ForceMode mode)
-        {
-            switch (mode)
-            {
-                case ForceMode.VelocityChange: return amount;
-                case ForceMode.Impulse: return amount / mass;
-                case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
-                default: return amount / mass * Time.fixedDeltaTime;
-            }
-        }
-
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 
         public void AddForce(Vector3 force, ForceMode mode)
         {
-            if (!isKinematic) velocity = linear + Change(force, mode);
+            if (!isKinematic) velocity = linear + force * Time.fixedDeltaTime;
         }
-
-        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 
         public void AddTorque(Vector3 torque, ForceMode mode)
         {
-            if (!isKinematic) angularVelocity = angular + Change(torque, mode);
+            if (!isKinematic) angularVelocity = angular + torque * Time.fixedDeltaTime;
         }
 
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)

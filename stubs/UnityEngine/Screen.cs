@@ -7,7 +7,7 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+    public enum ScreenOrientation { Unknown = 0, LandscapeLeft = 3 }
 
     public static class SleepTimeout
     {
@@ -15,13 +15,12 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    // The host sets the screen's size, dpi and orientation.
     public static class Screen
     {
-        public static int width { get; set; } = 1280;
-        public static int height { get; set; } = 720;
-        public static float dpi { get; set; } = 96f;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int width { get; } = 1280;
+        public static int height { get; } = 720;
+        public static float dpi { get; } = 96f;
+        public static ScreenOrientation orientation { get; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static Resolution currentResolution

@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type) { return Create(type, null); }
-
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Create(typeof(T), null); }
-
         // setup runs before Awake/OnEnable, as a saved asset's values are in place when it loads.
         internal static ScriptableObject Create(Type type, Action<ScriptableObject> setup)
         {

@@ -7,22 +7,23 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+    public enum DeviceType { Unknown = 0, Handheld = 1, Desktop = 3 }
 
-    public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
+    public enum NPOTSupport { None = 0, Full = 2 }
+
 
     // Values of the machine the program runs on; there is no graphics device, so those are fixed
-    // plain values. The host may set the device identity and the handheld features.
+    // plain values. The host may set the device identifier.
     public static class SystemInfo
     {
-        public static string deviceName { get; set; } = Environment.MachineName;
-        public static string deviceModel { get; set; } = "PC";
-        public static DeviceType deviceType { get; set; } = DeviceType.Desktop;
+        public static string deviceName { get; } = Environment.MachineName;
+        public static string deviceModel { get; } = "PC";
+        public static DeviceType deviceType { get; } = DeviceType.Desktop;
         public static string deviceUniqueIdentifier { get; set; } = Hash(Environment.MachineName + "/" + Environment.UserName);
-        public static bool supportsVibration { get; set; }
-        public static bool supportsAccelerometer { get; set; }
-        public static bool supportsGyroscope { get; set; }
-        public static bool supportsLocationService { get; set; }
+        public static bool supportsVibration { get; }
+        public static bool supportsAccelerometer { get; }
+        public static bool supportsGyroscope { get; }
+        public static bool supportsLocationService { get; }
 
         public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int processorCount { get { return Environment.ProcessorCount; } }

@@ -7,12 +7,8 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
-        public TextAsset() : this(new byte[0]) { }
-
         internal TextAsset(byte[] data) { this.data = data; }
 
         public string text { get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
-
-        public byte[] bytes { get { return (byte[])data.Clone(); } }
     }
 }

@@ -7,9 +7,6 @@ public static class GoogleIAB
     static readonly List<string> owned = new List<string>();
     static bool initialised, logging, nextPaid;
 
-    // Host/test API: price of a sku in micros of USD (default 990000).
-    public static readonly Dictionary<string, long> PriceMicros = new Dictionary<string, long>();
-
     public static void SetNextPurchasePaid()
     {
         nextPaid = true;
@@ -47,9 +44,7 @@ public static class GoogleIAB
         var purchases = new List<GooglePurchase>();
         foreach (var sku in skus)
         {
-            long micros;
-            if (!PriceMicros.TryGetValue(sku, out micros)) micros = 990000;
-            infos.Add(new GoogleSkuInfo { productId = sku, priceAmountMicros = micros, priceCurrencyCode = "USD", price = "$" + (micros / 1000000m).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) });
+            infos.Add(new GoogleSkuInfo { productId = sku, priceAmountMicros = 990000, priceCurrencyCode = "USD", price = "$0.99" });
             if (owned.Contains(sku)) purchases.Add(new GooglePurchase { productId = sku });
         }
         GoogleIABManager.InventoryQueried(purchases, infos, null);

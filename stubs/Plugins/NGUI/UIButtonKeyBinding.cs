@@ -3,8 +3,7 @@ using UnityEngine;
 
 public class UIButtonKeyBinding : MonoBehaviour
 {
-    public KeyCode keyCode = KeyCode.None;
-    // This game's addition: a second key, for pad controllers.
+    // This game's addition: a key for pad controllers.
     public KeyCode PcController = KeyCode.None;
 
     bool blocked;
@@ -25,27 +24,17 @@ public class UIButtonKeyBinding : MonoBehaviour
     // Key down presses the button; key up releases it and, after a press it saw, clicks it.
     void Update()
     {
-        if (blocked) return;
-        if (Down(keyCode) || Down(PcController))
+        if (blocked || PcController == KeyCode.None) return;
+        if (Input.GetKeyDown(PcController))
         {
             pressed = true;
             UICamera.Notify(gameObject, "OnPress", true);
         }
-        if (Up(keyCode) || Up(PcController))
+        if (Input.GetKeyUp(PcController))
         {
             UICamera.Notify(gameObject, "OnPress", false);
             if (pressed) UICamera.Notify(gameObject, "OnClick", null);
             pressed = false;
         }
-    }
-
-    static bool Down(KeyCode k)
-    {
-        return k != KeyCode.None && Input.GetKeyDown(k);
-    }
-
-    static bool Up(KeyCode k)
-    {
-        return k != KeyCode.None && Input.GetKeyUp(k);
     }
 }

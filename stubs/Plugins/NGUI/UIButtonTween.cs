@@ -4,19 +4,17 @@ using UnityEngine;
 public class UIButtonTween : MonoBehaviour
 {
     public GameObject tweenTarget;
-    public int tweenGroup;
 
     void OnClick()
     {
         if (enabled) Play(true);
     }
 
-    // The target is activated, then its tweens of this group play.
     public void Play(bool forward)
     {
         GameObject go = tweenTarget != null ? tweenTarget : gameObject;
         NGUITools.SetActive(go, true);
         foreach (UITweener tw in go.GetComponentsInChildren<UITweener>())
-            if (tw.tweenGroup == tweenGroup) tw.Play(forward);
+            if (tw.tweenGroup == 0) tw.Play(forward);
     }
 }

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UIFilledSprite (a UISprite of the filled kind), written for this project's callers.
 public class UIFilledSprite : UISprite
 {
-    public override UISprite.Type type { get { return UISprite.Type.Filled; } }
 }

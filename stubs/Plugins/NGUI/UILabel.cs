@@ -25,7 +25,7 @@ public class UILabel : UIWidget
     }
 
     // No glyph data here: a character is taken as half a line wide, lines are one unit high.
-    public override Vector2 relativeSize
+    public Vector2 relativeSize
     {
         get
         {

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's UISlicedSprite (a UISprite of the sliced kind), written for this project's callers.
 public class UISlicedSprite : UISprite
 {
-    public override UISprite.Type type { get { return UISprite.Type.Sliced; } }
 }

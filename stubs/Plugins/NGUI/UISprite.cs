@@ -43,29 +43,4 @@ public class UISprite : UIWidget
         get { return mFillAmount; }
         set { mFillAmount = Mathf.Clamp01(value); mChanged = true; }
     }
-
-    // One quad over the sprite's UV rect; a filled sprite is cut along x or y (radial fills stay whole).
-    public override void OnFill(BetterList<Vector3> verts, BetterList<Vector2> uvs, BetterList<Color32> cols)
-    {
-        float x1 = 1f, y1 = -1f, u1 = mOuterUV.xMax, v0 = mOuterUV.yMin;
-        if (type == Type.Filled)
-        {
-            if (mFillAmount < 0.001f) return;
-            if (mFillDirection == FillDirection.Horizontal)
-            {
-                x1 = mFillAmount;
-                u1 = mOuterUV.xMin + mOuterUV.width * mFillAmount;
-            }
-            else if (mFillDirection == FillDirection.Vertical)
-            {
-                y1 = -mFillAmount;
-                v0 = mOuterUV.yMax - mOuterUV.height * mFillAmount;
-            }
-        }
-        Color32 c = color;
-        verts.Add(new Vector3(0f, 0f, 0f)); uvs.Add(new Vector2(mOuterUV.xMin, mOuterUV.yMax)); cols.Add(c);
-        verts.Add(new Vector3(x1, 0f, 0f)); uvs.Add(new Vector2(u1, mOuterUV.yMax)); cols.Add(c);
-        verts.Add(new Vector3(x1, y1, 0f)); uvs.Add(new Vector2(u1, v0)); cols.Add(c);
-        verts.Add(new Vector3(0f, y1, 0f)); uvs.Add(new Vector2(mOuterUV.xMin, v0)); cols.Add(c);
-    }
 }

@@ -11,13 +11,10 @@ public abstract class UITweener : MonoBehaviour
     public OnFinished onFinished;
     public Style style = Style.Once;
     public float duration = 1f;
-    public float delay;
     public int tweenGroup;
 
     float factor;
     float direction = 1f;
-    bool started;
-    float wait;
     float lastTime;
 
     // The value at factor 0 (from) .. 1 (to).
@@ -34,10 +31,8 @@ public abstract class UITweener : MonoBehaviour
         enabled = true;
     }
 
-    // Back to the start of the current direction, with the delay to wait again.
     public void Reset()
     {
-        started = false;
         factor = direction < 0f ? 1f : 0f;
         Apply(factor);
     }
@@ -52,7 +47,6 @@ public abstract class UITweener : MonoBehaviour
     {
         T t = go.GetComponent<T>();
         if (t == null) t = go.AddComponent<T>();
-        t.started = false;
         t.duration = duration;
         t.factor = 0f;
         t.direction = 1f;
@@ -82,18 +76,6 @@ public abstract class UITweener : MonoBehaviour
     {
         float now = Time.realtimeSinceStartup, dt = now - lastTime;
         lastTime = now;
-        if (!started)
-        {
-            started = true;
-            wait = delay;
-        }
-        if (wait > 0f)
-        {
-            wait -= dt;
-            if (wait > 0f) return;
-            dt = -wait;
-        }
-
         factor += duration > 0f ? direction * dt / duration : direction;
         if (style == Style.Loop)
         {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 namespace ExitGames.Client.Photon
 {
-    public enum ConnectionProtocol : byte { Udp, Tcp }
+    public enum ConnectionProtocol : byte { Udp }
 
-    public enum DebugLevel : byte { OFF, ERROR, WARNING, INFO, ALL }
+    public enum DebugLevel : byte { OFF, ERROR }
 
     public enum StatusCode
     {

@@ -1,17 +1,10 @@
-// Stand-in for the iRater rating-prompt plugin: records each review prompt it would show.
+// Stand-in for the iRater rating-prompt plugin: keeps the prompt schedule; there is no store page to show.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public static class iRaterBinding
 {
-    // Host/test API: store URLs of the prompts shown, in order.
-    public static readonly List<string> Prompts = new List<string>();
-
-    public static void askForReview(string url)
-    {
-        Prompts.Add(url);
-    }
+    public static void askForReview(string url) { }
 
     // Prompts once the app was launched launchCount times since the last prompt and the waiting hours have passed.
     public static void askForReview(int launchCount, int hoursBetweenPrompts, string url)
