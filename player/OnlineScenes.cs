@@ -56,7 +56,8 @@ public static class OnlineScenes
         return ship;
     }
 
-    // Each mode panel sits under its hierarchy root, hidden until the mode's button tweens the root in.
+    // Each mode panel sits under its hierarchy root, hidden until the mode's button tweens the root in; the Google Play
+    // match panel shares the track slot prefab.
     public static void Menus()
     {
         var menu = (MultiplayerMainMenu)Object.FindObjectOfType(typeof(MultiplayerMainMenu));
@@ -84,6 +85,10 @@ public static class OnlineScenes
         speed.MultiplayerTrackSlotPrefab = slot;
         menu.SpeedMatchMenuBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "SpeedMatchMenuBtn") };
         speed.ConnectingPlayersMenu = Panel(speed, speed.ConnectingPlayersMenu, menu.SpeedMatchMenuHierarchyRoot, menu.SpeedMatchMenuBtn[0]);
+        GooglePlayMatchMenu play = menu.GooglePlayMatchMenu;
+        play.MainMenu = menu;
+        play.InfoWindow = menu.InfoWindow;
+        play.MultiplayerTrackSlotPrefab = slot;
 
         KillMatchRanking killRank = menu.KillMatchRank;
         Object.DestroyImmediate(killRank.modeMenu.gameObject);

@@ -27,7 +27,7 @@ public static class Scenes
             }) },
         { "test_scene_P", () => { MainMenu menu = Add<MainMenu>(null, "MainMenu", MenuScenes.MainMenu); Economy.MenuParts(menu); CareerScenes.Menu(menu); } },
         { "test_multiplayer_login", AccountScenes.Login },
-        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); OnlineScenes.Menus(); GooglePlayScenes.Menus(); GhostBetScenes.Menus(); } },
+        { "test_multiplayer", () => { AccountScenes.MultiplayerMenu(); Economy.MultiplayerGarage(); OnlineScenes.Menus(); GhostBetScenes.Menus(); } },
         { "demo", ExtraScenes.Demo },
         { ExtraScenes.IntroComicScene, ExtraScenes.IntroComicScenery },
     };
