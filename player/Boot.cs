@@ -42,6 +42,12 @@ public static class Boot
         single.destructionRaceModel.LapsPerTrack = laps;
         single.eliminationRaceModel.LapsPerTrack = laps;
         single.timeTrialModel.trackComponents = PerTrack<TimeTrialTrackComponent>(gm.tracks.Length);
+        foreach (TimeTrialTrackComponent medals in single.timeTrialModel.trackComponents)
+        {
+            medals.goldTime = 20f;
+            medals.silverTime = 60f;
+            medals.bronzeTime = 90f;
+        }
         single.DemoModel.DemoSceneName = "demo";
         single.enemies = new[] { new RacerProfile { name = "Duke", shipIndex = 1 }, new RacerProfile { name = "Vex", shipIndex = 0 } };
         gm.multiplayer.ghostDebug.trackComponents = PerTrack<GhostDebugTrackComponent>(gm.tracks.Length);

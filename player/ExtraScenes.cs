@@ -81,11 +81,12 @@ public static class ExtraScenes
 
     public static void Demo() { Scenes.Add<DemoMenu>(null, "DemoMenu"); }
 
-    // The debug scene: the on-screen log, the server test pointed at the game's server, and the IMGUI test menu.
-    public static void DebugTools()
+    // The debug build's boot scene holds the debug tools beside the GameManager, whose object outlives the loads: the
+    // on-screen log, the server test pointed at the game's server, and the IMGUI test menu.
+    public static void DebugBuild(GameManager gm)
     {
-        Scenes.Add<OnScreenConsole>(null, "OnScreenConsole");
-        Scenes.Add<ServerTest>(null, "ServerTest", s => s.Server = (PhotonServer)GameManager.Instance.server);
-        Scenes.Add<TestMenu>(null, "TestMenu");
+        Scenes.Add<OnScreenConsole>(gm.transform, "OnScreenConsole");
+        Scenes.Add<ServerTest>(gm.transform, "ServerTest", s => s.Server = (PhotonServer)gm.server);
+        Scenes.Add<TestMenu>(gm.transform, "TestMenu");
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The main menu scene's own parts that MainMenu reads without checks: the garage prefab with a model per ship,
 // the league and ranking panels, the playlist entry prefab, the settings panel with its controls panel and an English
-// language button, a link button, and the single race panel.
+// language button, a link button, and the mode panels.
 public static class MenuScenes
 {
     public const string LinkUrl = "https://example.com/news";
@@ -18,17 +18,36 @@ public static class MenuScenes
         garage.TransformToRotate = menu.GaragePrefab.transform;
 
         menu.SingleRaceBtn = Scenes.Add<HUDButton>(menu.transform, "SingleRaceBtn", b => b.gameObject.AddComponent<UIButtonColorEx>());
-        // The single race panel, hidden under its root until SingleRaceBtn tweens the root in; it shares the menu's info window.
+        // The mode panels, each hidden under its root until its mode button tweens the root in; they share the menu's info window.
         menu.InfoWindow = Scenes.Add<InfoWindow>(menu.transform, "InfoWindow");
-        menu.SingleRaceHierarchyRoot = Child(menu.transform, "SingleRace");
-        menu.SingleRaceMenu = Scenes.Add<SingleRaceMenu>(menu.SingleRaceHierarchyRoot.transform, "SingleRaceMenu", s =>
+        menu.SingleRaceHierarchyRoot = Panel<SingleRaceMenu>(menu, menu.SingleRaceBtn, "SingleRace", s =>
         {
+            menu.SingleRaceMenu = s;
             s.MainMenu = menu;
             s.InfoWindow = menu.InfoWindow;
             s.TrackSlotPrefab = CareerScenes.TrackSlotPrefab();
         });
-        menu.SingleRaceHierarchyRoot.SetActive(false);
-        menu.SingleRaceBtn.gameObject.AddComponent<UIButtonTween>().tweenTarget = menu.SingleRaceHierarchyRoot;
+        menu.TimeTrialHierarchyRoot = Panel<TimeTrialMenu>(menu, menu.TimeTrialBtn = Scenes.Add<LockableButton>(menu.transform, "TimeTrialBtn"), "TimeTrial", t =>
+        {
+            t.MainMenu = menu;
+            t.InfoWindow = menu.InfoWindow;
+            t.TrackSlotPrefab = CareerScenes.TrackSlotPrefab();
+        });
+        menu.EliminationRaceHierarchyRoot = Panel<EliminationModeMenu>(menu, menu.EliminationRaceBtn = Scenes.Add<LockableButton>(menu.transform, "EliminationRaceBtn"), "EliminationRace", e =>
+        {
+            e.MainMenu = menu;
+            e.InfoWindow = menu.InfoWindow;
+            e.TrackSlotPrefab = CareerScenes.TrackSlotPrefab();
+        });
+        menu.DestructionRaceHierarchyRoot = Panel<DestructionModeMenu>(menu, menu.DestructionRaceBtn = Scenes.Add<LockableButton>(menu.transform, "DestructionRaceBtn"), "DestructionRace", d =>
+        {
+            d.MainMenu = menu;
+            d.InfoWindow = menu.InfoWindow;
+            d.TrackSlotPrefab = CareerScenes.TrackSlotPrefab();
+        });
+        // A button for each tutorial of the boot prefab.
+        menu.TutorialHierarchyRoot = Panel<TutorialMenu>(menu, menu.TutorialBtn = Scenes.Add<HUDButton>(menu.transform, "TutorialBtn"), "Tutorial", t =>
+            t.TutorialButtons = GameManager.Instance.TutorialManagers.Select(m => Scenes.Add<TutorialButton>(t.transform, m.TutorialName, b => b.TutorialName = m.TutorialName)).ToArray());
         menu.LeagueHierarhyRoots = new[] { Child(menu.transform, "League") };
         menu.LeagueBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "LeagueBtn") };
         menu.LeagueBackBtn = new[] { Scenes.Add<HUDButton>(menu.transform, "LeagueBackBtn") };
@@ -50,6 +69,15 @@ public static class MenuScenes
         GameObject track = EngineHost.CreatePrefab("PlaylistTrack");
         Scenes.Fill(track.AddComponent<PlaylistTrackHighlight>());
         return Scenes.Add<PlaylistMenu>(parent, "PlaylistMenu", p => p.PlaylistTrackPrefab = track);
+    }
+
+    static GameObject Panel<T>(MainMenu menu, HUDButton button, string name, System.Action<T> setup) where T : Component
+    {
+        GameObject root = Child(menu.transform, name);
+        Scenes.Add<T>(root.transform, name + "Menu", setup);
+        root.SetActive(false);
+        button.gameObject.AddComponent<UIButtonTween>().tweenTarget = root;
+        return root;
     }
 
     static GameObject Child(Transform parent, string name)

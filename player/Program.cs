@@ -3,7 +3,8 @@ using System.Linq;
 using UnityEngine;
 
 // The Unity player's part: starts the game server, builds the boot scene and runs frames until the game quits.
-// Options: a frame count; --demo for the demo build; --time-limited for the build that carries the trial lock.
+// Options: a frame count; --demo for the demo build; --time-limited for the build that carries the trial lock; --debug for
+// the build whose boot scene holds the debug tools.
 public static class Program
 {
     public static int Main(string[] args)
@@ -13,6 +14,7 @@ public static class Program
         GameManager boot = Boot.Create();
         if (args.Contains("--demo")) ExtraScenes.DemoBuild(boot);
         if (args.Contains("--time-limited")) ExtraScenes.TimeLimitedBuild(boot);
+        if (args.Contains("--debug")) ExtraScenes.DebugBuild(boot);
         var server = (PhotonServer)boot.server;
         GameServerApp app = GameServerApp.Start(server.ServerAdress, server.ApplicationName);
         boot.gameObject.SetActive(true);

@@ -13,6 +13,11 @@ public static class RaceKit
     public static ARace Start(AModeModel model)
     {
         model.loadLevel();
+        return Started();
+    }
+
+    public static ARace Started()
+    {
         RunUntil(() => Rules.Player != null && Rules.Player.IsStarted, 600);
         return Rules;
     }

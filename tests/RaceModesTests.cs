@@ -5,40 +5,62 @@ using Xunit;
 // Jobs 9, 10, 11 and 14: time trial, elimination and destruction races, the in-race quick shop and quick respawn.
 public class RaceModesTests : GameTest
 {
-    [Fact]
-    public void TimeTrialGivesMedalAndSavesBestTimes()
+    // A later start of the unlocked game through the single player menu: the mode's button opens its panel, where a
+    // track slot and Start load the race.
+    static ARace FromPanel(System.Func<MainMenu, HUDButton> mode, int track = 0, params string[] taps)
     {
-        GameManager game = StartGame(g =>
-        {
-            TimeTrialTrackComponent canyon = g.singlePlayer.timeTrialModel.trackComponents[0];
-            canyon.goldTime = 20f;
-            canyon.silverTime = 60f;
-            canyon.bronzeTime = 90f;
-        });
-        ARace race = RaceKit.Start(game.singlePlayer.timeTrialModel);
+        PreferencesWrapper.savePropery("DemoVersionContentLock", false);
+        StartLaterRun();
+        Click(Loads<ChoseMenu>("main").SinglePlayerButton);
+        return PanelRace(mode(Loads<MainMenu>("test_scene_P")), track, taps);
+    }
+
+    static ARace PanelRace(HUDButton mode, int track = 0, params string[] taps)
+    {
+        Click(mode);
+        GameObject panel = mode.GetComponent<UIButtonTween>().tweenTarget;
+        Click(panel.GetComponentsInChildren<TrackSlot>()[track].Button);
+        foreach (string tap in taps.Concat(new[] { "StartGameBtn" }))
+            Click(panel.GetComponentsInChildren<HUDButton>().First(b => b.name == tap));
+        Assert.Equal(GameManager.Instance.tracks[track].name, Application.loadedLevelName);
+        return RaceKit.Started();
+    }
+
+    static void Continue(HUDButton button)
+    {
+        RaceKit.RunUntil(() => button.gameObject.activeInHierarchy, 300);
+        Click(button);
+        RaceKit.RunUntil(() => Find<MainMenu>() != null, 30);
+    }
+
+    [Fact]
+    public void TimeTrialGivesMedalsByTimeAndSavesBestTimes()
+    {
+        ARace race = FromPanel(m => m.TimeTrialBtn, 1);
         RaceKit.Next(race.Player);
         for (int lap = 1; lap <= 3; lap++)
         {
             EngineHost.RunFrames(lap * 150);
             RaceKit.Laps(race.Player, 1);
         }
-        TimeTrialRaceSummaryWindow summary = race.Player.Hud.TimeTrialRaceSummary;
-        RaceKit.RunUntil(() => summary.gameObject.activeInHierarchy, 300);
-        UICamera.HostClick(summary.ContinueBtn.gameObject);
-        EngineHost.RunFrames(2);
-        Assert.Equal(game.MainMenuSceneName, Application.loadedLevelName);
+        Continue(race.Player.Hud.TimeTrialRaceSummary.ContinueBtn);
+        TimeTrialTrackComponent harbour = GameManager.Instance.singlePlayer.timeTrialModel.trackComponents[1];
+        Assert.Equal(2, harbour.RaceStars);
+        Assert.InRange(harbour.BestLapTime, 5f, 5.5f);
+        Assert.InRange(harbour.BestTotalTime, 30f, 32f);
 
-        TimeTrialTrackComponent saved = StartGame().singlePlayer.timeTrialModel.trackComponents[0];
-        Assert.Equal(2, saved.RaceStars);
-        Assert.InRange(saved.BestLapTime, 5f, 5.5f);
-        Assert.InRange(saved.BestTotalTime, 30f, 32f);
+        race = PanelRace(Find<MainMenu>().TimeTrialBtn, 1);
+        RaceKit.Laps(race.Player, 3);
+        Continue(race.Player.Hud.TimeTrialRaceSummary.ContinueBtn);
+        harbour = StartGame().singlePlayer.timeTrialModel.trackComponents[1];
+        Assert.Equal(3, harbour.RaceStars);
+        Assert.InRange(harbour.BestTotalTime, 0.1f, 20f);
     }
 
     [Fact]
     public void EliminationRaceDropsTheLastShipEachLap()
     {
-        GameManager game = StartGame();
-        ARace race = RaceKit.Start(game.singlePlayer.eliminationRaceModel);
+        ARace race = FromPanel(m => m.EliminationRaceBtn);
         Assert.Equal(2, race.LapPerRace);
         Ship duke = RaceKit.Ship("Duke"), vex = RaceKit.Ship("Vex");
         RaceKit.Laps(race.Player, 1);
@@ -48,13 +70,10 @@ public class RaceModesTests : GameTest
         Assert.True(duke.CanRespawn);
         RaceKit.Laps(race.Player, 1);
         Assert.False(duke.CanRespawn);
-        SingleRaceSummaryWindow summary = race.Player.Hud.SingleRaceSummary;
-        RaceKit.RunUntil(() => summary.gameObject.activeInHierarchy, 300);
         Assert.Equal(1, race.Player.Stats.Place);
-        UICamera.HostClick(summary.ContinueBtn.gameObject);
-        EngineHost.RunFrames(2);
+        Continue(race.Player.Hud.SingleRaceSummary.ContinueBtn);
 
-        game = StartGame();
+        GameManager game = StartGame();
         Assert.Equal(3, game.singlePlayer.eliminationRaceModel.TrackComponents[0].RaceStars);
         Assert.Equal(1, game.player.BestRank);
     }
@@ -62,10 +81,7 @@ public class RaceModesTests : GameTest
     [Fact]
     public void DestructionRaceRanksByFragsAndKeepsItsOwnDifficulty()
     {
-        GameManager game = StartGame();
-        DestructionRaceModel model = game.singlePlayer.destructionRaceModel;
-        model.NextDiffLevel();
-        ARace race = RaceKit.Start(model);
+        ARace race = FromPanel(m => m.DestructionRaceBtn, 0, "DifficultyBtn");
         Ship duke = RaceKit.Ship("Duke");
         RaceKit.Next(duke);
         RaceKit.Next(race.Player);
@@ -73,14 +89,12 @@ public class RaceModesTests : GameTest
         RaceKit.Laps(duke, 3);
         RaceKit.Next(duke);
         RaceKit.Laps(race.Player, 3);
-        SingleRaceSummaryWindow summary = race.Player.Hud.SingleRaceSummary;
-        RaceKit.RunUntil(() => summary.gameObject.activeInHierarchy, 300);
+        RaceKit.RunUntil(() => race.Player.Hud.SingleRaceSummary.gameObject.activeInHierarchy, 300);
         Assert.Equal(1, race.Player.Stats.Frag);
         Assert.Equal(1, race.Player.Stats.Place);
-        UICamera.HostClick(summary.ContinueBtn.gameObject);
-        EngineHost.RunFrames(2);
+        Continue(race.Player.Hud.SingleRaceSummary.ContinueBtn);
 
-        game = StartGame();
+        GameManager game = StartGame();
         Assert.Equal(3, game.singlePlayer.destructionRaceModel.TrackComponents[0].RaceStars);
         Assert.Equal(game.player.smallPointsPerKill, game.player.SmallPoints);
         Assert.Equal("normal", game.singlePlayer.destructionRaceModel.CurrentDiffLevel.name);

@@ -35,8 +35,7 @@ public class ToolsTests : GameTest
     [Fact]
     public void DebugToolsLogInOpenTheTestMenusAndRunTheDebugRace()
     {
-        GameManager game = StartAtMenu();
-        ExtraScenes.DebugTools();
+        GameManager game = StartAtMenu(ExtraScenes.DebugBuild);
         var serverTest = Find<ServerTest>();
         serverTest.Username = "tester" + Guid.NewGuid().ToString("N").Substring(0, 6);
         ClickGUI("Connect To Server");
@@ -73,8 +72,10 @@ public class ToolsTests : GameTest
     [Fact]
     public void TutorialTasksFollowTheRaceAndTheLastEndsIt()
     {
-        GameManager game = StartAtMenu();
-        ARace race = RaceKit.Start(game.singlePlayer.tutorialModel);
+        StartAtMenu();
+        Click(OpenSinglePlayerMenu().TutorialBtn);
+        Click(Find<TutorialMenu>().TutorialButtons[0]);
+        ARace race = RaceKit.Started();
         Assert.Equal(2, race.Ships.Length);
         CloseDescription("tutorialCheckpoint");
         int rockets = race.Player.ShipFight.rockets.Ammo;
@@ -88,7 +89,7 @@ public class ToolsTests : GameTest
         CloseDescription("tutorialLap");
         EngineHost.RunFrames(40);
         RaceKit.Laps(race.Player, 1);
-        RaceKit.RunUntil(() => Application.loadedLevelName == "main", 60);
+        Assert.Equal(MenuSurvival.SubMenuType.Tutorial, Loads<MainMenu>("test_scene_P").PrevMenu);
     }
 
     [Fact]
