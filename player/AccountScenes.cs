@@ -35,6 +35,9 @@ public static class AccountScenes
                 return model;
             }).ToArray();
             m.GaragePrefab = garage.gameObject;
+            m.QuitMessage = "doQuitGame";
+            m.TutorialMessage = "doYouWantToPlayTutorial";
+            m.ExchangeDiamondsMessage = "doYouWantToExchangeDiamonds";
             m.PlaylistMenu = MenuScenes.Playlist(m.transform);
             Scenes.Fill(m);
             // The rows walked with keys or a pad carry UIButtonKeys.

@@ -61,7 +61,7 @@ public static class Boot
             m.Micropayments.Add(google);
             m.CurrentPlugin = google;
             m.moneys = new[] { new MoneyItem { id = "world1", isConsumable = true, softMoney = 5000 }, new MoneyItem { id = "world2", isConsumable = true, softMoney = 12000, hardMoney = 10 } };
-            m.unlockGame = new UnlockGameItem { id = "unlockgame" };
+            m.unlockGame = new UnlockGameItem { id = "unlock_game" };
             m.rockets = Quick<RocketsItem>("rockets", 100);
             m.gun = Quick<GunAmmoItem>("ammo", 50);
             m.mines = Quick<MinesItem>("mines", 100);

@@ -58,6 +58,8 @@ public static class CareerScenes
         career.MainMenu = league.MainMenu = menu;
         career.Popup = menu.PopupWindow;
         career.InfoWindow = menu.InfoWindow;
+        career.BuyLeagueMessage = "doYouWantToBuyLeague";
+        career.ChangeLeagueMessage = "doYouWantToChangeLeague";
         career.LeagueHierarhyRoot = menu.LeagueHierarhyRoots[0];
         career.RaceTypeWindowRoot = menu.RaceTypeWindowHierarchyRoot;
         career.ActiveSlotSize = 1.5f;

@@ -6,7 +6,7 @@ using UnityEngine;
 // store plugins are there as on a device.
 public static class Economy
 {
-    public static readonly string[] ShopSlots = { "world1", "world3", "world7", "1", "unlocklevels", "unlockgame" };
+    public static readonly string[] ShopSlots = { "world1", "world3", "world7", "1", "unlocklevels", "unlock_game" };
 
     public static void Fill(GameManager gm)
     {
@@ -48,6 +48,9 @@ public static class Economy
             g.MainMenu = menu;
             g.PopupWindow = menu.PopupWindow;
             g.InfoWindow = menu.InfoWindow;
+            g.BuyMessage = "doYouWantToBuyShip";
+            g.BoughtMessage = "shipBought";
+            g.FormatUpgradeMessage = "doYouWantToBuyUpgrade";
         });
         Stars(garage.ArmorUpgradeSlot, garage.GunUpgradeSlot, garage.RocketUpgradeSlot, garage.MineUpgradeSlot);
     }
@@ -61,6 +64,9 @@ public static class Economy
             g.MainMenu = menu;
             g.PopupWindow = menu.PopupWindow;
             g.InfoWindow = menu.InfoWindow;
+            g.BuyMessage = "doYouWantToBuyShip";
+            g.BoughtMessage = "shipBought";
+            g.FormatUpgradeMessage = "doYouWantToBuyUpgrade";
         });
         Stars(garage.ArmorUpgradeSlot, garage.GunUpgradeSlot, garage.RocketUpgradeSlot, garage.MineUpgradeSlot);
     }

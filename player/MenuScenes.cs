@@ -11,6 +11,11 @@ public static class MenuScenes
     public static void MainMenu(MainMenu menu)
     {
         menu.QuitMessage = "doQuitGame";
+        menu.TutorialMessage = "doYouWantToPlayTutorial";
+        menu.LeagueFinishedMessage = "leagueFinished";
+        menu.CareerFinishedMessage = "careerFinished";
+        menu.CareerFailedMessage = "leagueFailed";
+        menu.ExchangeDiamondsMessage = "doYouWantToExchangeDiamonds";
         menu.Intro = ExtraScenes.IntroComic();
         menu.GaragePrefab = EngineHost.CreatePrefab("Garage");
         var garage = menu.GaragePrefab.AddComponent<Garage>();

@@ -125,6 +125,7 @@ public static class RaceScenes
             q.StartShields = 1;
             q.MaxGun = 300;
             q.MaxRockets = q.MaxMines = q.MaxNitros = q.MaxShields = 10;
+            q.ExchangeDiamondsMessage = "doYouWantToExchangeDiamonds";
         });
         hud.SingleRaceSummary = Child<SingleRaceSummaryWindow>(hud.transform, "SingleRaceSummary",
             w =>
@@ -132,8 +133,12 @@ public static class RaceScenes
                 w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject;
                 w.AddedHard = Child<UILabel>(Node(w.transform, "HardRow"), "AddedHard");
             });
-        hud.VesrusRaceSummary = Child<VersusRaceSummaryWindow>(hud.transform, "VersusRaceSummary",
-            w => w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject);
+        hud.VesrusRaceSummary = Child<VersusRaceSummaryWindow>(hud.transform, "VersusRaceSummary", w =>
+        {
+            w.PlacePrefab = Prefab<SingleRaceSummaryPlace>("SummaryPlace").gameObject;
+            w.PlayerWonText = "versusWon";
+            w.PlayerLostText = "versusLost";
+        });
         hud.DestructionRaceSumUp = Child<DestructionRaceSumUp>(hud.transform, "DestructionRaceSumUp",
             d => d.LabelPrefab = Prefab<DestructionRaceSumUpLabel>("SumUpLabel").gameObject);
         hud.EnemyInfoController = Child<NearEnemyInfoController>(hud.transform, "EnemyInfo",
@@ -143,6 +148,7 @@ public static class RaceScenes
         hud.gunSplashes = Splashes(hud, "GunSplash");
         hud.rocketSplashes = Splashes(hud, "RocketSplash");
         Scenes.Fill(hud);
+        hud.QuickMenu.QuitRaceMessage = "doQuitRace";
         foreach (Component window in new Component[] { hud.SingleRaceSummary, hud.TimeTrialRaceSummary, hud.VesrusRaceSummary, hud.DestructionRaceSumUp, hud.QuickMenu })
             window.gameObject.SetActive(false);
         hud.pauseButton.gameObject.AddComponent<UIButtonTween>().tweenTarget = hud.QuickMenu.gameObject;

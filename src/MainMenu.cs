@@ -229,7 +229,7 @@ public class MainMenu : MonoBehaviour
         }
         else
         {
-            FacebookBtn.OnButtonUp += delegate { Application.OpenURL(GameManager.Instance.FacebookUrl); };
+            FacebookBtn.OnButtonUp += delegate { Application.OpenURL(GameManager.Instance.FacebookUrl); GameManager.Instance.AchievementManager.WeldedexFan.Liked = true; };
             WeldedexGamesBtn.OnButtonUp += delegate { Application.OpenURL(GameManager.Instance.WeldedexGamesUrl); };
             MoreGamesBtn.OnButtonUp += delegate
             {

@@ -243,6 +243,7 @@ public class MultiplayerMainMenu : MonoBehaviour
 	    } else {
 			FacebookBtn.OnButtonUp += () => {
 				Application.OpenURL(GameManager.Instance.FacebookUrl);
+				GameManager.Instance.AchievementManager.WeldedexFan.Liked = true;
 			};
 			
 			WeldedexGamesBtn.OnButtonUp += () => {

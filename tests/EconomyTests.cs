@@ -32,7 +32,9 @@ public class EconomyTests : GameTest
         GameManager game = StartMenu();
         GarageMenu garage = Find<GarageMenu>();
         Click(garage.NextShipBtn);
-        Confirm(garage.BuyBtn);
+        Click(garage.BuyBtn);
+        Assert.Equal("Buy this ship for 5000?", garage.PopupWindow.Text.text);
+        Click(garage.PopupWindow.YesButton);
         Confirm(garage.GunUpgradeSlot);
         Confirm(garage.GunUpgradeSlot);
         Confirm(garage.SpeedUpgradeSlot);
@@ -70,10 +72,10 @@ public class EconomyTests : GameTest
         GoogleIAB.SetNextPurchasePaid();
         Click(Slot("world1"));
         Assert.Equal(2000 + 5000, game.player.SmallPoints);
-        Click(Slot("unlockgame"));
+        Click(Slot("unlock_game"));
         Assert.True(game.DemoLockManager.IsGameLocked);
         GoogleIAB.SetNextPurchasePaid();
-        Click(Slot("unlockgame"));
+        Click(Slot("unlock_game"));
         GoogleIAB.SetNextPurchasePaid();
         Click(Slot("unlocklevels"));
 
@@ -90,13 +92,39 @@ public class EconomyTests : GameTest
     [InlineData("Telecom", "1")]
     public void JavaStoreWrapperCreditsAPackOnlyWhenPaid(string store, string pack)
     {
-        GameManager game = StartMenu(g => g.MicropaymentsManager.CurrentPlugin = g.MicropaymentsManager.Micropayments.First(p => p.Name == store));
+        GameManager game = StartMenu(store);
         MoneyItem item = game.MicropaymentsManager.moneys.First(m => m.id == pack);
         Click(Slot(pack));
         Assert.Equal(0, game.player.SmallPoints + game.player.BigPoints);
         JavaStores.SetNextPurchasePaid();
         Click(Slot(pack));
         Assert.Equal(new[] { item.softMoney, item.hardMoney }, new[] { game.player.SmallPoints, game.player.BigPoints });
+    }
+
+    static GameManager StartMenu(string store)
+    {
+        return StartMenu(g => g.MicropaymentsManager.CurrentPlugin = g.MicropaymentsManager.Micropayments.First(p => p.Name == store));
+    }
+
+    [Fact]
+    public void MMBillingUnlocksTheGameOnlyWhenPaid()
+    {
+        GameManager game = StartMenu("MMBilling");
+        Click(Slot("unlock_game"));
+        Assert.True(game.DemoLockManager.IsGameLocked);
+        JavaStores.SetNextPurchasePaid();
+        Click(Slot("unlock_game"));
+        Assert.False(game.DemoLockManager.IsGameLocked);
+    }
+
+    [Fact]
+    public void TelecomSellsTheUnlockForCoins()
+    {
+        Saved(30000, 0);
+        GameManager game = StartMenu("Telecom");
+        Click(Slot("unlock_game"));
+        Assert.False(game.DemoLockManager.IsGameLocked);
+        Assert.Equal(0, game.player.SmallPoints);
     }
 
     [Fact]
@@ -111,7 +139,7 @@ public class EconomyTests : GameTest
     }
 
     [Fact]
-    public void GoldProgressIsKeptAndUnlocksGoldenAvatarOnGooglePlay()
+    public void AchievementsAreKeptAndUnlockOnGooglePlay()
     {
         GPGSUnityPlugin.UnlockedAchievements.Clear();
         PreferencesWrapper.savePropery("GoldenAvatarAchievement.Gold", 480000);
@@ -120,5 +148,10 @@ public class EconomyTests : GameTest
         Click(Slot("world3"));
         Assert.Equal(510000, PreferencesWrapper.loadIntPropery("GoldenAvatarAchievement.Gold", 0));
         Assert.Equal(new[] { game.AchievementManager.GoldenAvatar.GetGooglePlayId() }, GPGSUnityPlugin.UnlockedAchievements);
+
+        // The Facebook button makes the player a fan.
+        Click(Find<MainMenu>().FacebookBtn);
+        Assert.Contains(game.AchievementManager.WeldedexFan.GetGooglePlayId(), GPGSUnityPlugin.UnlockedAchievements);
+        Assert.True(StartMenu().AchievementManager.WeldedexFan.Liked);
     }
 }
