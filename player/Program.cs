@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Net.Mail;
 using UnityEngine;
 
-// The Unity player's part: starts the game server, builds the boot scene and runs frames until the game quits.
+// The Unity player's part: starts the game server and the mail server (at the mail settings' host and port),
+// builds the boot scene and runs frames until the game quits.
 // Options: a frame count; --demo for the demo build; --time-limited for the build that carries the trial lock.
 public static class Program
 {
@@ -15,9 +17,12 @@ public static class Program
         if (args.Contains("--time-limited")) ExtraScenes.TimeLimitedBuild(boot);
         var server = (PhotonServer)boot.server;
         GameServerApp app = GameServerApp.Start(server.ServerAdress, server.ApplicationName);
+        var smtp = new SmtpClient();
+        MailServer mail = MailServer.Start(smtp.Host, smtp.Port);
         boot.gameObject.SetActive(true);
         EngineHost.RunFrames(frames);
         app.Stop();
+        mail.Stop();
         return 0;
     }
 }

@@ -1,3 +1,5 @@
+using System.Net;
+using System.Net.Mail;
 using UnityEngine;
 
 public class FeedBackWindow : MonoBehaviour
@@ -25,8 +27,12 @@ public class FeedBackWindow : MonoBehaviour
         };
     }
 
+    // The mail server and its port come from the program's mail settings (system.net/mailSettings).
     void SendFeedback(string text)
     {
+        SmtpClient client = new SmtpClient();
+        client.Credentials = new NetworkCredential(FromMail, MailPassword);
+        client.Send(new MailMessage(FromMail, ToMail, "Feedback", text));
     }
 
     void ClearInput()

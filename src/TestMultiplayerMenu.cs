@@ -60,9 +60,6 @@ public class TestMultiplayerMenu : ITestSubmenu{
 		GameManager.Instance.server.User.LoginSuccessful -= this.HandleLoginSuccessful;
 		GameManager.Instance.server.User.LoginUnsuccessful -= this.HandleLoginUnsuccessful;
 
-		// After login the player's data is saved through RemoteDataSaver.
-		GameManager.Instance.player.setDataSaver(new RemoteDataSaver());
-
 		this.menu = 3;
 	}
 
@@ -132,6 +129,8 @@ public class TestMultiplayerMenu : ITestSubmenu{
 			if(this.submenu == null)
 			{
 				GameManager.Instance.setMultiPlayerMode();
+				// After login the player's data is saved through RemoteDataSaver.
+				GameManager.Instance.player.setDataSaver(new RemoteDataSaver());
 				TestMultiplayerLoggedInMenu multiInMenu = new TestMultiplayerLoggedInMenu();
 				this.submenu = multiInMenu;
 			}

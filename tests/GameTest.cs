@@ -1,15 +1,18 @@
 using System;
 using System.IO;
+using System.Net.Mail;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each test gets a fresh engine and its own PlayerPrefs file; the game server stand-in runs once for all tests.
+// Each test gets a fresh engine and its own PlayerPrefs file; the game and mail server stand-ins run once for all tests
+// (the mail server at the host and port of the mail settings, player/App.config).
 public abstract class GameTest : IDisposable
 {
     protected static GameServerApp server;
+    protected static MailServer mail;
     readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 
     protected GameTest()
@@ -28,6 +31,7 @@ public abstract class GameTest : IDisposable
         if (build != null) build(game);
         var photon = (PhotonServer)game.server;
         if (server == null) server = GameServerApp.Start(photon.ServerAdress, photon.ApplicationName);
+        if (mail == null) mail = MailServer.Start(new SmtpClient().Host, new SmtpClient().Port);
         game.gameObject.SetActive(true);
         return game;
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net.Mail;
 using UnityEngine;
 using Xunit;
 
@@ -143,29 +144,51 @@ public class ShellTests : GameTest
     }
 
     [Fact]
+    public void FeedbackIsMailedFromItsSenderToItsRecipientAndTheWebsiteButtonOpensTheSite()
+    {
+        OpenMainMenu();
+        Click(Find<MainMenu>().FeedbackButton);
+        var window = Find<FeedBackWindow>();
+        window.InputText.text = "Great game";
+        Click(window.SendBtn);
+        MailMessage sent = mail.Received.Last();
+        Assert.Equal(window.FromMail, sent.From.Address);
+        Assert.Equal(window.ToMail, sent.To.Single().Address);
+        Assert.Equal("Great game", sent.Body);
+        Assert.Equal("", window.InputText.text);
+
+        Click(Find<WebsiteButton>());
+        Assert.Equal(Find<WebsiteButton>().websiteURL, EngineHost.LastOpenedUrl);
+    }
+
+    // The debug menu alone: the debug tools' ServerTest has Login and Register buttons of its own.
+    [Fact]
     public void RemoteSavesGoToTheServerAccountAndLocalOnesStayOnTheDevice()
     {
-        string device = SystemInfo.deviceUniqueIdentifier;
-        SystemInfo.deviceUniqueIdentifier = Guid.NewGuid().ToString("N");
-        try
+        string name = "saver" + Guid.NewGuid().ToString("N").Substring(0, 6);
+        for (int start = 0; start < 2; start++)
         {
-            for (int start = 0; start < 2; start++)
+            GameManager game = StartAtChoice();
+            Scenes.Add<TestMenu>(null, "TestMenu");
+            EngineHost.ClickGUI("MULTIPLAYER");
+            RunUntil(() => EngineHost.GUITexts.Contains("Username"));
+            if (start == 0)
             {
-                GameManager game = StartAtChoice();
-                Click(Find<ChoseMenu>().MultipplayerButton);
-                RunUntil(() => Application.loadedLevelName == game.MultiplayerMenuSceneName);
-                var saver = new RemoteDataSaver();
-                if (start == 0)
-                {
-                    game.player.setDataSaver(saver);
-                    game.player.nextShip();
-                    DateTime sent = DateTime.Now.AddMilliseconds(200);
-                    RunUntil(() => DateTime.Now > sent);
-                }
-                else Assert.Equal(1, saver.loadIntPropery("selectedIndex"));
+                EngineHost.ClickGUI("Register");
+                EngineHost.RunFrame();
             }
-            Assert.Equal(0, new LocalDataSaver().loadIntPropery("selectedIndex"));
+            EngineHost.TypeGUI(name, "secret");
+            EngineHost.ClickGUI(start == 0 ? "Register" : "Login");
+            RunUntil(() => game.server.User.IsLoggedIn);
+            EngineHost.RunFrame();
+            if (start == 0)
+            {
+                game.player.nextShip();
+                DateTime sent = DateTime.Now.AddMilliseconds(200);
+                RunUntil(() => DateTime.Now > sent);
+            }
+            else Assert.Equal(1, game.player.SelectedIndex);
         }
-        finally { SystemInfo.deviceUniqueIdentifier = device; }
+        Assert.Equal(0, new LocalDataSaver().loadIntPropery("selectedIndex"));
     }
 }

@@ -30,6 +30,7 @@ namespace UnityEngine
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetTouches(params Touch[] touches) { Input.pendingTouches = (Touch[])touches.Clone(); }
         public static void ClickGUI(string buttonText) { GUI.pendingClicks.Add(buttonText); }
+        public static void TypeGUI(params string[] texts) { GUI.pendingTyping.AddRange(texts); }
 
         // A prefab: kept out of the scene (no callbacks, not found, survives loads) until Instantiated.
         public static GameObject CreatePrefab(string name) { return new GameObject(name) { isAssetRoot = true }; }
@@ -107,6 +108,7 @@ namespace UnityEngine
             Application.Reset();
             Input.Reset();
             GUI.pendingClicks.Clear();
+            GUI.pendingTyping.Clear();
             GUI.lastDrawn = new List<string>();
         }
     }

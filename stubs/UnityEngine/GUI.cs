@@ -4,11 +4,12 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     // Nothing is drawn: each control records its text for the host, and a button (or toggle) the
-    // host clicked through EngineHost.ClickGUI answers true (or flips) once in the next OnGUI pass.
+    // host clicked through EngineHost.ClickGUI answers true (or flips) once in the next OnGUI pass;
+    // the text fields of that pass take the texts typed through EngineHost.TypeGUI, in drawing order.
     public static class GUI
     {
-        internal static readonly List<string> pendingClicks = new List<string>();
-        static readonly List<string> clicks = new List<string>();
+        internal static readonly List<string> pendingClicks = new List<string>(), pendingTyping = new List<string>();
+        static readonly List<string> clicks = new List<string>(), typing = new List<string>();
         internal static List<string> drawn = new List<string>(), lastDrawn = new List<string>();
 
         internal static void BeginPass()
@@ -16,6 +17,9 @@ namespace UnityEngine
             clicks.Clear();
             clicks.AddRange(pendingClicks);
             pendingClicks.Clear();
+            typing.Clear();
+            typing.AddRange(pendingTyping);
+            pendingTyping.Clear();
             drawn = new List<string>();
         }
 
@@ -28,6 +32,14 @@ namespace UnityEngine
         internal static void Record(string text) { drawn.Add(text ?? ""); }
 
         static bool TakeClick(string text) { return clicks.Remove(text ?? ""); }
+
+        static string Typed(string text)
+        {
+            if (typing.Count == 0) return text;
+            text = typing[0];
+            typing.RemoveAt(0);
+            return text;
+        }
 
         public static void Label(Rect position, string text) { Record(text); }
 
@@ -45,9 +57,9 @@ namespace UnityEngine
             return TakeClick(text) ? !value : value;
         }
 
-        public static string TextField(Rect position, string text) { return text; }
+        public static string TextField(Rect position, string text) { return Typed(text); }
 
-        public static string PasswordField(Rect position, string password, char maskChar) { return password; }
+        public static string PasswordField(Rect position, string password, char maskChar) { return Typed(password); }
 
         public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) { return value; }
     }
