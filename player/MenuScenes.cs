@@ -63,12 +63,9 @@ public static class MenuScenes
         menu.PlaylistMenu = Playlist(menu.transform);
 
         // The feedback panel with the website button, hidden under its root until FeedbackButton tweens the root in.
-        menu.FeedbackButton = Scenes.Add<HUDButton>(menu.transform, "FeedbackButton");
-        GameObject feedback = Child(menu.transform, "Feedback");
-        Scenes.Add<FeedBackWindow>(feedback.transform, "FeedBackWindow", f => { f.FromMail = "game@example.com"; f.ToMail = "feedback@example.com"; f.MailPassword = "PASSWORD_PLACEHOLDER"; });
+        GameObject feedback = Panel<FeedBackWindow>(menu, menu.FeedbackButton = Scenes.Add<HUDButton>(menu.transform, "FeedbackButton"), "Feedback", f =>
+            { f.FromMail = "game@example.com"; f.ToMail = "feedback@example.com"; f.MailPassword = "PASSWORD_PLACEHOLDER"; });
         Scenes.Add<WebsiteButton>(feedback.transform, "WebsiteButton", b => { b.gameObject.AddComponent<HUDButton>(); b.websiteURL = "https://example.com"; });
-        feedback.SetActive(false);
-        menu.FeedbackButton.gameObject.AddComponent<UIButtonTween>().tweenTarget = feedback;
 
         menu.SettingMenu = Scenes.Add<SettingsMenu>(menu.transform, "SettingsMenu");
         Scenes.Add<ControllMenu>(menu.SettingMenu.transform, "ControllMenu");
