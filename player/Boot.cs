@@ -30,7 +30,7 @@ public static class Boot
         gm.server = go.AddComponent<PhotonServer>();
         gm.GameDeployType = GameType.WorldPaid;
         gm.tracks = new[] { NewTrack("canyon", true), NewTrack("harbour", true), NewTrack("glacier", false) };
-        gm.ships = new[] { NewShip("Falcon"), NewShip("Raven") };
+        gm.ships = new[] { NewShip("Falcon", "interceptor"), NewShip("Raven", "striker") };
         gm.player.name = "Player";
         gm.player.playerShips = new[] { NewPlayerShip(0, true, 0), NewPlayerShip(1, false, 5000) };
 
@@ -101,9 +101,9 @@ public static class Boot
         return new Track { name = name, TrackDisplayedName = name, isUnlocked = unlocked, isMuliplayerUnlocked = unlocked, SoftPrice = 2000, multiplayerSoftPrice = 2000 };
     }
 
-    static ShipProfile NewShip(string name)
+    static ShipProfile NewShip(string name, string additionalName)
     {
-        return new ShipProfile { shipName = name, shipAdditionalName = "", ship = RaceScenes.ShipPrefab(name), MultiplayerShip = OnlineScenes.MultiplayerShipPrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
+        return new ShipProfile { shipName = name, shipAdditionalName = additionalName, ship = RaceScenes.ShipPrefab(name), MultiplayerShip = OnlineScenes.MultiplayerShipPrefab(name + "Multiplayer"), skins = new Texture[] { new Texture2D(1, 1) } };
     }
 
     static PlayerShipProfile NewPlayerShip(int index, bool unlocked, int softPrice)

@@ -42,6 +42,7 @@ public static class GhostBetScenes
             bet.MainMenu = menu;
             bet.infoWindow = menu.InfoWindow;
             bet.PopupWindow = menu.PopupWindow;
+            bet.betMsg = "doYouWantToBet";
             bet.MultiplayerTrackSlotPrefab = slot;
             // The shoulder buttons step through the bets.
             GameObject left = Scenes.Add<UIButtonKeyBinding>(bet.transform, "BetLeft", k => k.PcController = KeyCode.JoystickButton4).gameObject;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Mail;
 using System.Threading;
 using UnityEngine;
@@ -66,9 +67,14 @@ public abstract class GameTest : IDisposable
         return Find<T>();
     }
 
+    // Every text the test's last scene shows has its key in the language files (but the benchmark race's description,
+    // whose key the code leaves empty).
     public void Dispose()
     {
+        bool benchmark = GameManager.Instance != null && GameManager.Instance.CurrentModel is BenchmarkRaceModel;
+        string[] undefined = UnityEngine.Object.FindObjectsOfType<UILabel>().Where(l => l.text == "not defined" && !benchmark).Select(l => l.name).ToArray();
         EngineHost.Reset();
         File.Delete(prefs);
+        Assert.Empty(undefined);
     }
 }
