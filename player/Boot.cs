@@ -29,6 +29,10 @@ public static class Boot
         var gm = go.AddComponent<GameManager>();
         gm.server = go.AddComponent<PhotonServer>();
         gm.GameDeployType = GameType.WorldPaid;
+        gm.FacebookUrl = "https://example.com/facebook";
+        gm.WeldedexGamesUrl = "https://example.com/games";
+        gm.MoreGamesGoogleUrl = "https://example.com/more-games/google";
+        gm.MoreGamesAppleUrl = "https://example.com/more-games/apple";
         gm.tracks = new[] { NewTrack("canyon", true), NewTrack("harbour", true), NewTrack("glacier", false) };
         gm.ships = new[] { NewShip("Falcon", "interceptor"), NewShip("Raven", "striker") };
         gm.player.name = "Player";

@@ -3,7 +3,7 @@ using UnityEngine;
 
 // The main menu scene's own parts that MainMenu reads without checks: the garage prefab with a model per ship,
 // the league and ranking panels, the playlist entry prefab, the settings panel with its controls panel and an English
-// language button, a link button, and the mode panels.
+// language button, a link button, the rating address, and the mode panels.
 public static class MenuScenes
 {
     public const string LinkUrl = "https://example.com/news";
@@ -16,6 +16,7 @@ public static class MenuScenes
         menu.CareerFinishedMessage = "careerFinished";
         menu.CareerFailedMessage = "leagueFailed";
         menu.ExchangeDiamondsMessage = "doYouWantToExchangeDiamonds";
+        menu.urlForRatinGame = "https://example.com/rate";
         menu.Intro = ExtraScenes.IntroComic();
         menu.GaragePrefab = EngineHost.CreatePrefab("Garage");
         var garage = menu.GaragePrefab.AddComponent<Garage>();

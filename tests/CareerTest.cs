@@ -68,7 +68,9 @@ public class CareerTest : GameTest
 
         Click(menu.PopupWindow.YesButton);
         Assert.Same(career.cups[1], career.CurrentCup);
-        Click(menu.RatingWindow.NoButton);
+        Click(menu.RatingWindow.YesButton);
+        Assert.StartsWith("https://", menu.urlForRatinGame);
+        Assert.Equal(menu.urlForRatinGame, EngineHost.LastOpenedUrl);
         Assert.True(PreferencesWrapper.loadBoolPropery("UserWasRatingGame"));
         Assert.True(game.tracks[2].buy());
 

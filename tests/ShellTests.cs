@@ -124,7 +124,7 @@ public class ShellTests : GameTest
     [Fact]
     public void QuitAsksFirstAndLinkButtonsOpenTheirAddress()
     {
-        OpenMainMenu();
+        GameManager game = OpenMainMenu();
         var menu = Find<MainMenu>();
         Click(menu.InfoWindow.OkButton);
         Click(menu.PopupWindow.NoButton);
@@ -137,6 +137,13 @@ public class ShellTests : GameTest
 
         Click(GameObject.Find("LinkBtn").transform);
         Assert.Equal(MenuScenes.LinkUrl, EngineHost.LastOpenedUrl);
+        Assert.DoesNotContain(new[] { game.FacebookUrl, game.WeldedexGamesUrl, game.MoreGamesGoogleUrl }, string.IsNullOrEmpty);
+        Click(menu.FacebookBtn);
+        Assert.Equal(game.FacebookUrl, EngineHost.LastOpenedUrl);
+        Click(menu.WeldedexGamesBtn);
+        Assert.Equal(game.WeldedexGamesUrl, EngineHost.LastOpenedUrl);
+        Click(menu.MoreGamesBtn);
+        Assert.Equal(game.MoreGamesGoogleUrl, EngineHost.LastOpenedUrl);
 
         Click(menu.QuitBtn);
         Click(menu.PopupWindow.YesButton);
