@@ -87,15 +87,15 @@ public class AiSpeedModifier : MonoBehaviour
                
                     if (_positionRelativeToPlayer == PositionRelativeToPlayer.Behind)
                     {
-                        ShipMovment.mode.ActualCurrentMaxSpeed = _originalCurrentMaxSpeed + _speedModifier;
+                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
                     }
                     else if (_positionRelativeToPlayer == PositionRelativeToPlayer.Ahead)
                     {
-                        ShipMovment.mode.ActualCurrentMaxSpeed = _originalCurrentMaxSpeed - _speedModifier;
+                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
                     }
                     else
                     {
-                        ShipMovment.mode.ActualCurrentMaxSpeed = _originalCurrentMaxSpeed;
+                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
                     }
             }
             yield return new WaitForSeconds(CHECK_POSITION_TIME);
@@ -173,6 +173,10 @@ public class AiSpeedModifier : MonoBehaviour
             else if (_positionRelativeToPlayer != PositionRelativeToPlayer.Ahead && distanceToPlayer >= _aheadTriggerDistance)
             {
                 _positionRelativeToPlayer = PositionRelativeToPlayer.Ahead;
+            }
+            else if (_positionRelativeToPlayer == PositionRelativeToPlayer.Behind)
+            {
+                _positionRelativeToPlayer = PositionRelativeToPlayer.Close;
             }
         }
     }

@@ -162,8 +162,8 @@ public class MovementSpeedMode
 
     /// <summary>
     /// The cache key is the raw ActualCurrentMaxSpeed. The modifier only runs again when that raw
-    /// value changes, so a modifier whose output shifts for other reasons stays stale until the raw
-    /// max changes.
+    /// value changes or is written through CurrentMaxSpeed, so a modifier whose output shifts for
+    /// other reasons stays stale until then.
     /// </summary>
     float _modifiedActualCurrentMaxCache;
     float _actualCurrentMaxSpeedCache = -1000;
@@ -194,6 +194,7 @@ public class MovementSpeedMode
         set
         {
             ActualCurrentMaxSpeed = value;
+            _actualCurrentMaxSpeedCache = -1000;
         }
     }
 
