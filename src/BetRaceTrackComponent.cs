@@ -103,13 +103,13 @@ public class BetRaceTrackComponent : ATrackComponent
 		{
 			if (this.RaceRules.Ships[i] == this.RaceRules.Player) 
 			{
-				playerIndex = i;
+				playerIndex = this.RaceRules.Ships[i].Stats.Place;
 				this.RaceRules.Ships[i].Stats.Place = this.RaceRules.Ships.Length;
 			}
 		}
 		
-		// The ship that already held last place takes the value playerIndex, the player's array
-		// slot, not the player's old place.
+		// The ship that already held last place takes the value playerIndex, the player's old
+		// place.
 		for (int i = 0, stop = this.RaceRules.Ships.Length; i < stop; i++)
 		{
 			if (this.RaceRules.Ships[i].Stats.Place == this.RaceRules.Ships.Length && this.RaceRules.Ships[i] != this.RaceRules.Player)
