@@ -49,6 +49,7 @@ public class CameraAnimation : MonoBehaviour
     }
     public void stop()
     {
+        StopAllCoroutines();
         animation.Stop();
         camera.enabled = false;
         if (OnEndPlayAnimationEvent != null)
