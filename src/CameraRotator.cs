@@ -23,7 +23,7 @@ public class CameraRotator : MonoBehaviour
 			return;
 		}
 
-		TransformToRotate.localRotation =
+		TransformToRotate.rotation =
 			Quaternion.Euler(
 			TransformToRotate.rotation.eulerAngles.x,
 			 TransformToRotate.rotation.eulerAngles.y + Time.deltaTime * 5,
@@ -34,10 +34,10 @@ public class CameraRotator : MonoBehaviour
 	{
 		if (enabled && NGUITools.GetActive(gameObject))
 		{
-			// The x angle is clamped to VerticalAngleRange; eulerAngles are in 0 to 360, so a tilt
-			// just below zero reads as about 359 and is clamped against that value.
-			TransformToRotate.localRotation = Quaternion.Euler(
-			               Mathf.Clamp(TransformToRotate.rotation.eulerAngles.x + delta.y * VerticalSensitivity * (InvertVertical ? -1 : 1), VerticalAngleRange.x, VerticalAngleRange.y),
+			// The x angle is clamped to VerticalAngleRange; eulerAngles are in 0 to 360, so the angle
+			// is first mapped to -180 to 180 before it is clamped.
+			TransformToRotate.rotation = Quaternion.Euler(
+			               Mathf.Clamp(Mathf.DeltaAngle(0f, TransformToRotate.rotation.eulerAngles.x) + delta.y * VerticalSensitivity * (InvertVertical ? -1 : 1), VerticalAngleRange.x, VerticalAngleRange.y),
 			                TransformToRotate.rotation.eulerAngles.y + delta.x * HorizontalSensitivity,
 			               TransformToRotate.rotation.eulerAngles.z);
 		}
