@@ -208,12 +208,14 @@ public class ChoseMenu : MonoBehaviour
     }
     
     /// <summary>
-    /// The login handlers stay attached on failure; only the disconnect handler is removed before
-    /// switching to the login scene.
+    /// The login handlers and the disconnect handler are removed before switching to the login
+    /// scene.
     /// </summary>
     void HandleLoginUnsuccessful(object sender, EventArgs e)
     {
         GameManager.Instance.server.Disconnected -= HandleDisconnected;
+        GameManager.Instance.server.User.LoginSuccessful -= HandleLoginSuccessful;
+        GameManager.Instance.server.User.LoginUnsuccessful -= HandleLoginUnsuccessful;
         GameManager.Instance.LoadScene(MultiplayerLoginMenuscene);
     }
     
