@@ -43,7 +43,7 @@ public class CupRanking : RefreshAfterActivate
 	    GameManager.Instance.singlePlayer.career.CurrentCup.league.sortScores();
         System.Collections.Generic.List<LeagueProfile> scoreboard = GameManager.Instance.singlePlayer.career.CurrentCup.league.Scoreboard;
 
-        PlayerStar.SetActive(true);
+        PlayerStar.SetActive(false);
         // Fixed to five rows; the scoreboard and all label arrays must hold at least five entries.
         for (int i = 0; i < 5; i++)
         {
@@ -55,6 +55,7 @@ public class CupRanking : RefreshAfterActivate
                 PlaceLabels[i].SetActive(false);
                 // The star object's name carries the player's place, e.g. "03" for third.
                 PlayerStar.name = (i + 1).ToString("D2");
+                PlayerStar.SetActive(true);
                 PointsLabels[i].text = string.Format("[{0}]{1}[-]", PlayerColor, scoreboard[i].LeaguePoints.ToString());
             }
             else
