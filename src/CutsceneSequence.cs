@@ -78,7 +78,9 @@ public class CutsceneSequence
 
         if (index < animations.Length)
         {
-            animations[index].stop();
+            int current = index;
+            index = animations.Length - 1;
+            animations[current].stop();
         }
     }
     
