@@ -78,7 +78,7 @@ public class DestructionRaceTrackComponent : ATrackComponent
         {
             if (this.RaceRules.Ships[i] == this.RaceRules.Player)
             {
-                playerIndex = i;
+                playerIndex = this.RaceRules.Ships[i].Stats.Place;
                 this.RaceRules.Ships[i].Stats.Place = this.RaceRules.Ships.Length;
             }
         }
