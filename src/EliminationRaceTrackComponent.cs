@@ -79,7 +79,7 @@ public class EliminationRaceTrackComponent : ATrackComponent
 		{
 			if (this.RaceRules.Ships[i] == this.RaceRules.Player) 
 			{
-				playerIndex = i;
+				playerIndex = this.RaceRules.Ships[i].Stats.Place;
 				this.RaceRules.Ships[i].Stats.Place = this.RaceRules.Ships.Length;
 			}
 		}
