@@ -28,8 +28,9 @@ public class ExplosionEffect : AEffect
             ps.Play();
         }
         
-        // This call does not start the coroutine, so the playing flag is not reset by it.
-        WaitForExplosoionEnd();
+        playing = true;
+        // The coroutine resets the playing flag once the explosion ends.
+        StartCoroutine(WaitForExplosoionEnd());
     }
 	
 	/// <summary>
@@ -59,7 +60,8 @@ public class ExplosionEffect : AEffect
 			ps.Play();
 		}
 		
-		WaitForExplosoionEnd();
+		playing = true;
+		StartCoroutine(WaitForExplosoionEnd());
 	}
 
     public override bool isPlaying()
