@@ -253,8 +253,9 @@ public class GameCenterMatchMenu:RefreshAfterActivate
 
 	public void ConnectToGameCenterGame()
 	{
-		// These handlers are added on every call, and only FindGameFinished and FindGameCancelled
-		// are removed again in UnsubscribeEvents.
+		// FindGameFinished and FindGameCancelled are removed first, so each is subscribed once;
+		// CannotReasumeServerConection is added on every call.
+		UnsubscribeEvents();
 		GameManager.Instance.multiplayer.GameCenter.FindGameFinished += HandleGameCreated;
 		GameManager.Instance.multiplayer.GameCenter.FindGameCancelled += HandleQuitFromLobby;
 		GameManager.Instance.multiplayer.GameCenter.CannotReasumeServerConection += HandleCannotReasumeServerConection;

@@ -283,6 +283,7 @@ public class GooglePlayMatchMenu : RefreshAfterActivate
     {
         // Handlers are subscribed before FindGame starts, so a result that arrives at once is
         // still caught.
+        UnsubscribeEvents();
         GameManager.Instance.multiplayer.GooglePlayModel.FindGameFinished += HandleGameCreated;
         GameManager.Instance.multiplayer.GooglePlayModel.FindGameCancelled += HandleQuitFromLobby;
         GameManager.Instance.multiplayer.GooglePlayModel.CannotReasumeServerConection += HandleCannotReasumeServerConection;
