@@ -15,9 +15,9 @@ public class GhostDebugRace : ARace {
     public override void init(ShipStartPosition shipsRoot)
     {
         this.PositionChecker = new RacePositionChecker();
-        // The model's position is wrapped with modulo, so any non-negative value maps onto an
+        // The model's position is wrapped with modulo, so any value, negative too, maps onto an
         // existing start slot; with 8 slots, position 10 becomes slot 2.
-        int index = ((GhostDebugModel)GameManager.Instance.CurrentModel).Position % shipsRoot.positions.Length;
+        int index = (((GhostDebugModel)GameManager.Instance.CurrentModel).Position % shipsRoot.positions.Length + shipsRoot.positions.Length) % shipsRoot.positions.Length;
         this.player = (PlayerShip)GameManager.Instance.player.initCurrentShip();
         shipsRoot.setElementToPosition(index, this.player);
         // Ships are collected after the player is placed, so the player is included in the list
