@@ -319,6 +319,8 @@ public class GhostModel : AModeModel
             totalTime += timeInterval;
         }
         downloadLocked = true;
+        GameManager.Instance.server.GhostServer.GhostDataObtained -= HandleGhostDataObtained;
+        GameManager.Instance.server.GhostServer.GhostRaceParametersObtained -= HandleGhostraceParametersObtained;
         base.loadLevel();
     }
 }
