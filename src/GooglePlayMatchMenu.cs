@@ -247,7 +247,10 @@ public class GooglePlayMatchMenu : RefreshAfterActivate
         TracksGrid.Reposition();
 
         // When no slot matches the stored index, selected is still null here.
-        ScrollToSelected(selected);
+        if (null != selected)
+        {
+            ScrollToSelected(selected);
+        }
     }
 
 
