@@ -734,9 +734,13 @@ public class HUD : MonoBehaviour
 
 	private void ScaleSprite(UISprite sprite)
 	{
+		// Ignored while a previous pop of this sprite is still running.
+		TweenScale running = sprite.GetComponent<TweenScale>();
+		if (running != null && running.enabled)
+			return;
+
 		Vector3 tmp = sprite.transform.localScale;
-		// The target is 1.2x the current scale; calling this again mid-animation bases the target
-		// on an already enlarged scale.
+		// The target is 1.2x the current scale, which is the sprite's resting scale here.
 		var tween = TweenScale.Begin(sprite.gameObject, 0.1f, tmp * 1.2f);
 		tween.style = UITweener.Style.Once;
 		tween.onFinished += ScaleFinishedUp;
