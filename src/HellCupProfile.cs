@@ -182,8 +182,8 @@ public class CupLeague
     /// </summary>
     public bool isPlayerReadyForVersus()
     {
-        return (this.isLeagueEnded() && this.scoreboard[0].getProfileName() == GameManager.Instance.player.name) ||
-               this.scoreboard[1].getProfileName() == GameManager.Instance.player.name;
+        return this.isLeagueEnded() && (this.scoreboard[0].getProfileName() == GameManager.Instance.player.name ||
+               this.scoreboard[1].getProfileName() == GameManager.Instance.player.name);
     }
 
     public void nextRace()
