@@ -30,10 +30,10 @@ public class InterpolationMoveTest : MonoBehaviour {
 			}
 			// The step to the next point, spread over TIME_STEP by the line after the block.
 			moveVector = interpolations[index].point - transform.position;
-			rotationVector = transform.rotation.eulerAngles;
+			rotationVector = interpolations[index].rotation - transform.rotation.eulerAngles;
 		}
 		transform.position += (moveVector / TIME_STEP) * Time.deltaTime;
-		transform.Rotate(((rotationVector - interpolations[index].rotation) * TIME_STEP) * Time.deltaTime);
+		transform.Rotate((rotationVector / TIME_STEP) * Time.deltaTime);
 	}
 	
 	[System.Serializable]
