@@ -139,6 +139,12 @@ public class KillMatchRanking : MonoBehaviour
         {
             SetLastRacePositon(i, raceResults[i].playerName, raceResults[i].frags);
         }
+
+        for (int i = raceResults.Count; i < lastRaceNames.Length; i++)
+        {
+            lastRaceNames[i].text = string.Empty;
+            lastRaceTimes[i].text = string.Empty;
+        }
     }
 
     private void TableReady()
