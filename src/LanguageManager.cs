@@ -179,6 +179,11 @@ public class LanguageManager : ScriptableObject
             Debug.LogWarning("Value for key [" + key + "] is empty!");
         }
 
+#if UNITY_ANDROID
+        key = key.Replace("_Desktop", "");
+#elif UNITY_STANDALONE_WIN || UNITY_STANDALONE_LINUX
+        key = key.Replace("_Android", "");
+#endif
         if (textDataBase.ContainsKey(key))
         {
             Debug.LogWarning("Item [" + key + "]: " + values + " already exists!");
