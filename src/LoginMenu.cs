@@ -117,6 +117,7 @@ public class LoginMenu : MonoBehaviour {
 			GameManager.Instance.settings.SavedLogin = LoginInput.text;
 		}
 
+		UnsubscribeEvents();
 		GameManager.Instance.LoadScene(MultiplayerMenuSceneName);
 	}
 
