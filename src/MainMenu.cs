@@ -145,7 +145,9 @@ public class MainMenu : MonoBehaviour
 
 	void OnEnable ()
 	{
-		MusicPlayer.Instance.soundVolume (GameManager.Instance.settings.soundVolume);
+		if(null != MusicPlayer.Instance) {
+			MusicPlayer.Instance.soundVolume (GameManager.Instance.settings.soundVolume);
+		}
 	}
 
 	/// <summary>
@@ -1184,13 +1186,13 @@ public class MainMenu : MonoBehaviour
 
     /// <summary>
     /// A null target means this menu's own object. Only tweens in tweenGroup play, forward or in
-    /// reverse. The tween list is gathered before the target is activated.
+    /// reverse. The tween list is gathered after the target is activated.
     /// </summary>
     private void TweenHierarchy(GameObject tweenTarget, bool forward, int tweenGroup = 0)
     {
         GameObject go = tweenTarget == null ? gameObject : tweenTarget;
-        UITweener[] tweens = go.GetComponentsInChildren<UITweener>();
         NGUITools.SetActive(go, true);
+        UITweener[] tweens = go.GetComponentsInChildren<UITweener>();
 
         if (tweens.Length != 0)
         {
