@@ -660,14 +660,15 @@ public class MultiplayerMainMenu : MonoBehaviour
 
 
     /// <summary>
-    /// Re-checks the connection every second for the lifetime of this component, through the
-    /// ReactOnDisconect setter.
+    /// Re-checks the connection every second, through the ReactOnDisconect setter, until a
+    /// disconnect has been reported once.
     /// </summary>
     IEnumerator CheckConnection()
     {
         while (true)
         {
             ReactOnDisconect = true;
+            if (!GameManager.Instance.server.IsConnected || !GameManager.Instance.server.User.IsLoggedIn) yield break;
             yield return new WaitForSeconds(1);
         }
     }
