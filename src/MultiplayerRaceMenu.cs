@@ -140,7 +140,7 @@ public class MultiplayerRaceMenu : RefreshAfterActivate
 				};
 			slot.Button.OnButtonUp += delegate
 				{
-					if (track.IsUnlocked == false)
+					if (track.isUnlocked == false)
 					{
 						KeyBindingBlock();
 						
