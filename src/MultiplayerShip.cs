@@ -143,7 +143,14 @@ public class MultiplayerShip : AMultiplayerObject
                 // resolve the same target.
                 var objects = GameManager.Instance.server.MultiplayerGame.MultiplayerObjects.Where(obj => obj is MultiplayerShip).Select(sh => (MultiplayerShip)sh).ToList();
                 var aimed = objects.Find(s => s.Ship.ShipEnergy == (Energy)Ship.ShipFight.LastAimed);
-                CallRemoteFunction("Shoot", aimed.OwnerId, aimed.ObjectId, Ship.ShipFight.gun.Ammo);
+                if (aimed != null)
+                {
+                    CallRemoteFunction("Shoot", aimed.OwnerId, aimed.ObjectId, Ship.ShipFight.gun.Ammo);
+                }
+                else
+                {
+                    CallRemoteFunction("Shoot", Ship.ShipFight.gun.Ammo);
+                }
             }
             else
             {
