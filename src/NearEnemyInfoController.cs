@@ -56,6 +56,7 @@ public class NearEnemyInfoController : MonoBehaviour {
         int playerPlace = GameManager.Instance.CurrentModel.RaceRules.Player.Stats.PhysicalPlace;
 
         // Markers whose ship has been destroyed are dropped before their fields are read.
+        Infos.FindAll(info => !info.ShipOwner).ForEach(info => Destroy(info.gameObject));
         Infos.RemoveAll(info => !info.ShipOwner);
         
         foreach (NearEnemyInfo info in Infos)
