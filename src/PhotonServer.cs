@@ -136,6 +136,8 @@ public class PhotonServer : AServer, IPhotonPeerListener
 
         IsConnecting = true;
 
+        CloseService();
+
         Peer = new PhotonPeer(this, ExitGames.Client.Photon.ConnectionProtocol.Udp);
         Peer.ChannelCount = 3;
         Peer.DebugOut = DebugPeerLevel;
