@@ -6,6 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class PoolManager : MonoBehaviour {
 	
+	[System.Serializable]
 	public class PoolObject {
 		public string name;
 		public int amount;
