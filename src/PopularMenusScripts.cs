@@ -214,6 +214,7 @@ public class PlaylistMenu : MonoBehaviour
     private GameObject AddTrackToList(int i)
     {
         var go = NGUITools.AddChild(PlaylistGrid.gameObject, PlaylistTrackPrefab);
+        go.name = string.Format("{0:D5}. Track", i);
         var track = go.GetComponent<PlaylistTrackHighlight>();
         Action selectTrack = delegate
         {
