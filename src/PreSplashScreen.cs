@@ -9,7 +9,7 @@ public class PreSplashScreen : MonoBehaviour
 	void Start ()
 	{
 	    CloseButton.OnButtonUp += CloseSplash;
-        StartCoroutine(WaitAndClose());
+        StartCoroutine("WaitAndClose");
 	}
 
     IEnumerator WaitAndClose()
@@ -25,6 +25,7 @@ public class PreSplashScreen : MonoBehaviour
     {
         // Stops the timer by name so the timed close does not also call StartGame.
         StopCoroutine("WaitAndClose");
+        CloseButton.OnButtonUp -= CloseSplash;
         StartGame();
     }
 
