@@ -148,8 +148,7 @@ public class RaceCamera : MonoBehaviour {
 			"ship09",
 										 };
 		
-		// If none match, shipModel stays null and the SetActive calls in Snap and changeFov will
-		// throw.
+		// If none match, shipModel stays null and Snap and changeFov leave the model as it is.
 		foreach (string tag in shipTags)
 		{
 			Transform t = GameManager.Instance.CurrentModel.RaceRules.Player.ShipMovement.modelAnimation.transform.FindChild(tag);
@@ -229,7 +228,7 @@ public class RaceCamera : MonoBehaviour {
 		if (fpsMode)
 		{
 			// The model is shown again, since first-person views hide it.
-			shipModel.SetActive(true);
+			SetShipModelActive(true);
 		}
 		// FPS mode end.
 	
@@ -258,12 +257,12 @@ public class RaceCamera : MonoBehaviour {
 					current = normalCam;
 					// The model is shown or hidden to suit the view; first person would block the
 					// screen with it.
-					shipModel.SetActive(true);
+					SetShipModelActive(true);
 				}
 				else
 				{
 					current = normalCamFps;
-					shipModel.SetActive(false);
+					SetShipModelActive(false);
 				}
 				// FPS mode end.
 				speedupEffect.Stop();
@@ -275,7 +274,7 @@ public class RaceCamera : MonoBehaviour {
 				{
 					// The nitro jump has no first-person view, so the model is shown and the jump
 					// camera is used.
-					shipModel.SetActive(true);
+					SetShipModelActive(true);
 				}
 				// FPS mode end.				
 				current = nitroJumpCam;
@@ -289,12 +288,12 @@ public class RaceCamera : MonoBehaviour {
 				if (!fpsMode) 
 				{
 					current = nitroCam;
-					shipModel.SetActive(true);
+					SetShipModelActive(true);
 				}
 				else
 				{
 					current = nitroCamFps;
-					shipModel.SetActive(false);
+					SetShipModelActive(false);
 				}
 				// FPS mode end.			
 				speedupEffect.Play();
@@ -306,12 +305,12 @@ public class RaceCamera : MonoBehaviour {
 				if (!fpsMode) 
 				{
 					current = speedUpCam;
-					shipModel.SetActive(true);
+					SetShipModelActive(true);
 				}
 				else
 				{
 					current = speedUpCamFps;
-					shipModel.SetActive(false);
+					SetShipModelActive(false);
 				}
 				// FPS mode end.	
 				NitroShake = false;
@@ -324,6 +323,14 @@ public class RaceCamera : MonoBehaviour {
 	
 	// FPS mode start.
 	private GameObject shipModel = null; // We have to find ship model for FPS
+	
+	private void SetShipModelActive(bool active)
+	{
+		if (shipModel != null)
+		{
+			shipModel.SetActive(active);
+		}
+	}
 	// FPS mode end.
 	
 	public RaceCameraSettings Current { 
@@ -332,8 +339,8 @@ public class RaceCamera : MonoBehaviour {
 	}//END ######################################################## Current 
 	
 	/// <summary>
-	/// In every setter below but NitroJumpCam the value is not stored; the setter only reapplies
-	/// the stored view if it is the current one.
+	/// Every setter below stores the value and applies it if the replaced view is the current one;
+	/// all but NitroJumpCam store it as the third-person view.
 	/// </summary>
 	public RaceCameraSettings NitroCam { 
 		// FPS mode start.
@@ -343,9 +350,10 @@ public class RaceCamera : MonoBehaviour {
 			if ( current == nitroCam )
 			{
 				// FPS mode start.
-				Current = fpsMode ? nitroCamFps : nitroCam;
+				Current = fpsMode ? nitroCamFps : value;
 				// FPS mode end.
 			}
+			nitroCam = value;
 		}		
 	}//END ###################################################### NitroCam
 	
@@ -368,9 +376,10 @@ public class RaceCamera : MonoBehaviour {
 			if ( current == normalCam )
 			{
 				// FPS mode start.
-				Current = fpsMode ? normalCamFps : normalCam;
+				Current = fpsMode ? normalCamFps : value;
 				// FPS mode end.
 			}
+			normalCam = value;
 		}
 	}//END ###################################################### NormalCam
 	
@@ -382,14 +391,15 @@ public class RaceCamera : MonoBehaviour {
 			if ( current == speedUpCam )
 			{
 				// FPS mode start.
-				Current = fpsMode ? speedUpCamFps : speedUpCam;
+				Current = fpsMode ? speedUpCamFps : value;
 				// FPS mode end.
 			}
+			speedUpCam = value;
 		}		
 	}//END ##################################################### SpeedUpCam
 	
 	/// <summary>
-	/// This goes through NormalCam, so the passed settings are not kept as the normal view.
+	/// This goes through NormalCam, so the passed settings are kept as the normal view.
 	/// </summary>
 	public void SetCustomNormalCamera(RaceCameraSettings cameraSettings) 
 	{
