@@ -72,7 +72,9 @@ public class RaceSfxPlayer : MonoBehaviour
 		if ( GameManager.Instance.playlist.IsRandom && !(GameManager.Instance.CurrentModel is BenchmarkRaceModel))
 		{
 			GameManager.Instance.playlist.random();
-			MusicPlayer.Instance.Refresh();
+			if(MusicPlayer.Instance != null) {
+				MusicPlayer.Instance.Refresh();
+			}
 		}
 
 
