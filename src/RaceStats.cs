@@ -118,10 +118,14 @@ public class RaceStats
         }
         set
         {
-            // Frag changes raise no event; FragChangeEvent is never invoked here.
+            // Frag changes notify FragChangeEvent subscribers.
             if (frags != value)
             {
                 frags = value;
+                if (FragChangeEvent != null)
+                {
+                    FragChangeEvent(frags, owner);
+                }
             }
         }
     }
