@@ -73,6 +73,7 @@ public class ReplayCamTrigger : MonoBehaviour
             insideCamCount--;
             if (insideCamCount == 0)
             {
+                isStatic = true;
                 _raceCam.Snap();
                 _raceCam.RestoreFOV();
                 _raceCam.enabled = true;
