@@ -125,7 +125,7 @@ public class ShiftedFilledSprite : UIFilledSprite
 		float v1n = mOuterUV.yMax;
 		
 		// The following vals are for the new shift method
-		float u0Shiftedn = v1n;
+		float u0Shiftedn = u1n;
 		float u0ShiftedUV = u1;
 		
 		if (mFillDirection == FillDirection.Horizontal || mFillDirection == FillDirection.Vertical)
