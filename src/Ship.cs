@@ -373,9 +373,9 @@ public class Ship : MonoBehaviour
             shipFight.launchRocket();
         if (GameManager.Instance.settings.IsSoundOn && audioL != null)
         {
-            // Engine pitch follows the speed ratio, clamped to 0.5–2, then scaled by the volume;
-            // e.g. half speed at volume 1 gives a pitch of 0.5.
-            audioL[0].pitch = Mathf.Clamp(rigidbody.velocity.magnitude / shipMovement.MaxSpeed, 0.5f, 2f) * GameManager.Instance.settings.SoundVolume;
+            // Engine pitch follows the speed ratio, clamped to 0.5–2;
+            // e.g. half speed gives a pitch of 0.5.
+            audioL[0].pitch = Mathf.Clamp(rigidbody.velocity.magnitude / shipMovement.MaxSpeed, 0.5f, 2f);
         }
     }
 
