@@ -463,6 +463,7 @@ public class SingleRaceSummaryWindow : MonoBehaviour
             {
                 place.NameLabel.SetLocalizedText(DisconnectedInfoKey, ship.name);
                 place.TimeLabel.text = "--:--:--";
+                place.timeOnEnd = time;
             }
         }
 
@@ -506,6 +507,15 @@ public class SingleRaceSummaryWindow : MonoBehaviour
             else if (ship.Stats.WasPlayerDisconnected)
             {
                 disconnectedShips.Add(ship);
+                GameObject node = NGUITools.AddChild(NamesGrid.gameObject, PlacePrefab);
+                node.name = currentGridPosition.ToString("D2");
+
+                SingleRaceSummaryPlace place = node.GetComponent<SingleRaceSummaryPlace>();
+                placesSummary.Add(ship, place);
+
+                place.PlaceLabel.text = ship is PlayerShip ? string.Format("[{0}]{1}[-]", PlayerLabelColor, String.Format("{0}.", currentGridPosition + 1)) : String.Format("{0}.", currentGridPosition + 1);
+                place.killsOnEnd = ship.Stats.Frag;
+                currentGridPosition++;
                 continue;
             }
             else
@@ -531,8 +541,8 @@ public class SingleRaceSummaryWindow : MonoBehaviour
            currentGridPosition++;
         }
 
-        // A disconnected ship was skipped above before any row was added for it, so this lookup
-        // only succeeds if placesSummary already held the ship from an earlier entry.
+        // A disconnected ship got a row above with its place and kills, so its name and score
+        // labels are filled in here.
         for (int i = 0; i < disconnectedShips.Count; i++)
         {
             var place = placesSummary[disconnectedShips[i]];
@@ -642,7 +652,7 @@ public class SingleRaceSummaryWindow : MonoBehaviour
             // Ships whose race completed are read from the kill count frozen in their row at
             // display time, so later frag changes do not alter their result. The placesSummary
             // lookup holds only when ShowForMultiplayerDestruct built a row for that ship;
-            // disconnected ships are skipped there and have no entry.
+            // disconnected finished ships also get a row there.
             int times = ships[i].Stats.IsRaceCompleted ? placesSummary[ships[i]].killsOnEnd : ships[i].Stats.Frag;
             ChinaKillMatchModel.RaceResultsK results = new ChinaKillMatchModel.RaceResultsK(ships[i].name, times, ships[i].Stats.Place);
 

@@ -119,6 +119,14 @@ public class OnlineRaceTests : GameTest
         Assert.False(left.Ship is RemoteShip);
         Assert.True(left.Ship.Stats.WasPlayerDisconnected);
         Assert.Contains(left.Ship, RaceKit.Rules.Ships);
+
+        // The ship left behind finishes first, then the player; the summary lists it as disconnected.
+        RaceKit.Laps(left.Ship, 3);
+        RaceKit.Laps(RaceKit.Rules.Player, 3);
+        SingleRaceSummaryWindow summary = RaceKit.Rules.Player.Hud.SingleRaceSummary;
+        RunUntil(() => summary.gameObject.activeInHierarchy);
+        SingleRaceSummaryPlace first = summary.NamesGrid.GetComponentsInChildren<SingleRaceSummaryPlace>().First();
+        Assert.Equal(new[] { "1.", "Disconnected" }, new[] { first.PlaceLabel.text, first.NameLabel.text });
     }
 
     // The texts of a ranking column, top down.
