@@ -171,7 +171,7 @@ public class SingleRaceTrackComponent : ATrackComponent
 		{
 			if (this.RaceRules.Ships[i] == this.RaceRules.Player) 
 			{
-				playerIndex = i;
+				playerIndex = this.RaceRules.Ships[i].Stats.Place;
 				this.RaceRules.Ships[i].Stats.Place = this.RaceRules.Ships.Length;
 			}
 		}

@@ -79,4 +79,31 @@ public class CareerTest : GameTest
         Assert.True(game.tracks[2].IsUnlocked);
         Assert.Equal(500, game.player.SmallPoints);
     }
+
+    // Quitting a league race is a walkover: the player takes last place and the ship that held it the player's place,
+    // so the race still hands out each place's points once.
+    [Fact]
+    public void QuitLeagueRaceGivesThePlayersPlaceToTheLastShip()
+    {
+        PreferencesWrapper.savePropery("DemoVersionContentLock", false);
+        PreferencesWrapper.savePropery("IntroPlayed", true);
+        GameManager game = StartLaterRun();
+        EngineHost.RunFrames(120);
+        Click(Find<ChoseMenu>().SinglePlayerButton);
+        MainMenu menu = Menu();
+        Click(menu.CareerBtn);
+        Click(Object.FindObjectsOfType<LeagueSlot>().OrderBy(s => s.name).First().Button);
+        Click(menu.CareerMenu.LeagueMenu.StartBtn);
+        EngineHost.SetKey(KeyCode.Space, true);
+        RaceKit.RunUntil(() => Application.loadedLevelName == "canyon", 300);
+        EngineHost.SetKey(KeyCode.Space, false);
+        RaceKit.Started();
+        HUD hud = Find<HUD>();
+        Click(hud.pauseButton);
+        Click(hud.QuickMenu.ExitToMenu);
+        Click(hud.QuickMenu.Popup.YesButton);
+        Menu();
+        Assert.Equal(new[] { 0, 1, 3, 7, 10 }, game.singlePlayer.career.cups[0].league.Scoreboard.Select(p => p.LeaguePoints).OrderBy(p => p));
+        Assert.Equal(0, game.singlePlayer.career.cups[0].league.Scoreboard.Single(p => p.getProfileName() == game.player.name).LeaguePoints);
+    }
 }
