@@ -16,6 +16,8 @@ public class StreamingContainer:MonoBehaviour {
 	/// </summary>
 	private List<Renderer> objects = new List<Renderer> ();
 	private List<LensFlare> flares = new List<LensFlare> ();
+	private Dictionary<LensFlare,float> baseFlareSpeeds = new Dictionary<LensFlare, float>();
+	private Coroutine flareFade;
 	public float flareSpeedChandge = 1f;
 
 	void Start(){
@@ -24,6 +26,7 @@ public class StreamingContainer:MonoBehaviour {
 		}
 		foreach (LensFlare flare in GetComponentsInChildren<LensFlare> ()) {
 			flares.Add (flare);
+			baseFlareSpeeds [flare] = flare.fadeSpeed;
 		}
 		// Start applies the initial state using flareSpeedChandge as the flare fade duration in
 		// seconds.
@@ -34,8 +37,8 @@ public class StreamingContainer:MonoBehaviour {
 	public void hide(float duration){
 		StartCoroutine (SetObjectsActive (false));
 		StartCoroutine (SetVisibleRenderers (false));
-		StopCoroutine ("SetVisibleFlares");
-		StartCoroutine (SetVisibleFlares(false, duration));
+		if (flareFade != null) StopCoroutine (flareFade);
+		flareFade = StartCoroutine (SetVisibleFlares(false, duration));
 	}
 
 	public void show(float duration){
@@ -46,8 +49,8 @@ public class StreamingContainer:MonoBehaviour {
 		}
 		StartCoroutine (SetObjectsActive (true));
 		StartCoroutine (SetVisibleRenderers (true));
-		StopCoroutine ("SetVisibleFlares");
-		StartCoroutine ( SetVisibleFlares (true, duration));
+		if (flareFade != null) StopCoroutine (flareFade);
+		flareFade = StartCoroutine ( SetVisibleFlares (true, duration));
 	}
 
 	/// <summary>
@@ -67,11 +70,11 @@ public class StreamingContainer:MonoBehaviour {
 	/// with a stored speed of 4 and a duration of 2, showing gives 2 after one second.
 	/// </summary>
 	private IEnumerator SetVisibleFlares(bool show, float duration) {
-		// Reads the stored speeds before any change, so a hide that ends restores them to the
-		// values it began with.
+		// Takes the speeds recorded in Start, so a hide that ends restores them to their
+		// original values.
 		Dictionary<LensFlare,float> flareSpeeds = new Dictionary<LensFlare, float>();
 		foreach (LensFlare flare in flares) {
-			flareSpeeds.Add (flare, flare.fadeSpeed);
+			flareSpeeds.Add (flare, baseFlareSpeeds [flare]);
 		}
 		if (show) {
 			foreach (LensFlare flare in flares) {

@@ -47,6 +47,8 @@ namespace UnityEngine
                 if (c.methodName == methodName) Coroutines.Stop(c);
         }
 
+        public void StopCoroutine(Coroutine routine) { if (coroutines.Contains(routine)) Coroutines.Stop(routine); }
+
         public void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines.ToArray()) Coroutines.Stop(c);
