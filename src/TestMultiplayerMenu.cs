@@ -25,6 +25,8 @@ public class TestMultiplayerMenu : ITestSubmenu{
 		// Starts in the state matching the current server status so no connect call is repeated.
 		if(GameManager.Instance.server.IsConnected)
 		{
+			GameManager.Instance.server.Disconnected += this.HandleDisconnected;
+
 			if(GameManager.Instance.server.User.IsLoggedIn)
 			{
 				this.menu = 3;
@@ -115,14 +117,21 @@ public class TestMultiplayerMenu : ITestSubmenu{
 			Disconnected();
 			break;
 		case 3:
+			bool leftMenu = false;
 			this.ShowBackButton(()=>{
+				leftMenu = true;
 				this.submenu = null;
 				GameManager.Instance.setSinglePlayerMode();
 			});
 			this.ShowLogoutButton(()=>{
+				leftMenu = true;
 				this.submenu = null;
 				GameManager.Instance.setSinglePlayerMode();
 			});
+			if(leftMenu)
+			{
+				break;
+			}
 
 			// The logged-in submenu is built on the first frame of state 3, and multiplayer mode
 			// is set at the same moment; it only draws from the next frame.
