@@ -93,7 +93,8 @@ public class TimeTrialTrackComponent : ATrackComponent
 		}
 		
 		// Thresholds are strict and checked gold first; a time at or above bronzeTime leaves
-		// tempStar from the previous call unchanged.
+		// tempStar at zero.
+		this.tempStar = 0;
 		if(time < goldTime)
 		{
 			GameManager.Instance.singlePlayer.PlayerWonTrack(trackIndex);
