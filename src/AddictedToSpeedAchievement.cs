@@ -21,7 +21,7 @@ public class AddictedToSpeedAchievement : AAchievement
             if (value <= this._played)
                 return;
             this._played = value;
-             PreferencesWrapper.savePropery("AddictedToSpeedAchievement.Played", (int) value);
+             PreferencesWrapper.savePropery("AddictedToSpeedAchievement.Played", value);
             this.SendUpdate();
         }
     }
@@ -34,7 +34,7 @@ public class AddictedToSpeedAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 37 races gives 0.37; values past 100 clamp to 1.
-        return Mathf.Clamp01((float) this._played / 100f);
+        return Mathf.Clamp01((float) this._played / RACES_TO_PLAY);
     }
 
     public override string GetGameCenterId()

@@ -20,7 +20,7 @@ public class FirstDutyAchievement : AAchievement
             if (value <= this._racesScored)
                 return;
             this._racesScored = value;
-             PreferencesWrapper.savePropery("FirstDutyAchievement.RacesScored", (int) value);
+             PreferencesWrapper.savePropery("FirstDutyAchievement.RacesScored", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class FirstDutyAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 4 races gives 0.4, and 12 races clamps to 1.
-        return Mathf.Clamp01((float) this._racesScored / 10f);
+        return Mathf.Clamp01((float) this._racesScored / RACES_TO_SCORE);
     }
 
     public override string GetGameCenterId()

@@ -22,7 +22,7 @@ public class GoldenAvatarAchievement : AAchievement
             if (value <= this._gold)
                 return;
             this._gold = value;
-             PreferencesWrapper.savePropery("GoldenAvatarAchievement.Gold", (int) value);
+             PreferencesWrapper.savePropery("GoldenAvatarAchievement.Gold", value);
             this.SendUpdate();
         }
     }
@@ -35,7 +35,7 @@ public class GoldenAvatarAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 125000 gold gives 0.25.
-        return Mathf.Clamp01((float) this._gold / 500000f);
+        return Mathf.Clamp01((float) this._gold / GOLD_TO_COLLECT);
     }
 
     public override string GetGameCenterId()

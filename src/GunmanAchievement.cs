@@ -20,7 +20,7 @@ public class GunmanAchievement : AAchievement
             if (value <= this._killedEnemies)
                 return;
             this._killedEnemies = value;
-             PreferencesWrapper.savePropery("GunmanAchievement.KilledEnemies", (int) value);
+             PreferencesWrapper.savePropery("GunmanAchievement.KilledEnemies", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class GunmanAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 50 kills gives 0.5.
-        return Mathf.Clamp01((float) this._killedEnemies / 100f);
+        return Mathf.Clamp01((float) this._killedEnemies / ENEMIES_TO_KILL);
     }
 
     public override string GetGameCenterId()

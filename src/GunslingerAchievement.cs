@@ -31,7 +31,7 @@ public class GunslingerAchievement : AAchievement
             if (value <= this._used)
                 return;
             this._used = value;
-             PreferencesWrapper.savePropery("GunslingerAchievement.Used", (int) value);
+             PreferencesWrapper.savePropery("GunslingerAchievement.Used", value);
             this.SendUpdate();
         }
     }
@@ -44,7 +44,7 @@ public class GunslingerAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 250 uses gives 0.25.
-        return Mathf.Clamp01((float) this._used / 1000f);
+        return Mathf.Clamp01((float) this._used / REQUIRED_USE);
     }
 
     public override string GetGameCenterId()

@@ -20,7 +20,7 @@ public class HectorAchievement : AAchievement
             if (value <= this._killedEnemies)
                 return;
             this._killedEnemies = value;
-             PreferencesWrapper.savePropery("HectorAchievement.KilledEnemies", (int) value);
+             PreferencesWrapper.savePropery("HectorAchievement.KilledEnemies", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class HectorAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 100 kills gives 0.4.
-        return Mathf.Clamp01((float) this._killedEnemies / 250f);
+        return Mathf.Clamp01((float) this._killedEnemies / ENEMIES_TO_KILL);
     }
 
     public override string GetGameCenterId()

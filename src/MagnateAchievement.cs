@@ -19,7 +19,7 @@ public class MagnateAchievement : AAchievement
         set
         {
             this._ownedShips = value;
-             PreferencesWrapper.savePropery("MagnateAchievement.OwnedShips", (int) value);
+             PreferencesWrapper.savePropery("MagnateAchievement.OwnedShips", value);
             this.SendUpdate();
         }
     }
@@ -32,7 +32,7 @@ public class MagnateAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 3 ships gives about 0.43.
-        return Mathf.Clamp01((float) this._ownedShips / 7f);
+        return Mathf.Clamp01((float) this._ownedShips / MAX_SHIPS);
     }
 
     public override string GetGameCenterId()

@@ -20,7 +20,7 @@ public class MrDynamiteAchievement : AAchievement
             if (value <= this._used)
                 return;
             this._used = value;
-             PreferencesWrapper.savePropery("MrDynamiteAchievement.Used", (int) value);
+             PreferencesWrapper.savePropery("MrDynamiteAchievement.Used", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class MrDynamiteAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 10 uses gives 0.4.
-        return Mathf.Clamp01((float) this._used / 25f);
+        return Mathf.Clamp01((float) this._used / REQUIRED_USE);
     }
 
     public override string GetGameCenterId()

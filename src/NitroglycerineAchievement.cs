@@ -20,7 +20,7 @@ public class NitroglycerineAchievement : AAchievement
             if (value <= this._used)
                 return;
             this._used = value;
-             PreferencesWrapper.savePropery("NitroglycerineAchievement.Used", (int) value);
+             PreferencesWrapper.savePropery("NitroglycerineAchievement.Used", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class NitroglycerineAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 10 uses gives 0.2.
-        return Mathf.Clamp01((float) this._used / 50f);
+        return Mathf.Clamp01((float) this._used / REQUIRED_USE);
     }
 
     public override string GetGameCenterId()

@@ -20,7 +20,7 @@ public class OnlineRacerAchievement : AAchievement
             if (value <= this._played)
                 return;
             this._played = value;
-             PreferencesWrapper.savePropery("OnlineRacerAchievement.Played", (int) value);
+             PreferencesWrapper.savePropery("OnlineRacerAchievement.Played", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class OnlineRacerAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 5 races gives 0.2.
-        return Mathf.Clamp01((float) this._played / 25f);
+        return Mathf.Clamp01((float) this._played / RACES_TO_PLAY);
     }
 
     public override string GetGameCenterId()

@@ -20,7 +20,7 @@ public class PimpedRideAchievement : AAchievement
             if (value <= this._ownedUpgrades)
                 return;
             this._ownedUpgrades = value;
-             PreferencesWrapper.savePropery("PimpedRideAchievement.OwnedUpgrades", (int) value);
+             PreferencesWrapper.savePropery("PimpedRideAchievement.OwnedUpgrades", value);
             this.SendUpdate();
         }
     }
@@ -33,7 +33,7 @@ public class PimpedRideAchievement : AAchievement
     public override float GetPercentage()
     {
         // For example, 2 upgrades gives 0.4, and more than 5 clamps to 1.
-        return Mathf.Clamp01((float) this._ownedUpgrades / 5f);
+        return Mathf.Clamp01((float) this._ownedUpgrades / MAX_UPGRADES);
     }
 
     public override string GetGameCenterId()
