@@ -66,10 +66,10 @@ public class CupRacesWindow : RefreshAfterActivate
 
                 // The versus row is highlighted only once the player qualified and versus is the
                 // cup's current track.
-                crhs.SetHighlight(currentCup.league.isPlayerReadyForVersus() && currentCup.versus == ((ATrackComponent)currentCup.CurrentTrackComponent));
+                crhs.SetHighlight(currentCup.league.isPlayerReadyForVersus() && currentCup.versus == currentCup.CurrentTrackComponent);
                 crhs.RaceNameLabel.SetLocalizedText(currentCup.versus.Name());
 
-                if (currentCup.league.isPlayerReadyForVersus() && currentCup.versus == ((ATrackComponent)currentCup.CurrentTrackComponent))
+                if (currentCup.league.isPlayerReadyForVersus() && currentCup.versus == currentCup.CurrentTrackComponent)
                 {
                     Description.SetLocalizedText(currentCup.versus.description());
                 }

@@ -522,7 +522,7 @@ public class Energy : MonoBehaviour, IDestructable
                 // Each mine hit spawns its own explosion clone, which is destroyed when its effect
                 // finishes.
                 var clone = (GameObject)Instantiate(MineExplosionEffect.gameObject, transform.position, transform.rotation);
-                ((GameObject)clone).GetComponent<ExplosionEffect>().play(() =>
+                clone.GetComponent<ExplosionEffect>().play(() =>
                 {
                     Destroy(clone);
                 });

@@ -60,8 +60,7 @@ public class Joystick : MonoBehaviour
 			IsLeft ? 0 : -transform.localScale.x*HorizontalJoystickRange,
 			IsLeft ? transform.localScale.x*HorizontalJoystickRange : 0);
 		
-		Vector3 xpos = transform.parent.TransformPoint(pos);
-		JoystickSprite.transform.position = xpos;
+		JoystickSprite.transform.position = transform.parent.TransformPoint(pos);
 		// Z is reset to 0 so the sprite stays on the UI plane after the world-space assignment.
 		JoystickSprite.transform.localPosition = new Vector3(JoystickSprite.transform.localPosition.x, JoystickSprite.transform.localPosition.y, 0);
 	}

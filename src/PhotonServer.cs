@@ -81,8 +81,7 @@ public class PhotonServer : AServer, IPhotonPeerListener
                     {
                         while (eventsToDispatch.Count > 0)
                         {
-                            var _args = eventsToDispatch.Dequeue();
-                            EventRecived(this, _args);
+                            EventRecived(this, eventsToDispatch.Dequeue());
                         }
                     }
                     else

@@ -12,14 +12,14 @@ public class UISliderSteeringByKeys : MonoBehaviour
     private void Start()
     {
         // Falls back to a UISlider on the same object only when none is assigned.
-        if (!((UnityEngine.Object) this.slider == (UnityEngine.Object) null))
+        if (!(this.slider == null))
             return;
         this.slider = this.GetComponent<UISlider>();
     }
 
     private void Update()
     {
-        if ((UnityEngine.Object) this.slider == (UnityEngine.Object) null || !((UnityEngine.Object) UICamera.selectedObject == (UnityEngine.Object) this.slider.gameObject))
+        if (this.slider == null || !(UICamera.selectedObject == this.slider.gameObject))
             return;
         // Button 4 decreases and button 5 increases, at a rate of one full range per second;
         // reverse swaps the two. If both are held, the changes cancel.
