@@ -147,9 +147,9 @@ public class BetRaceMenu : RefreshAfterActivate
             {
                 GameManager.Instance.multiplayer.betMode.CurentTrackIndex = slot.TrackIndex;
 
-                foreach (MultiplayerTrackSlot multiplayerTrackSlot3 in this._MultiplayerTrackSlots)
+                foreach (MultiplayerTrackSlot trackSlot in this._MultiplayerTrackSlots)
                 {
-                    multiplayerTrackSlot3.SetActive(GameManager.Instance.multiplayer.betMode.CurentTrackIndex == multiplayerTrackSlot3.TrackIndex);
+                    trackSlot.SetActive(GameManager.Instance.multiplayer.betMode.CurentTrackIndex == trackSlot.TrackIndex);
                 }
                 this.ScrollToSelected(go);
             });
@@ -167,10 +167,10 @@ public class BetRaceMenu : RefreshAfterActivate
             slot.SetUnlocked(track.isUnlocked);
             slot.SetStarLevel(GameManager.Instance.multiplayer.ghosts.trackComponents[i].RaceStars);
             this._MultiplayerTrackSlots.Add(slot);
-            UIButtonKeys uIButtonKeys = go.AddComponent<UIButtonKeys>();
+            UIButtonKeys slotKeys = go.AddComponent<UIButtonKeys>();
             // Left/right links chain the slots in order; the first slot is handed to the main menu
             // for its return button.
-            uIButtonKeys.selectOnUp = this.MainMenu.SettingsBtn.GetComponent<UIButtonKeys>();
+            slotKeys.selectOnUp = this.MainMenu.SettingsBtn.GetComponent<UIButtonKeys>();
 
             if (i == 0)
             {
@@ -178,11 +178,11 @@ public class BetRaceMenu : RefreshAfterActivate
             }
             else
             {
-                uIButtonKeys.selectOnLeft = this._MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
-                UIButtonKeys uIButtonKeys2 = this._MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
-                if (null != uIButtonKeys2)
+                slotKeys.selectOnLeft = this._MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
+                UIButtonKeys prevSlotKeys = this._MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
+                if (null != prevSlotKeys)
                 {
-                    uIButtonKeys2.selectOnRight = uIButtonKeys;
+                    prevSlotKeys.selectOnRight = slotKeys;
                 }
                 else if (GameManager.Instance.GameDeployType == GameType.WorldPaid)
                 {

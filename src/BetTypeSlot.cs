@@ -87,18 +87,18 @@ public class BetTypeSlot : MonoBehaviour
         UIButtonScaleEx[] buttonScales = this._buttonScales;
         for (int i = 0; i < buttonScales.Length; i++)
         {
-            UIButtonScaleEx uIButtonScaleEx = buttonScales[i];
+            UIButtonScaleEx buttonScale = buttonScales[i];
             // KeepState holds the hover look after the pointer leaves, so only the selected bet
             // stays highlighted.
-            uIButtonScaleEx.KeepState = active;
-            uIButtonScaleEx.ForceHover(active);
+            buttonScale.KeepState = active;
+            buttonScale.ForceHover(active);
         }
         UIButtonColorEx[] buttonColors = this._buttonColors;
         for (int j = 0; j < buttonColors.Length; j++)
         {
-            UIButtonColorEx uIButtonColorEx = buttonColors[j];
-            uIButtonColorEx.KeepState = active;
-            uIButtonColorEx.ForceHover(active);
+            UIButtonColorEx buttonColor = buttonColors[j];
+            buttonColor.KeepState = active;
+            buttonColor.ForceHover(active);
         }
 
 		// The active slot turns off every binding on itself and both neighbours, then turns on

@@ -33,10 +33,10 @@ public class CareerModel : AModeModel
 	/// </summary>
 	public override void init()
 	{
-		CupModel[] array = this.cups;
-		for (int i = 0; i < array.Length; i++)
+		CupModel[] allCups = this.cups;
+		for (int i = 0; i < allCups.Length; i++)
 		{
-			CupModel cupModel = array[i];
+			CupModel cupModel = allCups[i];
 			cupModel.init();
 			if (cupModel.IsActive)
 			{

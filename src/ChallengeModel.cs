@@ -12,10 +12,10 @@ public class ChallengeModel : AModeModel
 
 	public override void init()
 	{
-		ChallengeTrackComponent[] array = this.trackComponents;
-		for (int i = 0; i < array.Length; i++)
+		ChallengeTrackComponent[] components = this.trackComponents;
+		for (int i = 0; i < components.Length; i++)
 		{
-			ChallengeTrackComponent challengeTrackComponent = array[i];
+			ChallengeTrackComponent challengeTrackComponent = components[i];
 			challengeTrackComponent.init("ChallengeModel");
 		}
 	}

@@ -173,13 +173,13 @@ public class ChinaKillMatchModel : AModeModel
 	/// </summary>
 	public override void checkScore()
 	{
-		int num = 0;
+		int prize = 0;
 		if (GameManager.Instance.GameDeployType == GameType.ChinaF2P)
 		{
 			if (!this.bonusGiven && this.RaceRules.Player.Stats.Place == 1)
 			{
-				num = this.GetDifficultyPrize();
-				GameManager.Instance.player.BigPoints += num;
+				prize = this.GetDifficultyPrize();
+				GameManager.Instance.player.BigPoints += prize;
 				this.bonusGiven = true;
 			}
 			GA.API.Design.NewEvent(string.Format("Place Obtained In Destruction Race {0} {1}", this.CurentTrackIndex, this.MultiplayerDifficulty), (float)this.RaceRules.Player.Stats.Place);

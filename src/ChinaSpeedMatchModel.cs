@@ -159,11 +159,11 @@ public class ChinaSpeedMatchModel : AModeModel
 	public override void checkScore()
 	{
 		int place = this.RaceRules.Player.Stats.Place;
-		int num = 0;
+		int prize = 0;
 		if (!this.bonusGiven && place == 1)
 		{
-			num = this.GetDifficultyPrize();
-			GameManager.Instance.player.BigPoints += num;
+			prize = this.GetDifficultyPrize();
+			GameManager.Instance.player.BigPoints += prize;
 			this.bonusGiven = true;
 		}
 		GA.API.Design.NewEvent(string.Format("Place Obtained In Multiplayer {0}", this.CurentTrackIndex), (float)this.RaceRules.Player.Stats.Place);

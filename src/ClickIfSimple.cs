@@ -21,10 +21,10 @@ public class ClickIfSimple : MonoBehaviour {
         {
             lastClickTime = Time.realtimeSinceStartup;
             Debug.Log("Clicking");
-            var t = getMainMenu();
-            if (null != t)
+            var mainMenu = getMainMenu();
+            if (null != mainMenu)
             {
-                StartCoroutine(deactivate(0.1f, t.gameObject));
+                StartCoroutine(deactivate(0.1f, mainMenu.gameObject));
             }                
         }
 	}
@@ -50,12 +50,12 @@ public class ClickIfSimple : MonoBehaviour {
     private Transform getMainMenu()
     {
         var parent = transform;
-        Transform t = null;
+        Transform mainMenu = null;
         do
         {
             if (mainMenuName == parent.name)
             {
-                t = parent;
+                mainMenu = parent;
                 break;
             }
 
@@ -63,6 +63,6 @@ public class ClickIfSimple : MonoBehaviour {
 
 
         } while (null != parent);
-        return t;
+        return mainMenu;
     }
 }

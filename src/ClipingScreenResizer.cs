@@ -15,12 +15,12 @@ public class ClipingScreenResizer : MonoBehaviour
 
     private void Update()
     {
-        Vector4 cr = panel.clipRange;
+        Vector4 clipRange = panel.clipRange;
 
         // Sets the clip width in UI units for the current aspect ratio: at 1920x1080 with
         // manualHeight 720, width = 1920 * 720 / 1080 = 1280.
-        cr.z = Screen.width * ((float) root.manualHeight / Screen.height);
+        clipRange.z = Screen.width * ((float) root.manualHeight / Screen.height);
 
-        panel.clipRange = cr;
+        panel.clipRange = clipRange;
     }
 }

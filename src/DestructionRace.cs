@@ -44,11 +44,11 @@ public class DestructionRace : ARace, IDestructionRace
         player.Hud.DestructionRaceSumUp.Refresh();
     }
 
-    private void HandleFragged(Ship obj)
+    private void HandleFragged(Ship ship)
     {
         // Throws if the ship was not registered in init, since the key must already exist.
-        DestructionsPerShip[obj]++;
-        obj.Stats.AddFrag();
+        DestructionsPerShip[ship]++;
+        ship.Stats.AddFrag();
         Race.ForceUpdateShipPositionsAndUpdateOnHUD();
         player.Hud.DestructionRaceSumUp.Refresh();
     }

@@ -17,21 +17,21 @@ public class DestructionRaceSumUp : MonoBehaviour
 	public void Add( Ship ship ) {
 
 		GameObject label = NGUITools.AddChild( Grid.gameObject, LabelPrefab );
-		var _script = label.GetComponent<DestructionRaceSumUpLabel>();
+		var sumUpLabel = label.GetComponent<DestructionRaceSumUpLabel>();
 		
-		_labels.Add( ship, _script);
+		_labels.Add( ship, sumUpLabel);
 		// Colour code wraps the player's name in NGUI markup, e.g. [23DF13]name[-].
-		_script.NameLabel.text = ship == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, GameManager.Instance.player.name ) : ship.name;
+		sumUpLabel.NameLabel.text = ship == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, GameManager.Instance.player.name ) : ship.name;
 	}
 
 	public void Refresh( ) {
 		
         var index =0;
-		foreach( var obj in _labels ) {
+		foreach( var entry in _labels ) {
 
 			// Renaming labels by place lets the grid's name-sorted reposition order them by place.
-			obj.Value.gameObject.name = obj.Key.Stats.PhysicalPlace.ToString();
-			obj.Value.FragsLabel.text = obj.Key == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, obj.Key.Stats.Frag.ToString() ) : obj.Key.Stats.Frag.ToString() ;
+			entry.Value.gameObject.name = entry.Key.Stats.PhysicalPlace.ToString();
+			entry.Value.FragsLabel.text = entry.Key == GameManager.Instance.CurrentModel.RaceRules.Player ? string.Format( "[{0}]{1}[-]", PlayerLabelColor, entry.Key.Stats.Frag.ToString() ) : entry.Key.Stats.Frag.ToString() ;
 		}
         Grid.repositionNow = true;
 	}

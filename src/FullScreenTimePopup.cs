@@ -16,12 +16,12 @@ public class FullScreenTimePopup : MonoBehaviour
         StartCoroutine(CallAfterSeconds(time, () => { HandleOkButtonClicked(); }));
     }
     
-    private System.Collections.IEnumerator CallAfterSeconds(float time, Action par)
+    private System.Collections.IEnumerator CallAfterSeconds(float time, Action callback)
     {
         yield return new WaitForSeconds(time);
-        if (par != null)
+        if (callback != null)
         {
-            par();    
+            callback();    
         }
     }
 

@@ -266,8 +266,8 @@ public class GameCenterMatchMenu:RefreshAfterActivate
 		StartCoroutine(GameManager.Instance.multiplayer.GameCenter.FindGame(GameManager.Instance.multiplayer.GameCenter.CurentTrackIndex));
 	}
 
-	void HandleSelectionChanged(GameObject arg1, bool arg2)
+	void HandleSelectionChanged(GameObject sender, bool isSelected)
 	{
-		ScrollToSelected(arg1);
+		ScrollToSelected(sender);
 	}
 }

@@ -31,11 +31,11 @@ public class GhostDebugRace : ARace {
         this.gMaker.setTrack(GameManager.Instance.CurrentModel.CurentTrackIndex);
 
         Race race = (Race)FindObjectOfType(typeof(Race));
-        BarrierKey[] objectsOfType = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
+        BarrierKey[] barrierKeys = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
         // Bonuses are removed from the race before their objects are destroyed, so the race holds
         // no references to destroyed barrier keys.
-        race.RemoveBonuses(objectsOfType);
-        foreach (BarrierKey barrierKey in objectsOfType) {
+        race.RemoveBonuses(barrierKeys);
+        foreach (BarrierKey barrierKey in barrierKeys) {
             UnityEngine.Object.Destroy(barrierKey.gameObject);
         }
         foreach (Ship ship in this.ships) {

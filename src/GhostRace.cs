@@ -38,9 +38,9 @@ public class GhostRace : ARace
         this.player = (PlayerShip)GameManager.Instance.player.initCurrentShip();
         gMaker = this.player.gameObject.AddComponent<GhostMarker>();
         Race race = (Race)FindObjectOfType(typeof(Race));
-        BarrierKey[] objectsOfType = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
-        race.RemoveBonuses (objectsOfType);
-        foreach (BarrierKey barrierKey in objectsOfType) {
+        BarrierKey[] barrierKeys = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
+        race.RemoveBonuses (barrierKeys);
+        foreach (BarrierKey barrierKey in barrierKeys) {
 			UnityEngine.Object.Destroy(barrierKey.gameObject);
 		}
         // Checkpoints are sorted by index so each ghost can follow them in track order.

@@ -226,10 +226,10 @@ public class GhostRaceMenu : RefreshAfterActivate {
 
     private void KeyBindingBlock()
     {
-        foreach (UIButtonKeyBinding i in blockOnPopup )
+        foreach (UIButtonKeyBinding keyBind in blockOnPopup )
         {
-            if (null != i)
-                i.Block();    
+            if (null != keyBind)
+                keyBind.Block();    
         }
         
     }

@@ -651,9 +651,9 @@ public class HUD : MonoBehaviour
     /// </summary>
     private void TweenHierarchy(GameObject tweenTarget, bool forward, int tweenGroup = 0)
     {
-			var o = (tweenTarget == null) ? this.gameObject : tweenTarget;
+			var target = (tweenTarget == null) ? this.gameObject : tweenTarget;
 
-			UITweener[] tweens = o.GetComponentsInChildren<UITweener>();
+			UITweener[] tweens = target.GetComponentsInChildren<UITweener>();
 			if (tweens.Length > 0)
 			{
 				bool activated = false;
@@ -663,10 +663,10 @@ public class HUD : MonoBehaviour
 
 					if (tw.tweenGroup == tweenGroup)
 					{
-						if (!activated && !NGUITools.GetActive(o))
+						if (!activated && !NGUITools.GetActive(target))
 						{
 							activated = true;
-							NGUITools.SetActive(o, true);
+							NGUITools.SetActive(target, true);
 						}
 
 						tw.Play(forward);
@@ -739,9 +739,9 @@ public class HUD : MonoBehaviour
 		if (running != null && running.enabled)
 			return;
 
-		Vector3 tmp = sprite.transform.localScale;
+		Vector3 scale = sprite.transform.localScale;
 		// The target is 1.2x the current scale, which is the sprite's resting scale here.
-		var tween = TweenScale.Begin(sprite.gameObject, 0.1f, tmp * 1.2f);
+		var tween = TweenScale.Begin(sprite.gameObject, 0.1f, scale * 1.2f);
 		tween.style = UITweener.Style.Once;
 		tween.onFinished += ScaleFinishedUp;
 	}

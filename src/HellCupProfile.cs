@@ -89,39 +89,39 @@ public class CupLeague
     public void init(string cupName, DifficultLevel diffLevel, CupModel cup)
     {
         this.additionalName = cupName;
-        CupLeague.TimeTrialCupWrapper[] array = this.timeTrials;
-        for (int i = 0; i < array.Length; i++)
+        CupLeague.TimeTrialCupWrapper[] timeTrialWrappers = this.timeTrials;
+        for (int i = 0; i < timeTrialWrappers.Length; i++)
         {
-            CupLeague.TimeTrialCupWrapper timeTrialCupWrapper = array[i];
+            CupLeague.TimeTrialCupWrapper timeTrialCupWrapper = timeTrialWrappers[i];
             timeTrialCupWrapper.trakComponent.init(cupName);
             // queueIndex values have to be unique across all four arrays, since Dictionary.Add
             // throws on a duplicate.
             this.trackComponents.Add(timeTrialCupWrapper.queueIndex, timeTrialCupWrapper.trakComponent);
         }
 
-        CupLeague.SingleRaceCupWrapper[] array2 = this.singles;
-        for (int j = 0; j < array2.Length; j++)
+        CupLeague.SingleRaceCupWrapper[] singleWrappers = this.singles;
+        for (int j = 0; j < singleWrappers.Length; j++)
         {
-            CupLeague.SingleRaceCupWrapper singleRaceCupWrapper = array2[j];
+            CupLeague.SingleRaceCupWrapper singleRaceCupWrapper = singleWrappers[j];
             singleRaceCupWrapper.trakComponent.init(cupName);
             // Time trials skip this step, so only the three racing types get the cup difficulty.
             singleRaceCupWrapper.trakComponent.RaceRules.DifficultLevel = diffLevel;
             this.trackComponents.Add(singleRaceCupWrapper.queueIndex, singleRaceCupWrapper.trakComponent);
         }
 
-        CupLeague.DestructionRaceCupWrapper[] array3 = this.destructions;
-        for (int k = 0; k < array3.Length; k++)
+        CupLeague.DestructionRaceCupWrapper[] destructionWrappers = this.destructions;
+        for (int k = 0; k < destructionWrappers.Length; k++)
         {
-            CupLeague.DestructionRaceCupWrapper destructionRaceCupWrapper = array3[k];
+            CupLeague.DestructionRaceCupWrapper destructionRaceCupWrapper = destructionWrappers[k];
             destructionRaceCupWrapper.trakComponent.init(cupName);
             destructionRaceCupWrapper.trakComponent.RaceRules.DifficultLevel = diffLevel;
             this.trackComponents.Add(destructionRaceCupWrapper.queueIndex, destructionRaceCupWrapper.trakComponent);
         }
 
-        CupLeague.EliminationRaceCupWrapper[] array4 = this.eliminations;
-        for (int l = 0; l < array4.Length; l++)
+        CupLeague.EliminationRaceCupWrapper[] eliminationWrappers = this.eliminations;
+        for (int l = 0; l < eliminationWrappers.Length; l++)
         {
-            CupLeague.EliminationRaceCupWrapper eliminationRaceCupWrapper = array4[l];
+            CupLeague.EliminationRaceCupWrapper eliminationRaceCupWrapper = eliminationWrappers[l];
             eliminationRaceCupWrapper.trakComponent.init(cupName);
             eliminationRaceCupWrapper.trakComponent.RaceRules.DifficultLevel = diffLevel;
             this.trackComponents.Add(eliminationRaceCupWrapper.queueIndex, eliminationRaceCupWrapper.trakComponent);
@@ -131,11 +131,11 @@ public class CupLeague
         LeagueProfile leagueProfile = new LeagueProfile();
         leagueProfile.init(GameManager.Instance.player);
         this.scoreboard.Add(leagueProfile);
-        foreach (RacerProfile current in cup.enemies)
+        foreach (RacerProfile enemy in cup.enemies)
         {
-            LeagueProfile leagueProfile2 = new LeagueProfile();
-            leagueProfile2.init(current);
-            this.scoreboard.Add(leagueProfile2);
+            LeagueProfile enemyProfile = new LeagueProfile();
+            enemyProfile.init(enemy);
+            this.scoreboard.Add(enemyProfile);
         }
 
         // Race progress is saved under the cup name, so each cup resumes where it stopped.
@@ -163,9 +163,9 @@ public class CupLeague
     public void resetLeague()
     {
         this.CurrentTrackIndex = 0;
-        foreach (LeagueProfile current in this.scoreboard)
+        foreach (LeagueProfile profile in this.scoreboard)
         {
-            current.resetPoints();
+            profile.resetPoints();
         }
     }
 
@@ -239,37 +239,37 @@ public class CupLeague
     /// </summary>
     public int calculateStars()
     {
-        int num = 0;
-        int num2 = 0;
-        foreach (KeyValuePair<int, ATrackComponent> current in this.trackComponents)
+        int zeroStarTracks = 0;
+        int incompleteTracks = 0;
+        foreach (KeyValuePair<int, ATrackComponent> entry in this.trackComponents)
         {
-            if (current.Value.RaceStars == 0)
+            if (entry.Value.RaceStars == 0)
             {
-                num++;
-                num2++;
+                zeroStarTracks++;
+                incompleteTracks++;
             }
             else
             {
-                if (current.Value.RaceStars != 3)
+                if (entry.Value.RaceStars != 3)
                 {
-                    num2++;
+                    incompleteTracks++;
                 }
             }
         }
 
         // Zero stars only when more than one track has no stars and more than three tracks fall
         // short of full stars.
-        if (num > 1 && num2 > 3)
+        if (zeroStarTracks > 1 && incompleteTracks > 3)
         {
             return 0;
         }
 
-        if (num2 > 2)
+        if (incompleteTracks > 2)
         {
             return 1;
         }
 
-        if (num2 != 0)
+        if (incompleteTracks != 0)
         {
             return 2;
         }

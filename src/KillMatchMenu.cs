@@ -156,10 +156,10 @@ public class KillMatchMenu : RefreshAfterActivate
             else
             {
                 keys.selectOnLeft = _MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
-                UIButtonKeys temp = _MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
-                if (null != temp)
+                UIButtonKeys previous = _MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
+                if (null != previous)
                 {
-                    temp.selectOnRight = keys;
+                    previous.selectOnRight = keys;
                 }
                 else if (GameType.WorldPaid == GameManager.Instance.GameDeployType)
                 {
@@ -259,8 +259,8 @@ public class KillMatchMenu : RefreshAfterActivate
             if (track.buy())
             {
                 // The slot is found by the track's index in GameManager.Instance.tracks.
-                TrackSlot temp = _MultiplayerTrackSlots.Find(sl => sl.TrackIndex == Array.IndexOf(GameManager.Instance.tracks, track));
-                temp.SetUnlocked(true);
+                TrackSlot slot = _MultiplayerTrackSlots.Find(sl => sl.TrackIndex == Array.IndexOf(GameManager.Instance.tracks, track));
+                slot.SetUnlocked(true);
             }
         },
         () => { }, 

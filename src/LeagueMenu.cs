@@ -18,8 +18,8 @@ public class LeagueMenu : RefreshAfterActivate {
             if (!GameManager.Instance.singlePlayer.career.CurrentCup.league.isLeagueEnded() || (GameManager.Instance.singlePlayer.career.CurrentCup.league.isPlayerReadyForVersus() && !GameManager.Instance.singlePlayer.career.CurrentCup.versus.IsPlayerWinner)) {
                 if (GameManager.Instance.singlePlayer.career.CurrentCup.NextIsComic) {
                     var root = new GameObject("_ComicSurvival");
-                    var ac = root.AddComponent<ComicSurvival>();
-                    ac.Callback = () => {
+                    var comicSurvival = root.AddComponent<ComicSurvival>();
+                    comicSurvival.Callback = () => {
                         GameManager.Instance.singlePlayer.career.loadLevel();
                     };
                     GameManager.Instance.LoadScene(GameManager.Instance.singlePlayer.career.CurrentCup.ComicSceneName);
@@ -112,9 +112,9 @@ public class LeagueMenu : RefreshAfterActivate {
         }
     }
 
-    private void HandleSelectionChanged(GameObject arg1, bool arg2) {
-        Debug.Log("Handle selection changed for " + arg1.name + " with parameter " + arg2.ToString());
-        ScrollToSelected(arg1);
+    private void HandleSelectionChanged(GameObject sender, bool isSelected) {
+        Debug.Log("Handle selection changed for " + sender.name + " with parameter " + isSelected.ToString());
+        ScrollToSelected(sender);
     }
 
     private void ScrollToSelected(GameObject slot) {

@@ -11,11 +11,11 @@ public class LightTriggerMaker : MonoBehaviour {
 	
 	private Transform container;
 	
-	private Vector3 p;
-	private int i;
+	private Vector3 lastLightPosition;
+	private int lightCount;
 	// Use this for initialization
 	void Start () {
-		p = transform.position;
+		lastLightPosition = transform.position;
 		container = Instantiate(containerPrefab) as Transform;
 	}
 	
@@ -24,20 +24,20 @@ public class LightTriggerMaker : MonoBehaviour {
 	{
 	    if (rigidbody.isKinematic)
             return;
-		if (Vector3.Distance(transform.position,p) > distancePerLight)
+		if (Vector3.Distance(transform.position,lastLightPosition) > distancePerLight)
 		{
 			// The names start at 0001 and are zero-padded so they sort in spawn order.
-			createLight(i += 1);
+			createLight(lightCount += 1);
 		}
 	}
 	
-	private void createLight(int i)
+	private void createLight(int number)
 	{
-		GameObject t = Instantiate(lightPrefab, transform.position, transform.rotation) as GameObject;
+		GameObject lightObject = Instantiate(lightPrefab, transform.position, transform.rotation) as GameObject;
 		
-		t.name = string.Format("{0:0000}",i);
-		t.transform.parent = container;
-		p = t.transform.position;
+		lightObject.name = string.Format("{0:0000}",number);
+		lightObject.transform.parent = container;
+		lastLightPosition = lightObject.transform.position;
 	} 
 		
 

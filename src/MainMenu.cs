@@ -384,7 +384,7 @@ public class MainMenu : MonoBehaviour
 			ChangeInputOnHierarchy(MainMenuRoot, true);
             SetTopToBottomReturnButton(CareerBtn.gameObject);
             ChangeBackToChoiceEnabled(true);
-            ((UIButtonColorEx) SingleRaceBtn.GetComponent<UIButtonColorEx>()).KeepState = (false);
+            SingleRaceBtn.GetComponent<UIButtonColorEx>().KeepState = (false);
 
         };
 	
@@ -761,9 +761,9 @@ public class MainMenu : MonoBehaviour
     /// </summary>
     private void ChangeBackToChoiceEnabled(bool isEnabled)
     {
-        foreach (var a in BackToChoiceBtn.GetComponents<UIButtonKeyBinding>())
+        foreach (var binding in BackToChoiceBtn.GetComponents<UIButtonKeyBinding>())
         {
-            a.enabled = isEnabled;
+            binding.enabled = isEnabled;
         }
     }
 
@@ -805,17 +805,17 @@ public class MainMenu : MonoBehaviour
         InfoWindow.PopupShowChanged += OnPopupShow;
     }
 
-    private void HandleSelectionChanged(GameObject arg1, bool arg2)
+    private void HandleSelectionChanged(GameObject sender, bool isSelected)
     {
-        if (arg2)
+        if (isSelected)
         {
-            RuntimeUtils.ScrollToObject(BottomButtonsGrid.gameObject, arg1);
+            RuntimeUtils.ScrollToObject(BottomButtonsGrid.gameObject, sender);
         }
     }
 
     private void ChangeUIButtonKeyBindingEnabled(GameObject go, bool isEnabled) {
-		foreach (var a in go.GetComponents<UIButtonKeyBinding>()) {
-			a.enabled = isEnabled;
+		foreach (var binding in go.GetComponents<UIButtonKeyBinding>()) {
+			binding.enabled = isEnabled;
 		}
 	}
 
@@ -1265,8 +1265,7 @@ public class MainMenu : MonoBehaviour
         }
 
         // First throws if no model matches, so every ship profile needs a model in ShipModels.
-        var p = ShipModels.First(s => s.name.Equals(shipName, StringComparison.InvariantCultureIgnoreCase) || s.name.Equals(multuplayerShipName, StringComparison.InvariantCultureIgnoreCase));
-        _currentSelectedShip = p;
+        _currentSelectedShip = ShipModels.First(s => s.name.Equals(shipName, StringComparison.InvariantCultureIgnoreCase) || s.name.Equals(multuplayerShipName, StringComparison.InvariantCultureIgnoreCase));
         _currentSelectedShip.SetActive(true);
     }
 
@@ -1330,10 +1329,10 @@ public class MainMenu : MonoBehaviour
 
         // Written with ToShortDateString and read with DateTime.Parse, both in the current
         // culture, so the stored text must stay parsable in it.
-        DateTime lis = DateTime.Parse(itemLoaded);
+        DateTime lastPlayed = DateTime.Parse(itemLoaded);
         int maxPeriod = (int) GameManager.Instance.GameDeployType == 0 ? 2 : 1;
 
-        return now.Subtract(lis).Days < maxPeriod;
+        return now.Subtract(lastPlayed).Days < maxPeriod;
     }
 
     private void DailyPrize()
@@ -1416,8 +1415,8 @@ public class MainMenu : MonoBehaviour
 	private void ChangeInputOnHierarchy(GameObject go, bool enable) {
 	    // Includes inactive colliders, so hidden panels already have the right input state when
 	    // shown.
-	    var a = go.GetComponentsInChildren<Collider>(true);
-	    foreach (var c in a) {
+	    var colliders = go.GetComponentsInChildren<Collider>(true);
+	    foreach (var c in colliders) {
 	        c.enabled = enable;
 	    }
 	}
@@ -1430,15 +1429,15 @@ public class MainMenu : MonoBehaviour
     {
         if (GameManager.Instance.GameDeployType != GameType.WorldPaid) return;
 
-        var b = go.GetComponent<UIButtonKeys>();
-        if (null != FacebookBtn && null != FacebookBtn.GetComponent<UIButtonKeys>())  FacebookBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != WeldedexGamesBtn && null != WeldedexGamesBtn.GetComponent<UIButtonKeys>())  WeldedexGamesBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != MoreGamesBtn && null != MoreGamesBtn.GetComponent<UIButtonKeys>())  MoreGamesBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != GameCenterBtn && null != GameCenterBtn.GetComponent<UIButtonKeys>())  GameCenterBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != MusicBtn && null != MusicBtn.GetComponent<UIButtonKeys>())  MusicBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != SettingsBtn && null != SettingsBtn.GetComponent<UIButtonKeys>())  SettingsBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != FeedbackButton && null != FeedbackButton.GetComponent<UIButtonKeys>())  FeedbackButton.GetComponent<UIButtonKeys>().selectOnDown = b;
-        if (null != GarageBtn && null != GarageBtn.GetComponent<UIButtonKeys>())  GarageBtn.GetComponent<UIButtonKeys>().selectOnDown = b;
+        var bottomKeys = go.GetComponent<UIButtonKeys>();
+        if (null != FacebookBtn && null != FacebookBtn.GetComponent<UIButtonKeys>())  FacebookBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != WeldedexGamesBtn && null != WeldedexGamesBtn.GetComponent<UIButtonKeys>())  WeldedexGamesBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != MoreGamesBtn && null != MoreGamesBtn.GetComponent<UIButtonKeys>())  MoreGamesBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != GameCenterBtn && null != GameCenterBtn.GetComponent<UIButtonKeys>())  GameCenterBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != MusicBtn && null != MusicBtn.GetComponent<UIButtonKeys>())  MusicBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != SettingsBtn && null != SettingsBtn.GetComponent<UIButtonKeys>())  SettingsBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != FeedbackButton && null != FeedbackButton.GetComponent<UIButtonKeys>())  FeedbackButton.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
+        if (null != GarageBtn && null != GarageBtn.GetComponent<UIButtonKeys>())  GarageBtn.GetComponent<UIButtonKeys>().selectOnDown = bottomKeys;
 
 
         _selectAfterShopBack = go;

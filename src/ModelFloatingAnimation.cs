@@ -5,21 +5,21 @@ public class ModelFloatingAnimation : MonoBehaviour {
     public float randomMoveX = 10f;
     public float randomMoveY = 10f;
     public float tiltMultiplier = 2f;
-    private float range;
-    private float range2;
+    private float rangeX;
+    private float rangeY;
     private float tilt;
     private bool jump;
 
 	// Update is called once per frame
 	void Update () {
 
-        // Sin plus 2 stays in 1..3, so with randomMoveX 10 range is 0.1..0.3.
-        range = ((Mathf.Sin(Time.time) + 2f) / randomMoveX);
-        range2 = ((Mathf.Sin(Time.time) + 2f) / randomMoveY);
+        // Sin plus 2 stays in 1..3, so with randomMoveX 10 rangeX is 0.1..0.3.
+        rangeX = ((Mathf.Sin(Time.time) + 2f) / randomMoveX);
+        rangeY = ((Mathf.Sin(Time.time) + 2f) / randomMoveY);
 
-        // range - range / 2 is half of range, so the offset stays in 0.05..0.15 at the defaults.
-        transform.localPosition = new Vector3(range - range / 2f,
-            range2 - range2 / 2f, 0f);
+        // rangeX - rangeX / 2 is half of rangeX, so the offset stays in 0.05..0.15 at the defaults.
+        transform.localPosition = new Vector3(rangeX - rangeX / 2f,
+            rangeY - rangeY / 2f, 0f);
 
         if (jump)
         {

@@ -109,9 +109,9 @@ public class MultiplayerDestructionRace : ARace, IDestructionRace     {
 
         Race race = (Race)FindObjectOfType(typeof(Race));
 
-        BarrierKey[] objectsOfType = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
-        race.RemoveBonuses(objectsOfType);
-        foreach (BarrierKey barrierKey in objectsOfType)
+        BarrierKey[] barrierKeys = (BarrierKey[])FindObjectsOfType(typeof(BarrierKey));
+        race.RemoveBonuses(barrierKeys);
+        foreach (BarrierKey barrierKey in barrierKeys)
         {
 
 			UnityEngine.Object.Destroy(barrierKey.gameObject);
@@ -133,7 +133,7 @@ public class MultiplayerDestructionRace : ARace, IDestructionRace     {
         this.OnFinalLapEvent += player.Hud.showFinalLap;
     }
 
-    void HandleFragged (Ship obj)
+    void HandleFragged (Ship ship)
     {
         Race.ForceUpdateShipPositionsAndUpdateOnHUD();
         player.Hud.DestructionRaceSumUp.Refresh();

@@ -1259,8 +1259,8 @@ public class MultiplayerMainMenu : MonoBehaviour
 
     }
 
-    void HandleSelectionChanged(GameObject arg1, bool arg2) {
-		if (arg2) RuntimeUtils.ScrollToObject(BottomButtonsGrid.gameObject, arg1);
+    void HandleSelectionChanged(GameObject sender, bool isSelected) {
+		if (isSelected) RuntimeUtils.ScrollToObject(BottomButtonsGrid.gameObject, sender);
 	}
 
     void OnApplicationFocus( bool _focus )

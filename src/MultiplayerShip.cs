@@ -91,14 +91,14 @@ public class MultiplayerShip : AMultiplayerObject
         ret.Add(Ship.transform.position.x);
         ret.Add(Ship.transform.position.y);
         ret.Add(Ship.transform.position.z);
-        var r = Ship.transform.rotation.eulerAngles;
-        ret.Add(r.x);
-        ret.Add(r.y);
-        ret.Add(r.z);
+        var euler = Ship.transform.rotation.eulerAngles;
+        ret.Add(euler.x);
+        ret.Add(euler.y);
+        ret.Add(euler.z);
         ret.Add(Ship.Stats.Lap);
         // With no checkpoint passed yet this sends 0, which the receiver then looks up like any
         // other index.
-        ret.Add(Ship.Stats.LastCheckpoint != null ? (int)Ship.Stats.LastCheckpoint.index : 0);
+        ret.Add(Ship.Stats.LastCheckpoint != null ? Ship.Stats.LastCheckpoint.index : 0);
         ret.Add(Ship.ShipEnergy.HP);
         ret.Add(Ship.Stats.TotalTime);
         ret.Add(Ship.rigidbody.velocity.x);

@@ -13,9 +13,9 @@ public class PadConectionActivator : MonoBehaviour {
             // value do nothing.
             if (_connected != value)
             {
-                foreach (GameObject obj in ObjectsToActivateWhenPadConnected)
+                foreach (GameObject padObject in ObjectsToActivateWhenPadConnected)
                 {
-                    obj.SetActive(value);
+                    padObject.SetActive(value);
                 }
             }
             _connected = value;
@@ -47,9 +47,9 @@ public class PadConectionActivator : MonoBehaviour {
     {
         // Everything starts hidden to match _connected being false. Otherwise the first poll with
         // no pad would never hide the objects.
-        foreach (GameObject obj in ObjectsToActivateWhenPadConnected)
+        foreach (GameObject padObject in ObjectsToActivateWhenPadConnected)
         {
-            obj.SetActive(false);
+            padObject.SetActive(false);
         }
         StartCoroutine(CheckForControllers());
     }

@@ -65,17 +65,17 @@ public class PhotonRankingServer: IRankingServer
     {
         if (e.EventData.Code != (byte)OperationCode.GetRankingFromRace) return;
 
-        var p = e.EventData.Parameters;
-        var names = (string[])p[2];
-        var times = (float[])p[3];
-        var kills = (int[])p[4];
+        var parameters = e.EventData.Parameters;
+        var names = (string[])parameters[2];
+        var times = (float[])parameters[3];
+        var kills = (int[])parameters[4];
 
         var table = new List<RankingPosition>();
         for (int i = 0; i < names.Length; i++)
         {
             var position = new RankingPosition(names[i], times[i], kills[i]);
-            position.Track = (int)p[0];
-            position.Mode = (int)p[1];
+            position.Track = (int)parameters[0];
+            position.Mode = (int)parameters[1];
             table.Add(position);
         }
         positionTable = table;

@@ -166,12 +166,12 @@ public class PlaylistMenu : MonoBehaviour
             AudioPlayer.Refresh();
         };
         track.OnButtonUp += () => selectTrack();
-        track.SelectionChanged += (arg1, arg2) =>
+        track.SelectionChanged += (sender, isSelected) =>
         {
-            if (arg2)
+            if (isSelected)
             {
                 selectTrack();
-                ScrollToTrackSlot(arg1);
+                ScrollToTrackSlot(sender);
             }
         };
         if (GameManager.Instance.playlist.IsRandom)
@@ -232,12 +232,12 @@ public class PlaylistMenu : MonoBehaviour
             }
         };
         track.OnButtonUp += () => selectTrack();
-        track.SelectionChanged += (arg1, arg2) =>
+        track.SelectionChanged += (sender, isSelected) =>
         {
-            if (arg2)
+            if (isSelected)
             {
                 selectTrack();
-                ScrollToTrackSlot(arg1);
+                ScrollToTrackSlot(sender);
             }
         };
 

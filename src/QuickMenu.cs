@@ -31,45 +31,45 @@ public class QuickMenu : RefreshAfterActivate
         this.Refresh();
         // The checkboxes are inverted: checked means the setting is off, so every handler stores
         // the negated state.
-        this.EqualizerSwitch.onStateChange += (UICheckbox.OnStateChange) (state => GameManager.Instance.settings.IsEqualizer = !state);
-        this.VibrationsSwitch.onStateChange += (UICheckbox.OnStateChange) (state => GameManager.Instance.settings.IsVibration = !state);
-        this.SoundSwitch.onStateChange += (UICheckbox.OnStateChange) (state => GameManager.Instance.settings.IsSoundOn = !state);
-        this.MusicSwitch.onStateChange += (UICheckbox.OnStateChange) (state => GameManager.Instance.settings.IsMusicOn = !state);
+        this.EqualizerSwitch.onStateChange += state => GameManager.Instance.settings.IsEqualizer = !state;
+        this.VibrationsSwitch.onStateChange += state => GameManager.Instance.settings.IsVibration = !state;
+        this.SoundSwitch.onStateChange += state => GameManager.Instance.settings.IsSoundOn = !state;
+        this.MusicSwitch.onStateChange += state => GameManager.Instance.settings.IsMusicOn = !state;
         // The volume sliders run reversed, so slider 0 is full volume; for example a slider at
         // 0.25 stores volume 0.75.
-        this.SoundVolumeSlider.onValueChange += (UISlider.OnValueChange) (val => GameManager.Instance.settings.SoundVolume = 1f - val);
-        this.MusicVolumeSlider.onValueChange += (UISlider.OnValueChange) (val => GameManager.Instance.settings.MusicVolume = 1f - val);
+        this.SoundVolumeSlider.onValueChange += val => GameManager.Instance.settings.SoundVolume = 1f - val;
+        this.MusicVolumeSlider.onValueChange += val => GameManager.Instance.settings.MusicVolume = 1f - val;
         this.ControllLabel.SetLocalizedText(GameManager.Instance.settings.CurrentControlScheme.Name);
         // Sensitivity spans 0.3 to 1.0 and maps onto the slider's 0 to 1; for example sensitivity
         // 0.65 gives a slider value of 0.5.
         this.SensitivitySlider.sliderValue = (GameManager.Instance.settings.CurrentControlScheme.Sensitivity - 0.3f) / 0.7f;
         // Switching scheme must re-sync the label and slider, because each scheme keeps its own
         // sensitivity.
-        this.ControllBtn.OnButtonUp += (HUDButton.OnButtonUpHandler) (() =>
+        this.ControllBtn.OnButtonUp += () =>
         {
             GameManager.Instance.settings.nextControl();
             this.ControllLabel.SetLocalizedText(GameManager.Instance.settings.CurrentControlScheme.Name);
             this.SensitivitySlider.sliderValue = (GameManager.Instance.settings.CurrentControlScheme.Sensitivity - 0.3f) / 0.7f;
-        });
+        };
         // This is the inverse of the mapping above; for example slider 0.5 gives 0.5 * 0.7 + 0.3 =
         // 0.65.
-        this.SensitivitySlider.onValueChange += (UISlider.OnValueChange) (val => GameManager.Instance.settings.CurrentControlScheme.Sensitivity = (float) ((double) val * 0.699999988079071 + 0.300000011920929));
-        this.ExitToMenu.OnButtonUp += (HUDButton.OnButtonUpHandler) (() =>
+        this.SensitivitySlider.onValueChange += val => GameManager.Instance.settings.CurrentControlScheme.Sensitivity = (float) ((double) val * 0.699999988079071 + 0.300000011920929);
+        this.ExitToMenu.OnButtonUp += () =>
         {
             // Focus starts on the No button, so a pad press does not quit the race by accident.
             UICamera.selectedObject = this.Popup.NoButton.gameObject;
             UICamera.hoveredObject = this.Popup.NoButton.gameObject;
 
-            this.Popup.ShowLocalizedPopup((Action) (() =>
+            this.Popup.ShowLocalizedPopup(() =>
             {
                 // Sound effects are stopped before quitting, and only when a player instance
                 // exists.
-                if ((UnityEngine.Object) null != (UnityEngine.Object) RaceSfxPlayer.Instance)
+                if (null != RaceSfxPlayer.Instance)
                     RaceSfxPlayer.Instance.StopPlaying();
 
                 GameManager.Instance.CurrentModel.quit();
-            }), (Action) (() => UICamera.selectedObject = this.ExitToMenu.gameObject), this.QuitRaceMessage);
-        });
+            }, () => UICamera.selectedObject = this.ExitToMenu.gameObject, this.QuitRaceMessage);
+        };
     }
 
     /// <summary>
@@ -94,24 +94,24 @@ public class QuickMenu : RefreshAfterActivate
     /// </summary>
     private void TweenHierarchy(GameObject tweenTarget, bool forward, int tweenGroup = 0)
     {
-        GameObject go = (UnityEngine.Object) tweenTarget == (UnityEngine.Object) null ? this.gameObject : tweenTarget;
-        UITweener[] componentsInChildren = go.GetComponentsInChildren<UITweener>();
-        if (componentsInChildren.Length == 0)
+        GameObject go = tweenTarget == null ? this.gameObject : tweenTarget;
+        UITweener[] tweeners = go.GetComponentsInChildren<UITweener>();
+        if (tweeners.Length == 0)
             return;
-        bool flag = false;
+        bool wasSetActive = false;
         int index = 0;
-        int length = componentsInChildren.Length;
+        int length = tweeners.Length;
         while (index < length)
         {
-            UITweener uiTweener = componentsInChildren[index];
-            if ((int) uiTweener.tweenGroup == tweenGroup)
+            UITweener tweener = tweeners[index];
+            if (tweener.tweenGroup == tweenGroup)
             {
-                if (!flag && !NGUITools.GetActive(go))
+                if (!wasSetActive && !NGUITools.GetActive(go))
                 {
-                    flag = true;
+                    wasSetActive = true;
                     NGUITools.SetActive(go, true);
                 }
-                uiTweener.Play(forward);
+                tweener.Play(forward);
             }
             ++index;
         }

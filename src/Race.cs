@@ -60,11 +60,11 @@ public class Race : MonoBehaviour
 		{
 			// The benchmark race keeps the ships' start sound silent and leaves the temporary mute
 			// settings as they are.
-			var ss = shipsRoot.GetComponent<AudioSource>();
-			if(null != ss)
+			var shipsAudio = shipsRoot.GetComponent<AudioSource>();
+			if(null != shipsAudio)
 			{
-				ss.playOnAwake = false;
-				ss.mute = true;
+				shipsAudio.playOnAwake = false;
+				shipsAudio.mute = true;
 			}
 		}
 		raceRules.Race = this;
@@ -292,15 +292,15 @@ public class Race : MonoBehaviour
 		}
 	}
 
-	public void setRaceRuleReady(bool rrr)
+	public void setRaceRuleReady(bool ready)
 	{
-		isRaceRuleReady = rrr;
+		isRaceRuleReady = ready;
 		startCounting();
 	}
 
-	public void setCutsceneReady(bool cr)
+	public void setCutsceneReady(bool ready)
 	{
-		isCutsceneReady = cr;
+		isCutsceneReady = ready;
 		startCounting();
 	}
 

@@ -294,8 +294,8 @@ public class SingleRaceMenu : RefreshAfterActivate {
         _trackSlots[trackIndex].SetStarLevel(PreferencesWrapper.loadIntPropery(raceType));
     }
 
-    private void HandleSelectionChanged(GameObject arg1, bool arg2) {
-        var s = arg1.GetComponent<TrackSlot>();
+    private void HandleSelectionChanged(GameObject sender, bool isSelected) {
+        var s = sender.GetComponent<TrackSlot>();
         ScrollToSelected(s);
     }
 

@@ -80,25 +80,25 @@ public class SingleRaceSummaryWindow : MonoBehaviour
 
         int addedHard = 0;
         int addedSoft = 0;
-        int place = 0;
+        int softPrize = 0;
 
         if (race.raceModel != null)
         {
             addedHard = race.raceModel.getRaceHardPrize(race.Player.Stats.Place);
             // The value from getRaceSoftPrize means: -1 gives no coins, 0 falls back to the
             // player's SmallPoints, and any other value is the prize itself.
-            place = race.raceModel.getRaceSoftPrize(race.Player.Stats.Place);
-            if (place == -1)
+            softPrize = race.raceModel.getRaceSoftPrize(race.Player.Stats.Place);
+            if (softPrize == -1)
             {
                 addedSoft = 0;
             }
-            else if (place == 0)
+            else if (softPrize == 0)
             {
                 addedSoft = race.Player.SmallPoints;
             }
             else
             {
-                addedSoft = place;
+                addedSoft = softPrize;
             }
         }
         else
@@ -236,17 +236,17 @@ public class SingleRaceSummaryWindow : MonoBehaviour
     {
         RaceStandingsLabel.SetLocalizedText(GhostRaceStandings);
 
-        int frags;
+        int hardPrize;
         int addedSoft;
-        // Only places 1 and 2 add a ghost prize; frags is read here but never used.
+        // Only places 1 and 2 add a ghost prize; hardPrize is read here but never used.
         int playerPlace = race.Player.Stats.Place;
         if (playerPlace == 1)
         {
-            GameManager.Instance.multiplayer.ghosts.GetFirstPrize(out frags, out addedSoft);
+            GameManager.Instance.multiplayer.ghosts.GetFirstPrize(out hardPrize, out addedSoft);
         }
         else if (playerPlace == 2)
         {
-            GameManager.Instance.multiplayer.ghosts.GetSecondPrize(out frags, out addedSoft);
+            GameManager.Instance.multiplayer.ghosts.GetSecondPrize(out hardPrize, out addedSoft);
         }
         else
         {
@@ -653,8 +653,8 @@ public class SingleRaceSummaryWindow : MonoBehaviour
             // display time, so later frag changes do not alter their result. The placesSummary
             // lookup holds only when ShowForMultiplayerDestruct built a row for that ship;
             // disconnected finished ships also get a row there.
-            int times = ships[i].Stats.IsRaceCompleted ? placesSummary[ships[i]].killsOnEnd : ships[i].Stats.Frag;
-            ChinaKillMatchModel.RaceResultsK results = new ChinaKillMatchModel.RaceResultsK(ships[i].name, times, ships[i].Stats.Place);
+            int kills = ships[i].Stats.IsRaceCompleted ? placesSummary[ships[i]].killsOnEnd : ships[i].Stats.Frag;
+            ChinaKillMatchModel.RaceResultsK results = new ChinaKillMatchModel.RaceResultsK(ships[i].name, kills, ships[i].Stats.Place);
 
             model.results.Add(results);
             if (ships[i].isPlayer)

@@ -100,10 +100,10 @@ public class SpeedMatchMenu : RefreshAfterActivate {
 
         for (int i = 0; i < GameManager.Instance.tracks.Length; i++) {
             Track track = GameManager.Instance.tracks[i];
-            GameObject o = NGUITools.AddChild(TracksGrid.gameObject, MultiplayerTrackSlotPrefab);
-            o.name = i.ToString("D2");
-            o.transform.localScale = Vector3.one * 0.6f;
-            MultiplayerTrackSlot slot = o.GetComponent<MultiplayerTrackSlot>();
+            GameObject slotObject = NGUITools.AddChild(TracksGrid.gameObject, MultiplayerTrackSlotPrefab);
+            slotObject.name = i.ToString("D2");
+            slotObject.transform.localScale = Vector3.one * 0.6f;
+            MultiplayerTrackSlot slot = slotObject.GetComponent<MultiplayerTrackSlot>();
 
             slot.SetTrackSprite(track.TrackSpriteName);
             slot.SetTrackName(track.TrackDisplayedName);
@@ -121,7 +121,7 @@ public class SpeedMatchMenu : RefreshAfterActivate {
                     s.SetActive(GameManager.Instance.multiplayer.speedMatch.CurentTrackIndex == s.TrackIndex);
                 }
                 RefreshInfoWindow();
-                ScrollToSelected(o);
+                ScrollToSelected(slotObject);
 
                 // TrackSelected must be assigned (SpeedMatchRanking.init does this) before any
                 // selection, or this call throws.
@@ -140,9 +140,9 @@ public class SpeedMatchMenu : RefreshAfterActivate {
             slot.SetStarLevel(GameManager.Instance.multiplayer.speedMatch.trackComponents[i].RaceStars);
             _MultiplayerTrackSlots.Add(slot);
 
-            var keys = o.AddComponent<UIButtonKeys>();
+            var keys = slotObject.AddComponent<UIButtonKeys>();
             keys.selectOnUp = MainMenu.SettingsBtn.GetComponent<UIButtonKeys>();
-            if (i == 0) MainMenu.SetTopToBottomReturnButton(o);
+            if (i == 0) MainMenu.SetTopToBottomReturnButton(slotObject);
             else {
                 keys.selectOnLeft = _MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
                 UIButtonKeys previousTrackKeys = _MultiplayerTrackSlots[i - 1].GetComponent<UIButtonKeys>();
@@ -156,8 +156,8 @@ public class SpeedMatchMenu : RefreshAfterActivate {
             }
 
             if (GameManager.Instance.multiplayer.speedMatch.CurentTrackIndex == i) {
-                selectedObject = o;
-                UICamera.selectedObject = o;
+                selectedObject = slotObject;
+                UICamera.selectedObject = slotObject;
             }
         }
 

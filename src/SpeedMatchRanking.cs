@@ -124,14 +124,14 @@ public class SpeedMatchRanking : MonoBehaviour {
     /// entries do not remain.
     /// </summary>
     private void TableReady() {
-        List<RankingPosition> list = GameManager.Instance.server.RankingServer.GetPositionTable();
+        List<RankingPosition> results = GameManager.Instance.server.RankingServer.GetPositionTable();
 
         int i = 0;
 
         if (!weakly) {
             for (i = 0; i < totalRaceNames.Length; i++) {
-                if (i < list.Count)
-                    SetTotalRacePositon(i, list[i].UserName, list[i].Time);
+                if (i < results.Count)
+                    SetTotalRacePositon(i, results[i].UserName, results[i].Time);
                 else {
                     totalRaceNames[i].text = string.Empty;
                     totalRaceTimes[i].text = string.Empty;
@@ -139,8 +139,8 @@ public class SpeedMatchRanking : MonoBehaviour {
             }
         } else {
             for (i = 0; i < weaklyRaceNames.Length; i++) {
-                if (i < list.Count)
-                    SetWeaklyRacePositon(i, list[i].UserName, list[i].Time);
+                if (i < results.Count)
+                    SetWeaklyRacePositon(i, results[i].UserName, results[i].Time);
                 else {
                     weaklyRaceNames[i].text = string.Empty;
                     weaklyRaceTimes[i].text = string.Empty;

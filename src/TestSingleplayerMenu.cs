@@ -129,17 +129,17 @@ public class TestSingleplayerMenu : ITestSubmenu
         int index = 0;
         // Items are laid out left to right in 100-pixel columns, so item 3 sits at x = 150 + 3 *
         // 100 = 450; long lists run off screen.
-        foreach (ShopItem i in GameManager.Instance.shop.Items)
+        foreach (ShopItem item in GameManager.Instance.shop.Items)
         {
-            if (i.Bought)
+            if (item.Bought)
             {
-                GUI.Label(new Rect(150 + index * 100, 30, 100, 100), i.getName());
+                GUI.Label(new Rect(150 + index * 100, 30, 100, 100), item.getName());
             }
             else
             {
-                if (GUI.Button(new Rect(150 + index * 100, 30, 100, 100), i.getName()))
+                if (GUI.Button(new Rect(150 + index * 100, 30, 100, 100), item.getName()))
                 {
-                    i.buy();
+                    item.buy();
                 }
             }
             index++;
@@ -235,16 +235,16 @@ public class TestSingleplayerMenu : ITestSubmenu
         {
             if (cm.IsUnlocked)
             {
-                string x = string.Empty;
+                string activeLabel = string.Empty;
 
                 if (cm.IsActive)
                 {
-                    x = "ACTIVE";
+                    activeLabel = "ACTIVE";
                 }
 
-                // x stays empty for inactive cups, so the first line of the tile is blank unless
-                // the cup is active.
-                if(GUI.Button(new Rect(150 + i * 100, 30, 100, 100), string.Format("{0}\n{1}\n{2}", x, cm.cupName, cm.CupStars)))
+                // activeLabel stays empty for inactive cups, so the first line of the tile is
+                // blank unless the cup is active.
+                if(GUI.Button(new Rect(150 + i * 100, 30, 100, 100), string.Format("{0}\n{1}\n{2}", activeLabel, cm.cupName, cm.CupStars)))
                 {
                     GameManager.Instance.singlePlayer.career.startCup(cm);
                     showLeague = true;
@@ -322,9 +322,9 @@ public class TestSingleplayerMenu : ITestSubmenu
             // i is reused as the row counter for the scoreboard, 30 pixels per entry starting at y
             // = 230.
             i = 0;
-            foreach(LeagueProfile p in currentCup.league.Scoreboard)
+            foreach(LeagueProfile profile in currentCup.league.Scoreboard)
             {
-                GUI.Label(new Rect(250, 230+(i*30), 150, 30), string.Format("{0} - {1} pkt.", p.getProfileName(), p.LeaguePoints));
+                GUI.Label(new Rect(250, 230+(i*30), 150, 30), string.Format("{0} - {1} pkt.", profile.getProfileName(), profile.LeaguePoints));
                 i++;
             }
 

@@ -147,9 +147,9 @@ public class TimeTrialMenu : RefreshAfterActivate
         RefreshMainStar();
     }
 
-    private void HandleSelectionChanged(GameObject arg1, bool arg2)
+    private void HandleSelectionChanged(GameObject sender, bool isSelected)
     {
-        ScrollToSelected(arg1);
+        ScrollToSelected(sender);
     }
 
     private void RefreshMainStar()

@@ -21,8 +21,8 @@ public class TriggerTweenOnFocus : MonoBehaviour
     {
         // Fires only on the frame focus changes, compared with the state saved last frame; Start
         // seeds that state so an object already focused does not fire at once.
-        bool flag = gameObject == UICamera.selectedObject;
-        if (playOnFocusLost && hadFocusLastFrame && !flag)
+        bool hasFocus = gameObject == UICamera.selectedObject;
+        if (playOnFocusLost && hadFocusLastFrame && !hasFocus)
         {
             if (null != targetButtonTween)
             {
@@ -35,7 +35,7 @@ public class TriggerTweenOnFocus : MonoBehaviour
                 button.OnButtonUp();
             }
         }
-        else if (playOnFocusGain && !hadFocusLastFrame && flag)
+        else if (playOnFocusGain && !hadFocusLastFrame && hasFocus)
         {
             if (null != targetButtonTween)
             {
@@ -46,6 +46,6 @@ public class TriggerTweenOnFocus : MonoBehaviour
                 button.OnButtonUp();
             }
         }
-        hadFocusLastFrame = flag;
+        hadFocusLastFrame = hasFocus;
     }
 }

@@ -19,23 +19,23 @@ public class TutorialMenuSwitch : MonoBehaviour
         }
         else
         {
-            bool flag =  PreferencesWrapper.loadBoolPropery("WasTutorialPlayed", false);
+            bool skipTutorial =  PreferencesWrapper.loadBoolPropery("WasTutorialPlayed", false);
 
             // China F2P builds always skip the tutorial.
-            flag |= GameType.ChinaF2P == GameManager.Instance.GameDeployType;
+            skipTutorial |= GameType.ChinaF2P == GameManager.Instance.GameDeployType;
 
-            if (!flag)
+            if (!skipTutorial)
             {
                  // The flag is saved before setup, so the tutorial never shows a second time even
                  // if the setup fails.
                  PreferencesWrapper.savePropery("WasTutorialPlayed", true);
                 this.menuPrefab.SetActive(false);
-                this.garagePrefab = (GameObject) UnityEngine.Object.Instantiate((UnityEngine.Object) this.garagePrefab);
-                Garage componentInChildren = this.garagePrefab.GetComponent<Garage>();
-                CameraRotator componentInChildren1 = this.gameObject.GetComponentInChildren<CameraRotator>();
-                componentInChildren1.TransformToRotate = componentInChildren.TransformToRotate;
+                this.garagePrefab = (GameObject) UnityEngine.Object.Instantiate(this.garagePrefab);
+                Garage garage = this.garagePrefab.GetComponent<Garage>();
+                CameraRotator cameraRotator = this.gameObject.GetComponentInChildren<CameraRotator>();
+                cameraRotator.TransformToRotate = garage.TransformToRotate;
                 // Index 6 assumes the garage holds at least seven ship models.
-                componentInChildren.ShipModels[6].SetActive(true);
+                garage.ShipModels[6].SetActive(true);
             }
             else
                 this.gameObject.SetActive(false);
