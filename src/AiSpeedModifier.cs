@@ -84,19 +84,8 @@ public class AiSpeedModifier : MonoBehaviour
 
             if (oldPosition != _positionRelativeToPlayer)
             {
-               
-                    if (_positionRelativeToPlayer == PositionRelativeToPlayer.Behind)
-                    {
-                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
-                    }
-                    else if (_positionRelativeToPlayer == PositionRelativeToPlayer.Ahead)
-                    {
-                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
-                    }
-                    else
-                    {
-                        ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
-                    }
+                // The base is written back; the modifier applies the new state on the next read.
+                ShipMovment.mode.CurrentMaxSpeed = _originalCurrentMaxSpeed;
             }
             yield return new WaitForSeconds(CHECK_POSITION_TIME);
         }

@@ -190,16 +190,6 @@ public class LanguageManager : ScriptableObject
         }
         else
         {
-#if UNITY_ANDROID
-
-            key = key.Replace("_Desktop", "");
-
-
-#elif UNITY_STANDALONE_WIN || UNITY_STANDALONE_LINUX
-
-            key = key.Replace("_Android", "");
-#endif
-			
             textDataBase.Add(key, values);
         }
     }
