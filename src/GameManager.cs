@@ -169,11 +169,11 @@ public class GameManager : MonoBehaviour
 	
 	/// <summary>
 	/// Startup runs from OnEnable, so disabling and re-enabling the object runs it again, scene
-	/// choice included.
+	/// choice included. A duplicate, which Awake destroys, runs none of it.
 	/// </summary>
 	void OnEnable()
 	{
-        initGameObjects();
+        if (instance == this) initGameObjects();
     }
 	
 	void Init()
@@ -304,6 +304,8 @@ public class GameManager : MonoBehaviour
 				LoadScene (MultiplayerMenuSceneName);
 			} else if (AutomaticallyShowLoginMenu) {
 				LoadScene (MultiplayerLoginMenuSceneName);
+			} else {
+				LoadScene (MultiplayerMenuSceneName);
 			}
 			server.ResumeEventsDispatch ();
 		} else {

@@ -284,6 +284,7 @@ public class GooglePlayModel: AModeModel {
         Debug.Log("show invite players");
 
         if (GameManager.Instance.GooglePlay != null && GameManager.Instance.GooglePlay.UseGooglePlay) {
+            GameManager.Instance.GooglePlay.ConnectedToRoom -= MatchFound;
             GameManager.Instance.GooglePlay.ConnectedToRoom += MatchFound;
         }
 

@@ -17,7 +17,7 @@ public class MultiDestructionRaceModel : AModeModel {
 	#endregion
 	
 	#region TRACK COMPONENT
-    public ChinaKillTrackComponent[] trackComponents;
+    public MultiDestructionRaceTrackComponent[] trackComponents;
     #endregion
 
     /// <summary>
@@ -39,12 +39,12 @@ public class MultiDestructionRaceModel : AModeModel {
     public override void init()
     {   
 		// One component per scene track so currentTrack indexes this array.
-		trackComponents = new ChinaKillTrackComponent[GameManager.Instance.tracks.Length];
+		trackComponents = new MultiDestructionRaceTrackComponent[GameManager.Instance.tracks.Length];
 		
 		//Init Track Components
 	    for(int i=0; i<trackComponents.Length; i++)
 	    {
-            trackComponents[i] = new ChinaKillTrackComponent();
+            trackComponents[i] = new MultiDestructionRaceTrackComponent();
 			trackComponents[i].trackIndex = i;
             trackComponents[i].init("MultiplayerDestructMode");
 	    }

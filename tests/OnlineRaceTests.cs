@@ -127,6 +127,10 @@ public class OnlineRaceTests : GameTest
         RunUntil(() => summary.gameObject.activeInHierarchy);
         SingleRaceSummaryPlace first = summary.NamesGrid.GetComponentsInChildren<SingleRaceSummaryPlace>().First();
         Assert.Equal(new[] { "1.", "Disconnected" }, new[] { first.PlaceLabel.text, first.NameLabel.text });
+
+        // The connection drops: the online menu opens and tells of it.
+        ((PhotonServer)game.server).Peer.Disconnect();
+        RunUntil(() => Find<MultiplayerMainMenu>() != null && Find<MultiplayerMainMenu>().InfoWindow.gameObject.activeInHierarchy);
     }
 
     // The texts of a ranking column, top down.
